@@ -1,0 +1,7 @@
+namespace BestHTTP.ServerSentEvents
+{
+    /// <summary>
+    /// Same signature as OnMessageDelegate, but a distinct, non-convertible delegate type.
+    /// </summary>
+    public delegate void OnEventDelegate(EventSource eventSource, Message message);
+}
