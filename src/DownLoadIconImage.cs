@@ -60,7 +60,7 @@ public class DownLoadIconImage : MonoBehaviour {
         // never download, so both download overlays are hidden.
         if (Help.DEFULT_IMAGE_ICON_NAME.Contains (assetBundleName)) {
             FeatureItemInit fitools = transform.parent.GetComponent<FeatureItemInit> ();
-            if(CharacterProfile.instance.sex==Sex.Female){
+            if(CharacterProfile.instance.sex==Sex.female){
                 IconRawImage.texture=fitools.female_defaultIcon;
             }else{
                 IconRawImage.texture=fitools.male_defaultIcon;

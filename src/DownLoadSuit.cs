@@ -70,7 +70,7 @@ public class DownLoadSuit : MonoBehaviour
         // download.
         if (Help.DEFULT_IMAGE_ICON_NAME.Contains(assetBundleName)){
             SuitItemInit fitools = transform.parent.GetComponent<SuitItemInit>();
-            if (CharacterProfile.instance.sex == Sex.Female)
+            if (CharacterProfile.instance.sex == Sex.female)
             {
                 IconRawImage.texture = fitools.female_defaultIcon;
             }

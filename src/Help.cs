@@ -469,10 +469,35 @@ public class Help : MonoBehaviour
     /// <param name="name"></param>
     public static void CopyZipFileToDocment(string zipName)
     {
+        // A suit is kept unpacked as the folder <bundle folder>/<zipName>: from the zip downloaded beside it, else
+        // from the one the app ships in StreamingAssets. A zip that cannot be unpacked leaves no folder behind.
+        string folder = GetBodyABSaveFolder(zipName) + zipName;
+        string downloaded = folder + ".zip";
+        string zipPath = File.Exists(downloaded) ? downloaded : Application.streamingAssetsPath + "/" + zipName + ".zip";
+        if (Directory.Exists(folder) || !File.Exists(zipPath))
+        {
+            return;
+        }
+        if (Unzip(zipPath, folder, null) != 1)
+        {
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+        else if (zipPath == downloaded)
+        {
+            File.Delete(downloaded);
+        }
     }
 
     public static void CopyAssetbundleToDocment(string ab_name)
     {
+        // A built-in bundle is copied from StreamingAssets into the bundle folder once.
+        string target = GetBodyABSaveFolder(ab_name) + ab_name;
+        string shipped = Application.streamingAssetsPath + "/" + ab_name;
+        if (!File.Exists(target) && File.Exists(shipped))
+        {
+            Directory.CreateDirectory(GetBodyABSaveFolder(ab_name));
+            File.Copy(shipped, target);
+        }
     }
 
     /// <summary>
@@ -746,6 +771,7 @@ public class Help : MonoBehaviour
             case AssetType.suit:
                 // For a suit, bundleSaveName is a folder. Its files are sorted into bottoms,
                 // shoes, tops and a body texture by their file names.
+                CopyZipFileToDocment(bundleSaveName);
                 Dictionary<string, string> suitDic = GetfilePathWithRootFilePath
                     (GetBodyABSaveFolder(assetBundleName) + bundleSaveName);
 

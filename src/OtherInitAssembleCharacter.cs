@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public class OtherInitAssembleCharacter : MonoBehaviour
 {
     public Character _Character = null;
-    public Sex MysSex = Sex.Female;
+    public Sex MysSex = Sex.female;
     public AssembleDoubleCharacter assembleDoubleCharacter;
 
     private int mAssembleCount = 0;

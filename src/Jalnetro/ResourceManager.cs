@@ -174,6 +174,65 @@ namespace Jalnetro
                 mLoadingTasks.Clear();
             }
 
+            /// <summary>
+            /// Cleanup plus unloading the asset bundles kept by this run; with true the objects
+            /// loaded from them are destroyed too, with false they stay usable.
+            /// </summary>
+            public void Clear(bool unloadAllLoadedObjects)
+            {
+                Cleanup();
+                AssetLoader.UnloadBundles(unloadAllLoadedObjects);
+            }
+
+            /// <summary>
+            /// The asset named assetName in the bundle that bundlePath resolves to through the
+            /// AssetUtils search paths; null when either is missing.
+            /// </summary>
+            public T LoadAsset<T>(string bundlePath, string assetName) where T : Object
+            {
+                string file = AssetUtils.ResolvePath(bundlePath);
+                AssetBundle bundle = file == null ? null : AssetLoader.GetBundle(file);
+                T asset = bundle == null ? null : bundle.LoadAsset<T>(assetName);
+                if (asset == null)
+                {
+                    Debug.LogWarning("ResourceManager load failed : " + bundlePath + " / " + assetName);
+                }
+                return asset;
+            }
+
+            /// <summary>
+            /// LoadAsset over the next frames; the callback gets the asset, or null on failure.
+            /// </summary>
+            public void LoadAssetAsync<T>(string bundlePath, string assetName, System.Action<T> callback) where T : Object
+            {
+                StartCoroutine(LoadAssetRoutine(bundlePath, assetName, callback));
+            }
+
+            private System.Collections.IEnumerator LoadAssetRoutine<T>(string bundlePath, string assetName, System.Action<T> callback) where T : Object
+            {
+                string file = AssetUtils.ResolvePath(bundlePath);
+                AssetBundle bundle = null;
+                if (file != null)
+                {
+                    yield return AssetLoader.LoadBundleAsync(file, b => bundle = b);
+                }
+                T asset = null;
+                if (bundle != null)
+                {
+                    AssetBundleRequest request = bundle.LoadAssetAsync<T>(assetName);
+                    yield return request;
+                    asset = request.asset as T;
+                }
+                if (asset == null)
+                {
+                    Debug.LogWarning("ResourceManager load failed : " + bundlePath + " / " + assetName);
+                }
+                if (callback != null)
+                {
+                    callback(asset);
+                }
+            }
+
             public string GetAssetID(string thumbnailID)
             {
                 // Assumes the ID begins with "thumbnails/"; the prefix length is cut without
@@ -191,8 +250,8 @@ namespace Jalnetro
             {
                 string subAssetID = null;
 
-                string eyeShapeName = Path.GetFileName(eyeShapeID);
-                string eyeMakeupName = Path.GetFileName(eyeMakeupID);
+                string eyeShapeName = System.IO.Path.GetFileName(eyeShapeID);
+                string eyeMakeupName = System.IO.Path.GetFileName(eyeMakeupID);
                 // Keeps the makeup ID's directory with its trailing separator and adds the shape's
                 // file name, e.g. "a/b/mk1" and "x/shape2" give "a/b/shape2".
                 string eyeDir = eyeMakeupID.Substring(0, eyeMakeupID.Length - eyeMakeupName.Length);

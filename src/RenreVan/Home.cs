@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System;
 using Jalnetro.Characters;
 using Jalnetro.NetWork;
+using Jalnetro.Resources;
 using UnityEngine.UI;
 using RenreVan;
 

@@ -55,7 +55,7 @@ namespace Jalnetro.Resources
         {
             Color32[] featureColors = null;
 
-            if(sex == Sex.Female)
+            if(sex == Sex.female)
             {
                 featureColors = GetColors(femaleFeatureColors, type);
             }

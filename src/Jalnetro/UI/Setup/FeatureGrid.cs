@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Jalnetro.Resources;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace Jalnetro.UI.Setup
 {
@@ -46,7 +47,7 @@ namespace Jalnetro.UI.Setup
             }
          
             // FeatureGrid 位置布局调整
-            var parentRt = rectTransform();
+            var parentRt = this.rectTransform();
             // Fails when no toggles exist, even after the error above.
             var childRt = featureToggles[featureToggles.Length - 1].rectTransform();
             // Width counts every toggle including hidden ones, each with a 50-unit gap; e.g. 4

@@ -1,0 +1,18 @@
+// Stand-in for Unity's TextAsset: raw bytes, read as UTF-8 text.
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        internal byte[] data = new byte[0];
+
+        public TextAsset() { }
+
+        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+
+        public string text { get { return Encoding.UTF8.GetString(data); } }
+
+        public byte[] bytes { get { return (byte[])data.Clone(); } }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for Unity's Sprite: a rectangle of a Texture2D with a pivot.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class Sprite : Object
+    {
+        Sprite() { }
+
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+
+        // pivot is given normalised to the rect, and read back in pixels, as in Unity.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            if (texture == null) throw new ArgumentNullException("texture");
+            if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
+            {
+                Debug.LogError("Could not create sprite: the rect lies outside the texture");
+                return null;
+            }
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        }
+    }
+}

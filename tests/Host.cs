@@ -1,0 +1,47 @@
+// Test helper: a fresh engine per test with the player's scene stand-ins, its own persistent folder
+// contents and host log, and the player's command runner.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public abstract class Host : IDisposable
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "scripts-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+        public static readonly string Persistent = Path.Combine(Root, "persistent");
+        static readonly string LogFile = Path.Combine(Root, "host.log");
+        static bool registered;
+
+        protected Host()
+        {
+            if (Directory.Exists(Root)) Directory.Delete(Root, true);
+            Directory.CreateDirectory(Persistent);
+            Engine.SetSetting("UNITY_PERSISTENT_DATA_PATH", Persistent);
+            Engine.SetSetting("UNITY_DATA_PATH", Path.Combine(Root, "data"));
+            Engine.SetSetting("HOST_LOG", LogFile);
+            Engine.Reset();
+            if (!registered) { Player.Scenes.RegisterAll(); registered = true; }
+        }
+
+        protected void Boot() { Engine.Boot("Home"); Engine.RunUntilIdle(); }
+
+        /// <summary>Runs a player command, then frames until nothing is pending.</summary>
+        protected void Run(string line) { Player.Program.Run(line); Engine.RunUntilIdle(); }
+
+        /// <summary>What the native stand-in printed, one call a line.</summary>
+        protected static List<string> Native()
+        {
+            return File.Exists(LogFile) ? File.ReadAllLines(LogFile).ToList() : new List<string>();
+        }
+
+        protected static void ClearNative() { if (File.Exists(LogFile)) File.Delete(LogFile); }
+
+        public virtual void Dispose() { Engine.Reset(); }
+    }
+}
