@@ -13,10 +13,10 @@ namespace QFrame
         private static readonly List<string> sSearchPaths = new List<string>();
 
         /// <summary>
-        /// Adds a pattern at the front of the list (tried first) or at the back. A pattern already
-        /// listed is moved rather than added twice.
+        /// Adds a pattern at the back of the list (tried after those added before it) or at the front.
+        /// A pattern already listed is moved rather than added twice.
         /// </summary>
-        public static void AddSearchPath(string pattern, bool front = true)
+        public static void AddSearchPath(string pattern, bool front = false)
         {
             if (string.IsNullOrEmpty(pattern))
             {

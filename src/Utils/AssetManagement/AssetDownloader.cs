@@ -1,10 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net;
-using System.Threading.Tasks;
 using QFrame;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Utils.AssetManagement
 {
@@ -44,45 +43,27 @@ namespace Utils.AssetManagement
             for (int attempt = 0; attempt <= retryCount && !success; attempt++)
             {
                 task.progress = 0f;
-                using (var client = new WebClient())
+                using (UnityWebRequest request = UnityWebRequest.Get(url))
                 {
-                    client.DownloadProgressChanged += (sender, e) =>
+                    var buffer = (DownloadHandlerBuffer)request.downloadHandler;
+                    UnityWebRequestAsyncOperation operation = request.SendWebRequest();
+                    while (!operation.isDone)
                     {
-                        if (e.TotalBytesToReceive > 0)
-                        {
-                            task.progress = (float)e.BytesReceived / e.TotalBytesToReceive;
-                        }
-                    };
-                    Task<byte[]> download = StartDownload(client, url);
-                    while (!download.IsCompleted)
-                    {
+                        task.progress = request.downloadProgress;
                         yield return null;
                     }
-                    if (download.Status == TaskStatus.RanToCompletion)
+                    if (request.isNetworkError || request.isHttpError)
                     {
-                        success = FileUtility.WriteBytes(AssetLoader.assetPath + task.assetID, download.Result);
+                        Debug.LogWarning("AssetDownloader download failed : " + url + " " + request.error);
                     }
                     else
                     {
-                        Debug.LogWarning("AssetDownloader download failed : " + url + " " +
-                            (download.Exception != null ? download.Exception.GetBaseException().Message : "cancelled"));
+                        success = FileUtility.WriteBytes(AssetLoader.assetPath + task.assetID, buffer.data);
                     }
                 }
             }
             mRunning.Remove(task.assetID);
             task.Complete(success);
-        }
-
-        private static Task<byte[]> StartDownload(WebClient client, string url)
-        {
-            try
-            {
-                return client.DownloadDataTaskAsync(new Uri(url));
-            }
-            catch (Exception e)
-            {
-                return Task.FromException<byte[]>(e);
-            }
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Utils.AssetManagement
     /// </summary>
     public class AssetLoader : MonoSingleton<AssetLoader>
     {
-        public const string EXTRA_INFO_SUFFIX = ".json";
+        private const string EXTRA_INFO_SUFFIX = ".json";
 
         /// <summary>
         /// The folder local assets and the character profile live in, ending in "/".

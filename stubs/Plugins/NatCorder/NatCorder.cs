@@ -9,11 +9,13 @@
 //   int32   sampleRate, channelCount                             (the AudioFormat; 0, 0 for AudioFormat.None)
 //   int32   frameCount
 //   int64   audioSampleCount                                     (interleaved 16-bit samples that follow the frames)
-//   frameCount times: int64 timestamp (ns, from the recorder's IClock), int32 pngLength, byte[pngLength] PNG (width x height)
+//   frameCount times: int64 timestamp (ns, from the recorder's IClock), int32 length, byte[length] raw DEFLATE (RFC 1951) of the
+//                     frame's width * height * 4 bytes RGBA, rows from the bottom up (Unity's pixel order)
 //   int16[audioSampleCount] interleaved signed 16-bit PCM at sampleRate / channelCount
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -79,9 +81,19 @@ namespace NatCorderU.Core
             Engine.Post(() => { if (callback != null) callback(path); });
         }
 
-        internal static void CommitFrame(byte[] png, long timestamp)
+        internal static void CommitFrame(Color32[] pixels, long timestamp)
         {
-            session?.frames.Add(new KeyValuePair<long, byte[]>(timestamp, png));
+            var s = session;
+            if (s == null) return;
+            var raw = new byte[pixels.Length * 4];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                var c = pixels[i];
+                raw[4 * i] = c.r; raw[4 * i + 1] = c.g; raw[4 * i + 2] = c.b; raw[4 * i + 3] = c.a;
+            }
+            var packed = new MemoryStream();
+            using (var z = new DeflateStream(packed, CompressionLevel.Fastest)) z.Write(raw, 0, raw.Length);
+            s.frames.Add(new KeyValuePair<long, byte[]>(timestamp, packed.ToArray()));
         }
 
         // Interleaved samples in -1..1 at the session's audio format.

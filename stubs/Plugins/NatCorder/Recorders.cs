@@ -56,7 +56,7 @@ namespace NatCorderU.Core.Recorders
             readback.ReadPixels(new Rect(0, 0, w, h), 0, 0);
             readback.Apply();
             RenderTexture.active = previousActive;
-            NatCorder.CommitFrame(readback.EncodeToPNG(), clock.CurrentTimestamp);
+            NatCorder.CommitFrame(readback.GetPixels32(), clock.CurrentTimestamp);
         }
     }
 

@@ -12,8 +12,6 @@ namespace UnityEngine
 
         AudioClip(string name, int lengthSamples, int channels, int frequency)
         {
-            if (lengthSamples <= 0 || channels <= 0 || frequency <= 0)
-                throw new ArgumentException("AudioClip needs positive length, channels and frequency");
             this.name = name;
             channelCount = channels;
             sampleRate = frequency;
@@ -27,6 +25,11 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
+            if (lengthSamples <= 0 || channels <= 0 || frequency <= 0)
+            {
+                Debug.LogError("AudioClip.Create: length, channels and frequency must be larger than 0");
+                return null;
+            }
             return new AudioClip(name, lengthSamples, channels, frequency);
         }
 

@@ -52,7 +52,7 @@ namespace UnityEngine
         {
             if (destroyed) return;
             if (this is Transform && go != null && !go.destroyed) { go.DestroyNow(); return; }
-            if (go != null && go.activeInHierarchy && IsEnabledForLoop && awoken) Engine.Disable(this);
+            if (go != null && !go.destroyed && go.activeInHierarchy && IsEnabledForLoop && awoken) Engine.Disable(this);
             if (awoken) Engine.DestroyMessage(this);
             destroyed = true;
             go?.components.Remove(this);

@@ -69,6 +69,8 @@ namespace UnityEngine.StandIn
             pendingScene = null; pendingOp = null; deferDepth = 0; Exceptions.Clear();
             activeScene = new Scene("", ++sceneCounter);
             PlayerPrefs.Reload();
+            AssetBundle.UnloadAllAssetBundles(true);
+            Microphone.End(null);
             SceneManager.ClearHandlers();
         }
 
@@ -117,10 +119,18 @@ namespace UnityEngine.StandIn
             return pendingChecks.Any(p => p());
         }
 
+        /// <summary>Runs frames until nothing is pending; frames spent waiting on background work (HTTP, files)
+        /// sleep a millisecond each and do not count, up to a minute of real time.</summary>
         public static int RunUntilIdle(int maxFrames = 3000)
         {
             int n = 0;
-            while (n < maxFrames && Pending()) { Frame(); n++; }
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (n < maxFrames && Pending())
+            {
+                Frame();
+                if (work > 0 && waited.Elapsed.TotalSeconds < 60) System.Threading.Thread.Sleep(1);
+                else n++;
+            }
             return n;
         }
 

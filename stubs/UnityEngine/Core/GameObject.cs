@@ -249,8 +249,8 @@ namespace UnityEngine
             if (destroyed) return;
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
             if (activeInHierarchy) Engine.Deactivate(this);
-            foreach (Component c in components.ToArray()) c.DestroyNow();
             destroyed = true;
+            foreach (Component c in components.ToArray()) c.DestroyNow();
             Transform p = transform.parent;
             if (p != null) p.children.Remove(transform);
             else Engine.RemoveRoot(this);
