@@ -44,11 +44,12 @@ namespace Player
                 case "press": HostInput.Press(Find(line.Substring(6))); return;
                 case "touch":
                     HostInput.Touch(float.Parse(w[1]), float.Parse(w[2]), w.Length > 3 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), w[3], true) : TouchPhase.Began);
+                    Engine.Frame();
                     return;
                 case "drag":
                     HostInput.Drag(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]), w.Length > 5 ? int.Parse(w[5]) : 5);
                     return;
-                case "key": HostInput.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Engine.Frame(); return;
+                case "key": HostInput.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); return;
                 case "focus": Engine.SendToAll("OnApplicationFocus", bool.Parse(w[1])); return;
                 case "frames": Engine.RunFrames(int.Parse(w[1])); return;
                 case "tree": Console.Write(Tree()); return;

@@ -31,7 +31,7 @@ public abstract class ARAdapter : MonoSingleton<ARAdapter>
     {
         Debug.Log("ARAdapter::OnFocusChanged invoked, focus : " + focus + ", stopRestart : " + stopRestart);
 
-        if (!focus)
+        if (!focus || this == null)
             return;
 
         // stopRestart lets one focus regain skip the scene reload. The flag clears after use, so

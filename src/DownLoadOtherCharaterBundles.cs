@@ -165,8 +165,6 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
     private void AssetBunldeDownLoadResult(Dictionary<string, object> resultDic)
     {
         Help.DebugLog("1 AssetBunldeDownLoadResult == " + resultDic+ " iDownloadStartCount == "+ iDownloadStartCount);
-        // Each result counts down first, whatever its outcome.
-        --iDownloadStartCount;
         Help.DebugLog("2 AssetBunldeDownLoadResult == " + resultDic.ContainsKey(Help.RESULT));
         if (resultDic.ContainsKey(Help.RESULT))
         {
@@ -197,6 +195,8 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
             else if (resultDic[Help.RESULT].Equals(Help.SUCCES))
             {
                 Help.DebugLog("6 AssetBunldeDownLoadResult == SUCCES ");
+                // A downloaded suit zip becomes the folder that the check above and the assembly look for.
+                Help.CopyZipFileToDocment(resultDic[Help.SAVE_BUNDLE_NAME].ToString());
             }
         }
         else
@@ -207,8 +207,8 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
         }
 
         Debug.Log ("下载count=="+iDownloadStartCount);
-        // Completion runs only when the last outstanding result is a success.
-        if (iDownloadStartCount <= 0)
+        // Only successes count down, so one failed download keeps the batch from completing.
+        if (--iDownloadStartCount <= 0)
         {
             autoCheckEnd();
         }

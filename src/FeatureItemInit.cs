@@ -10,7 +10,6 @@ using System.IO;
 using Jalnetro.UI.Setup;
 using DG.Tweening;
 using Jalnetro.UI;
-using Jalnetro.Tracking;
 
 /// <summary>
 /// Lists the items of one part type as toggles, with a colour panel below; the list is cached per
@@ -205,8 +204,8 @@ public class FeatureItemInit : MonoBehaviour {
   }
 
   /// <summary>
-  /// When data is already on screen, the new answer is not drawn; the list already in memory is
-  /// written back to the cache instead.
+  /// When data is already on screen, the new answer is not drawn; it is written to the cache, to be
+  /// drawn the next time.
   /// </summary>
   void RequestSucces(Dictionary<string, object> RequestResultDic)
   {
@@ -218,7 +217,7 @@ public class FeatureItemInit : MonoBehaviour {
 	
         if (ResultjsonData != null && ResultjsonData.Count > 0)
 		{
-			SaveReqeustDataWithJsonData (ResultjsonData);
+			SaveReqeustDataWithJsonData (resultDictionary[JalneTroInterface.REQUESTRS] as JsonData);
 		}else{
 			// First load only: draw the server list, then write it to the cache file.
 			ResultjsonData = resultDictionary[JalneTroInterface.REQUESTRS] as JsonData;
@@ -369,7 +368,7 @@ public class FeatureItemInit : MonoBehaviour {
 			
 		}
 
-        _featureItemColorGrid = colorSelectionPanelObj.transform.GetChild(1).GetComponentInChildren<FeatureItemColorGrid>();
+        _featureItemColorGrid = colorSelectionPanelObj.transform.GetChild(1).GetComponentInChildren<FeatureItemColorGrid>(true);
         _featureItemColorGrid.CreateColorWithColors(color32list , assetType);
 		
 	}

@@ -15,17 +15,13 @@ public class FeatureTypeInit : MonoBehaviour {
 	public GameObject featurePrefab;
 
 	/// <summary>
-	/// The request is sent once, and a second time when the ISCHANGE pref is "1", so that case
-	/// builds the grid twice.
+	/// The request is sent once, whatever the ISCHANGE pref says, so the grid is built once.
 	/// </summary>
 	void Awake()
 	{
 		string isChange = PlayerPrefs.GetString (JalneTroInterface.ISCHANGE);
 		Help.DebugLog ("isChange:" + PlayerPrefs.GetString (JalneTroInterface.ISCHANGE));
 		requestFeatureType ();
-		if (isChange.Equals ("1")) {
-			requestFeatureType ();
-		}
 	}
 	
 	void Start()

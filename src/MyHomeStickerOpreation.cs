@@ -136,6 +136,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
         this.transform.localEulerAngles = new Vector3(0,0,rotation);
         this.transform.localScale = new Vector3(scale,scale, 1f);
         SetOperationImagesScale(scale);
+        isFlip = flip;
         float flopingY = 1f;
         if (!flip)
         {

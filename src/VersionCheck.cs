@@ -39,8 +39,9 @@ public class VersionCheck : MonoBehaviour
             {
                 string isChange = mRequestJsonData["is_change"].ToString();
 
-                // Only the is_change flag is stored, and the new version number is not kept.
+                // The version is kept, so the next check is against what this one answered.
                 PlayerPrefs.SetString(JalneTroInterface.ISCHANGE, isChange);
+                PlayerPrefs.SetString("res_version", mRequestJsonData["res_version"].ToString());
             }
         }
     }

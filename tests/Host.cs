@@ -29,7 +29,8 @@ namespace Tests
             if (!registered) { Player.Scenes.RegisterAll(); registered = true; }
         }
 
-        protected void Boot() { Engine.Boot("Home"); Engine.RunUntilIdle(); }
+        /// <summary>Starts as the player does; what the native stand-in printed while loading "Home" is cleared.</summary>
+        protected void Boot() { Engine.Boot("Home"); Engine.RunUntilIdle(); ClearNative(); }
 
         /// <summary>Runs a player command, then frames until nothing is pending.</summary>
         protected void Run(string line) { Player.Program.Run(line); Engine.RunUntilIdle(); }

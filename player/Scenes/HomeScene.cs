@@ -11,6 +11,7 @@ namespace Player
             Make("Home", null, typeof(Home)).GetComponent<Home>().Set("permanent", true);
             Make("ResourceManager", null, typeof(ResourceManager)).GetComponent<ResourceManager>().Set("permanent", true);
             Make("SceneLoader", null, typeof(SceneLoader));
+            BuildHomeNetwork();
         }
     }
 }

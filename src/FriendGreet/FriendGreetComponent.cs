@@ -545,7 +545,7 @@ namespace FriendGreet
                         this._greetingEffectAnim.playAutomatically = false;
                         this.HideAndStopGreetingEffect();
                         //如果有相机，把相机对象干掉
-                        Camera[] cameraArr = this._greetingEffectGo.GetComponentsInChildren<Camera>();
+                        Camera[] cameraArr = this._greetingEffectGo.GetComponentsInChildren<Camera>(true);
                         if(cameraArr != null && cameraArr.Length > 0)
                         {
                             for (int index = 0; index < cameraArr.Length; index++)
@@ -608,6 +608,7 @@ namespace FriendGreet
                 }
                 this._greetingEffectGo.SetActive(false);
                 GameObject.Destroy(this._greetingEffectGo);
+                this._greetingEffectGo = null;
             }
         }
 

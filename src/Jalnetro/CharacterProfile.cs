@@ -316,11 +316,19 @@ namespace Jalnetro
             //设置性别并取默认形象配置
             private static void LoadDefault(Sex sex)
             {
-                // Only sex is set here; selectedFeatures is left as it was.
+                // The default profile of that sex gives the parts; without one every part starts
+                // empty, so Save and GetSelectedFeature work on a new profile.
                 sInstance.sex = sex;
 
                 var profiles = ResourceManager.instance.defaultProfiles;
-
+                CharacterProfile preset = null;
+                foreach (var profile in profiles ?? new TextAsset[0])
+                {
+                    var candidate = JsonUtility.FromJson<CharacterProfile>(profile.text);
+                    if (preset == null && candidate.sex == sex) preset = candidate;
+                }
+                sInstance.selectedFeatures = preset != null ? DeepCopyDesc(preset.selectedFeatures)
+                    : Array.ConvertAll((AssetType[])Enum.GetValues(typeof(AssetType)), part => new FeatureDesc { part = part, assetID = string.Empty });
             }
 
 

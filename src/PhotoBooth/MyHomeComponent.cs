@@ -204,10 +204,10 @@ namespace PhotoBooth
             
             // The list is emptied and then dropped, so the entity manager holds no sticker entries
             // before a home is rebuilt.
-            Singleton<MyHome.MyHomeEntityManager>.Instance._stickEntityLst.Clear();
+            Singleton<MyHome.MyHomeEntityManager>.Instance._stickEntityLst?.Clear();
             Singleton<MyHome.MyHomeEntityManager>.Instance._stickEntityLst = null;
-            // The animated-sticker count is not reset here. Only DeleteStickerGo lowers it.
             _stickerCount = 0;
+            _sp_StickerCount = 0;
         }
 
         public void AssetmbleHome(string homeData)
@@ -857,7 +857,7 @@ namespace PhotoBooth
                 _sp_StickerCount--;
             }
             _stickerCount -= 1;
-            StickerEntity stickerTemp = Singleton<MyHome.MyHomeEntityManager>.Instance.RemoveStickerEntity(sticketGo);
+            MyHome.StickerEntity stickerTemp = Singleton<MyHome.MyHomeEntityManager>.Instance.RemoveStickerEntity(sticketGo);
             _curSelectSticker = null;
             Destroy(sticketGo);
             if (stickerTemp != null)
@@ -1345,11 +1345,15 @@ namespace PhotoBooth
 
         public void NativeResetMyHome(string myhomeJson)
         {
-            // Stickers and the wall and floor sprites are removed first, so the saved layout is
-            // rebuilt on an empty room. The argument is not used.
+            // Stickers and the wall and floor sprites are removed first, so the saved layout (or the
+            // default when none is saved) is rebuilt on an empty room. The argument is not used.
             clearAllSticter();//重置native时候，删除所有的道具
             string homeStr = string.Empty;
             homeStr = HomeNative._getMyHomeJsonData();
+            if (string.IsNullOrEmpty(homeStr))
+            {
+                homeStr = Help.GetDefalutHomeJsonStr();
+            }
             AssetmbleHome(homeStr);
         }
 

@@ -125,7 +125,7 @@ namespace PhotoBooth
 
         public void SetCharacterRoot()
         {
-            _characterCtr.OnResetCharacter();
+            ResetCharacter();
             PhototBoothEntityManager.Instance.SetCharacterRootEntiy(characterRoot);
         }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using  QFrame;
 using LitJson;
 using  PhotoBooth;
+using Jalnetro.Characters;
 namespace PhotoBooth {
 	public class StartPhotoBooth : MonoBehaviour {
 		public GameObject loadingCanvas;

@@ -52,7 +52,7 @@ namespace QFrame
             {
                 _instance = this as T;
             }
-            else
+            else if (_instance != this)
             {
                 // The whole GameObject of a duplicate is destroyed. Subclasses can check
                 // IsDestroy() after base.Awake() to skip their own setup.

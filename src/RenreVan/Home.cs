@@ -52,6 +52,7 @@ public class Home : MonoSingleton<Home>
         if (this == instance)
         {
             SceneManager.sceneLoaded += OnSceneLoaded;
+            RegisterLoadEvent(MonoSingleton<ResourceManager>.instance);
         }
         
         DontDestroyOnLoad(gameObject);
@@ -77,6 +78,8 @@ public class Home : MonoSingleton<Home>
     {
        
     }
+
+    void OnApplicationFocus(bool focus) { onFocus.Invoke(focus); }
 
     private void Logout()
     {

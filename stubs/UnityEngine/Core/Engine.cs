@@ -71,6 +71,7 @@ namespace UnityEngine.StandIn
             PlayerPrefs.Reload();
             AssetBundle.UnloadAllAssetBundles(true);
             Microphone.End(null);
+            Input.Reset();
             SceneManager.ClearHandlers();
         }
 

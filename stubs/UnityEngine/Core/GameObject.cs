@@ -95,7 +95,7 @@ namespace UnityEngine
                 return null;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                    if (t != null && !t.IsAssignableFrom(componentType) && GetComponent(t) == null) AddComponent(t);
             Component c = AddComponentNoAwake(componentType);
             Engine.Awaken(c);
             return c;
@@ -247,12 +247,12 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (destroyed) return;
-            foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
+            Transform t = transform, p = t.parent;
+            foreach (Transform child in t.children.ToArray()) child.gameObject.DestroyNow();
             if (activeInHierarchy) Engine.Deactivate(this);
             destroyed = true;
             foreach (Component c in components.ToArray()) c.DestroyNow();
-            Transform p = transform.parent;
-            if (p != null) p.children.Remove(transform);
+            if (p != null) p.children.Remove(t);
             else Engine.RemoveRoot(this);
         }
     }

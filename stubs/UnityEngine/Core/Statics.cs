@@ -37,7 +37,11 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Folder("UNITY_PERSISTENT_DATA_PATH", "run/persistent"); } }
         public static string dataPath { get { return Folder("UNITY_DATA_PATH", "run/data"); } }
-        public static string streamingAssetsPath { get { return Folder("UNITY_STREAMING_ASSETS_PATH", "run/data/StreamingAssets"); } }
+        /// <summary>The app's shipped files: by default the StreamingAssets folder beside the program.</summary>
+        public static string streamingAssetsPath
+        {
+            get { return Engine.Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets")).Replace('\\', '/'); }
+        }
         public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "run/cache"); } }
 
         public static RuntimePlatform platform

@@ -70,6 +70,7 @@ namespace Jalnetro.UI.Setup
         private IEnumerator LoadFeatureSelectionScene()
         {
             yield return null;
+            Home.instance.LoadScene(Home.SCENE_CHAR_SETUP);
         }
 
         public void BackToNative()

@@ -1,0 +1,212 @@
+// Scene stand-in for "MyHome", the user's room: StartMyHome with its loading canvas and the room prefab "MyHome"
+// (MyHomeComponent, CharacterRotationContr, SetLanguage's labels, CharacterRoot with CharacterControl, the avatar
+// camera, the UI camera with the canvas holding wall, floor, the floor line (ColloderTest) and the stickers, the
+// photo plane with its watermark, MyHomeRePlayCam and PlayMyHomeGreetinig with its MicroPhoneManager), the two
+// sticker prefabs, a CharacterManager with the avatar prefabs (their "Character1_Hips" collider takes taps) and an
+// EventSystem whose HomeTouchRouter stands in for the stickers' EventTriggers.
+using System;
+using System.Collections.Generic;
+using FriendGreet;
+using Jalnetro.Characters;
+using Jalnetro.Resources;
+using PhotoBooth;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        public const string SCENE_MY_HOME = "MyHome";
+
+        static void BuildMyHome()
+        {
+            Make("EventSystem", null, typeof(EventSystem), typeof(HomeTouchRouter));
+            CharacterManager manager = Make("CharacterManager", null, typeof(CharacterManager)).GetComponent<CharacterManager>();
+            manager.femalePrefabs = new[] { AvatarPrefab(Sex.female) };
+            manager.malePrefabs = new[] { AvatarPrefab(Sex.male) };
+            GameObject loading = Make("LoadingCanvas", null, typeof(RectTransform), typeof(Canvas));
+            Make("StartMyHome", null, typeof(StartMyHome)).GetComponent<StartMyHome>()
+                .Set("loadingCanvas", loading).Set("photoBoothPrefab", HomeRoomPrefab()).Set("doubleStickerRenderObj", Make("DoubleStickerRender"));
+        }
+
+        static GameObject HomeRoomPrefab()
+        {
+            GameObject root = Engine.CreatePrefab("MyHome");
+            MyHomeComponent home = root.AddComponent<MyHomeComponent>();
+            GameObject characterRoot = HomePart("CharacterRoot", root, false, typeof(CharacterControl));
+            GameObject camera = HomePart("MyCamera", root, false, typeof(Camera));
+            camera.tag = "MainCamera";
+            camera.transform.localPosition = new Vector3(0f, 1f, -3f);
+            root.AddComponent<CharacterRotationContr>().Set("myCamera", camera.GetComponent<Camera>()).Set("characterRoot", characterRoot);
+
+            // The UI camera faces the room's canvas so that its rays meet the canvas at the screen point; the canvas
+            // holds wall, floor, the line stickers stop at, then the stickers.
+            GameObject uiCamera = HomePart("UICamera", root, false, typeof(Camera));
+            float distance = Screen.height / 2f / (float)Math.Tan(uiCamera.GetComponent<Camera>().fieldOfView * Math.PI / 360.0);
+            uiCamera.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -distance);
+            GameObject canvas = HomePart("HomeCanvas", uiCamera, true, typeof(Canvas), typeof(GraphicRaycaster));
+            var canvasRect = (RectTransform)canvas.transform;
+            canvasRect.localPosition = new Vector3(0f, 0f, distance);
+            canvasRect.sizeDelta = new Vector2(Screen.width, Screen.height);
+            GameObject wall = HomePart("Wall", canvas, true, typeof(Image));
+            GameObject floor = HomePart("Floor", canvas, true, typeof(Image));
+            GameObject line = HomePart("FloorLine", canvas, true, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ColloderTest));
+            line.GetComponent<BoxCollider2D>().size = new Vector2(Screen.width, 4f);
+
+            GameObject plan = HomePart("HomeBgPlan", root, false, typeof(MeshRenderer));
+            plan.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture")) { name = "homeBg" };
+            plan.transform.localPosition = new Vector3(0f, 1f, 2f);
+            plan.SetActive(false);
+            GameObject waterMark = HomePart("PhotoWaterMark", plan, false);
+            waterMark.SetActive(false);
+            GameObject shape = HomePart("Shape", root, false);
+            shape.SetActive(false);
+
+            GameObject replay = HomePart("MyHomeRePlayCam", root, false, typeof(AudioSource), typeof(MyHomeRePlayCam));
+            MyHomeRePlayCam replayCam = replay.GetComponent<MyHomeRePlayCam>();
+            replayCam.audioSource = replay.GetComponent<AudioSource>();
+            replayCam.NativeCamera = camera.GetComponent<Camera>();
+            GameObject greeting = HomePart("PlayMyHomeGreetinig", root, false, typeof(MicroPhoneManager), typeof(PlayMyHomeGreetinig));
+            PlayMyHomeGreetinig greet = greeting.GetComponent<PlayMyHomeGreetinig>();
+            greet._microPhoneManager = greeting.GetComponent<MicroPhoneManager>();
+            greet._myHomeRePlayCam = replayCam;
+
+            GameObject labels = HomePart("Labels", root, true, typeof(Canvas), typeof(SetLanguage));
+            labels.GetComponent<SetLanguage>().recordTx = HomePart("RecordText", labels, true, typeof(Text)).GetComponent<Text>();
+            labels.GetComponent<SetLanguage>().recordingTx = HomePart("RecordingText", labels, true, typeof(Text)).GetComponent<Text>();
+            labels.GetComponent<SetLanguage>().noMoreGreetingTx = HomePart("NoMoreGreetingText", labels, true, typeof(Text)).GetComponent<Text>();
+
+            var blank = new Texture2D(2, 2) { name = "photoBg" };
+            home.Set("wallImage", wall.GetComponent<Image>()).Set("floorImage", floor.GetComponent<Image>())
+                .Set("characterRoot", characterRoot).Set("stickerParent", canvas)
+                .Set("stickerEditPrefab", HomeStickerPrefab("Sticker", false)).Set("sp_sitckerEditPrefab", HomeStickerPrefab("SpSticker", true))
+                .Set("uiCamera", uiCamera.GetComponent<Camera>()).Set("myCamera", camera.GetComponent<Camera>()).Set("homeBgPlan", plan)
+                .Set("_ShapeGameObject", shape).Set("StickerGraphicRaycaster", canvas.GetComponent<GraphicRaycaster>())
+                .Set("PhotoBghTexture", blank).Set("_myHomeRePlayCam", replayCam).Set("microPhoneManager", greet._microPhoneManager)
+                .Set("_playMyHomeGreetinig", greet).Set("photoWaterMarkObj", waterMark);
+            return root;
+        }
+
+        // A sticker: MyHomeStickerOpreation and its frame Image on the root, the content (an Image, or a RawImage for a
+        // sprite sheet), the scale handle "MoveAndRotation" (whose 2-D collider meets the floor line), close and flip;
+        // colliders over the frame and the buttons, so that a press on them keeps the frame shown.
+        static GameObject HomeStickerPrefab(string name, bool sheet)
+        {
+            GameObject root = Engine.CreatePrefab(name, true);
+            root.AddComponent<Image>();
+            root.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+            MyHomeStickerOpreation op = root.AddComponent<MyHomeStickerOpreation>();
+            op.ItemImage = root.GetComponent<Image>();
+            GameObject content = HomePart("Content", root, true, sheet ? typeof(RawImage) : typeof(Image));
+            if (sheet) op.RawImageContentImage = content.GetComponent<RawImage>();
+            else op.ContenetImage = content.GetComponent<Image>();
+            GameObject handle = HomePart("MoveAndRotation", root, true, typeof(Image), typeof(BoxCollider2D), typeof(MyHomeStickerMoveImage));
+            ((RectTransform)handle.transform).sizeDelta = new Vector2(40f, 40f);
+            handle.GetComponent<BoxCollider2D>().size = new Vector2(40f, 40f);
+            handle.GetComponent<MyHomeStickerMoveImage>().parentObj = root;
+            op.ScaleOrRotionImage = handle.GetComponent<Image>();
+            GameObject close = HomePart("Close", root, true, typeof(Image));
+            close.transform.localPosition = new Vector3(-50f, 50f, 0f);
+            op.CloseImage = close.GetComponent<Image>();
+            GameObject flip = HomePart("Flip", root, true, typeof(Image));
+            flip.transform.localPosition = new Vector3(50f, 50f, 0f);
+            op.FlipImage = flip.GetComponent<Image>();
+            foreach (GameObject g in new[] { handle, close, flip }) g.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
+            foreach (GameObject g in new[] { close, flip }) ((RectTransform)g.transform).sizeDelta = new Vector2(40f, 40f);
+
+            HomeTrigger(root, op).Set("pointerDown", new[] { "TouchEnter", "SelectCurentSticker", "SelfHideEditImages true" })
+                .Set("drag", new[] { "OnStickerDarg" }).Set("endDrag", new[] { "OnStickerDargEnd" });
+            HomeTrigger(handle, op).Set("pointerDown", new[] { "TouchEnter" }).Set("drag", new[] { "ScaleOrRotation" });
+            HomeTrigger(close, op).Set("click", new[] { "DelSticker" });
+            HomeTrigger(flip, op).Set("click", new[] { "FlipContentImage" });
+            return root;
+        }
+
+        static HomeStickerTrigger HomeTrigger(GameObject g, MyHomeStickerOpreation op)
+        {
+            HomeStickerTrigger trigger = g.AddComponent<HomeStickerTrigger>();
+            trigger.sticker = op;
+            return trigger;
+        }
+
+        static GameObject HomePart(string name, GameObject parent, bool rect, params Type[] components)
+        {
+            GameObject g = Engine.CreatePrefab(name, rect);
+            foreach (Type t in components) g.AddComponent(t);
+            g.transform.SetParent(parent.transform, false);
+            return g;
+        }
+    }
+
+    /// <summary>
+    /// Stand-in for the EventTrigger entries the sticker prefab's images carry, as the Inspector wires them: calls
+    /// on the sticker's MyHomeStickerOpreation by name, with an optional bool argument ("SelfHideEditImages true").
+    /// </summary>
+    public class HomeStickerTrigger : MonoBehaviour
+    {
+        public MyHomeStickerOpreation sticker;
+        public string[] pointerDown, drag, endDrag, click;
+
+        internal void Fire(string[] calls)
+        {
+            foreach (string call in calls)
+            {
+                string[] parts = call.Split(' ');
+                if (sticker) sticker.SendMessage(parts[0], parts.Length > 1 ? (object)bool.Parse(parts[1]) : null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stand-in for the EventSystem's touch input module: the first finger's press goes to the HomeStickerTrigger
+    /// on or above the topmost UI object under it, its moves to that trigger's drag, its lift to endDrag after a
+    /// move, else to click when it lifts over the same trigger. Runs in LateUpdate, after the scripts' Update.
+    /// </summary>
+    public class HomeTouchRouter : MonoBehaviour
+    {
+        HomeStickerTrigger pressed;
+        bool moved;
+
+        void LateUpdate()
+        {
+            if (Input.touchCount == 0)
+            {
+                return;
+            }
+            Touch t = Input.GetTouch(0);
+            if (t.phase == TouchPhase.Began)
+            {
+                pressed = Hit(t.position);
+                moved = false;
+                if (pressed) pressed.Fire(pressed.pointerDown);
+                return;
+            }
+            if (!pressed)
+            {
+                return;
+            }
+            if (t.phase == TouchPhase.Moved)
+            {
+                moved = true;
+                pressed.Fire(pressed.drag);
+            }
+            else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+            {
+                HomeStickerTrigger p = pressed;
+                pressed = null;
+                if (moved) p.Fire(p.endDrag);
+                else if (Hit(t.position) == p) p.Fire(p.click);
+            }
+        }
+
+        static HomeStickerTrigger Hit(Vector2 position)
+        {
+            var results = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = position }, results);
+            return results.Count > 0 ? results[0].gameObject.GetComponentInParent<HomeStickerTrigger>() : null;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jalnetro.Characters
+{
+    public class EyeballUpdater : MeshUpdater
+    {
+    }
+}
