@@ -1,7 +1,7 @@
 // The player: what the native app does with the Unity player. It boots the engine stand-in, loads the
 // first scene "Home", then reads commands from stdin, one a line:
 //   <GameObject name> <method> [string argument]   UnitySendMessage
-//   press <name>            press a UI Button or Toggle
+//   press <name>[#n]        press a UI Button or Toggle (the nth active object of that name, 1 by default)
 //   touch <x> <y> [began|moved|stationary|ended]   a finger at a point (screen pixels, origin bottom-left)
 //   drag <x1> <y1> <x2> <y2> [steps]               a finger pressed, moved and lifted
 //   key <KeyCode>           a key pressed for one frame
@@ -41,7 +41,7 @@ namespace Player
             string[] w = line.Split(' ');
             switch (w[0])
             {
-                case "press": HostInput.Press(Find(line.Substring(6))); return;
+                case "press": HostInput.Press(FindNth(line.Substring(6))); return;
                 case "touch":
                     HostInput.Touch(float.Parse(w[1]), float.Parse(w[2]), w.Length > 3 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), w[3], true) : TouchPhase.Began);
                     Engine.Frame();
@@ -66,9 +66,14 @@ namespace Player
             throw new ArgumentException("no active object for: " + line);
         }
 
-        static GameObject Find(string name)
+        /// <summary>The nth active object of a name ("Item#2"), in hierarchy order, as list items share their names.</summary>
+        static GameObject FindNth(string name)
         {
-            return GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+            GameObject found = Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>())
+                .Select(t => t.gameObject).Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+            return found ?? throw new ArgumentException("no active object named " + name);
         }
 
         /// <summary>The loaded objects, one a line, indented by depth, with their components.</summary>

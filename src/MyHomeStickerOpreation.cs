@@ -374,8 +374,9 @@ public class MyHomeStickerOpreation : MonoBehaviour
 
     public void FlipContentImage()
     {
-        Vector3 previouslyTrans = ContenetImage.transform.localScale;
-        ContenetImage.transform.localScale = new Vector3(-previouslyTrans.x,previouslyTrans.y,previouslyTrans.z);
+        Transform content = ContenetImage != null ? ContenetImage.transform : RawImageContentImage.transform;
+        Vector3 previouslyTrans = content.localScale;
+        content.localScale = new Vector3(-previouslyTrans.x,previouslyTrans.y,previouslyTrans.z);
         isFlip = !isFlip;
     }
 

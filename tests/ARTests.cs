@@ -166,7 +166,8 @@ namespace Tests
             Assert.True(shot.LoadImage(File.ReadAllBytes(path)));
             Assert.Equal(Screen.width, shot.width);
             Assert.Equal(Screen.height, shot.height);
-            Assert.Equal(new Color32(128, 128, 128, 255), shot.GetPixels32()[0]);
+            Color32 p = shot.GetPixels32()[0];
+            Assert.Equal("128 128 128 255", p.r + " " + p.g + " " + p.b + " " + p.a);
 
             File.Delete(path);
             ClearNative();
@@ -258,6 +259,10 @@ namespace Tests
         [Fact]
         public void MemojiScenesAssembleOneHeadOrTwoAndForwardTaps()
         {
+            File.WriteAllText(Path.Combine(Root, "self.json"), "{\"femalehead\":\"head01\"}");
+            File.WriteAllText(Path.Combine(Root, "other.json"), "{}");
+            Engine.SetSetting("_unityGetCharacterJson_0", Path.Combine(Root, "self.json"));
+            Engine.SetSetting("_unityGetCharacterJson_1", Path.Combine(Root, "other.json"));
             Boot();
             Run("Home LoadScene Memoji");
             Assert.Contains("native: _unityCameraFrontNow(true)", Native());
@@ -265,6 +270,7 @@ namespace Tests
             Transform memoji = GameObject.Find("Memoji").transform;
             Assert.Equal(1, memoji.childCount);
             Transform head = memoji.GetChild(0);
+            Assert.Equal(Jalnetro.Resources.Sex.female, head.GetComponent<Character>().CharacterSex);
             Assert.Equal(new Vector3(10000f, 0f, 500f), head.localPosition);
             Assert.Equal(Vector3.one * 120f, head.localScale);
             Assert.Equal(180f, head.localEulerAngles.y, 3);
@@ -279,7 +285,9 @@ namespace Tests
             memoji = GameObject.Find("Memoji").transform;
             Assert.Equal(2, memoji.childCount);
             Assert.Equal(2, GameObject.Find("FaceunityWorker").GetComponent<FaceunityWorker>().MAXFACE);
-            Assert.Equal(new[] { 0, 1 }, memoji.GetComponentsInChildren<HeadController>().Select(h => h.faceid).OrderBy(i => i));
+            var heads = memoji.GetComponentsInChildren<HeadController>().OrderBy(h => h.faceid).ToArray();
+            Assert.Equal(new[] { 0, 1 }, heads.Select(h => h.faceid));
+            Assert.Equal(Jalnetro.Resources.Sex.male, heads[1].GetComponentInParent<Character>().CharacterSex);
             Assert.Single(Native(), "native: _unityShowCurrentSceneSuccess(MemojiDouble)");
             Assert.Empty(Engine.Exceptions);
         }

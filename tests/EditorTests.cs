@@ -378,6 +378,9 @@ namespace Tests
 
             Press(suits[2].BooLockBtObj);
             Assert.Contains("native: _unityFeatureItemLockToNative(suit, 1)", Native());
+            Engine.SetSetting("_getBooIsInstall", "1");
+            Run("Top bar UpdateCurrentSuitData");
+            Assert.All(Items<DownLoadSuit>("Suit Items"), s => Assert.False(s.BooLockBtObj.activeSelf));
         }
 
         // ---- J13 ----

@@ -114,12 +114,18 @@ namespace Tests
             return t.childCount == 0 ? null : t.GetChild(0).name;
         }
 
+        // The film loops, so the engine does not idle while it plays: a host message is followed by a few frames.
+        static void Send(string line, int frames = 10)
+        {
+            Player.Program.Run(line);
+            Engine.RunFrames(frames);
+        }
+
         void LoadFilm()
         {
             MakeFilm();
             Boot();
-            Player.Program.Run("Home LoadScene Film");
-            Engine.RunFrames(30);
+            Send("Home LoadScene Film", 30);
         }
 
         [Fact]
@@ -158,7 +164,7 @@ namespace Tests
             LoadFilm();
             ClearNative();
             // A male friend in female role 1 plays the role's male aim, dressed in the role's male outfit over his own.
-            Run("FilmComponent addCharaterWithIndex " + Friend(1, 1, Part(4, "hoodie_tops"), Part(201, "boots_shoes")));
+            Send("FilmComponent addCharaterWithIndex " + Friend(1, 1, Part(4, "hoodie_tops"), Part(201, "boots_shoes")));
             Character one = Role("1_male_wave");
             Assert.Equal(Sex.male, one.CharacterSex);
             Assert.Equal("shirt_tops", SlotPart(one, "Top"));
@@ -166,7 +172,7 @@ namespace Tests
             Assert.Null(Role("1_female_wave"));
             Assert.Empty(Native());
 
-            Run("FilmComponent addCharaterWithIndex " + Friend(2, 0, Part(4, "blouse_tops")));
+            Send("FilmComponent addCharaterWithIndex " + Friend(2, 0, Part(4, "blouse_tops")));
             Character two = Role("2_female_walk");
             Assert.Equal("blouse_tops", SlotPart(two, "Top"));
             Assert.Equal(new[] { "native: _unityFilmAllCharaterLoadDoneCallback()" }, Native());
@@ -185,8 +191,7 @@ namespace Tests
         {
             LoadFilm();
             ClearNative();
-            Player.Program.Run("FilmComponent startRecordVrFilm");
-            Engine.RunFrames(10);
+            Send("FilmComponent startRecordVrFilm");
             Assert.True(Film()._logoImage.activeSelf);
             Assert.InRange(FilmAnimation()["film01"].time, 0f, 0.35f);
             Engine.RunUntilIdle();
@@ -210,21 +215,18 @@ namespace Tests
         {
             LoadFilm();
             ClearNative();
-            Player.Program.Run("FilmComponent startRecordVrFilm");
-            Engine.RunFrames(10);
-            Run("FilmComponent stopRecordVrFilm");
+            Send("FilmComponent startRecordVrFilm");
+            Send("FilmComponent stopRecordVrFilm", 2);
             Assert.Equal("", Arg("_unityVrFilmRecordDoneCallback"));
             Assert.False(Film()._logoImage.activeSelf);
             Engine.RunFrames(40);
             Assert.True(FilmAnimation().isPlaying);
 
-            Run("FilmComponent StopFilm 0");
-            Engine.RunFrames(40);
+            Send("FilmComponent StopFilm 0", 40);
             Assert.False(FilmAnimation().isPlaying);
             Assert.False(GameObject.Find("film01(Clone)").GetComponent<AudioSource>().isPlaying);
             Assert.False(Role("1_female_wave").GetComponent<Animation>().isPlaying);
-            Player.Program.Run("FilmComponent StopFilm 1");
-            Engine.RunFrames(10);
+            Send("FilmComponent StopFilm 1");
             Assert.True(FilmAnimation().isPlaying);
             Assert.True(GameObject.Find("film01(Clone)").GetComponent<AudioSource>().isPlaying);
             Assert.True(Role("1_female_wave").GetComponent<Animation>().isPlaying);

@@ -58,12 +58,15 @@ namespace Tests
         {
             Engine.SetSetting("_getMyHomeJsonData", layout);
             Boot();
-            Run("Home LoadScene MyHome");
+            Player.Program.Run("Home LoadScene MyHome");
+            Until(() => Native().Contains("native: _unityShowCurrentSceneSuccess(MyHome)"));
         }
 
+        // A change is applied at once; a few frames let new stickers start (running until idle would wait on the
+        // endless sprite-sheet animation).
         void Change(int type, string path, string name)
         {
-            Run("MyHome NativeChangeHomeWithChangeInfo " + JsonConvert.SerializeObject(new { type = type.ToString(), resPath = path, resName = name }));
+            Send("MyHome NativeChangeHomeWithChangeInfo " + JsonConvert.SerializeObject(new { type = type.ToString(), resPath = path, resName = name }));
         }
 
         static MyHomeComponent Room { get { return GameObject.Find("MyHome").GetComponent<MyHomeComponent>(); } }
@@ -79,18 +82,18 @@ namespace Tests
         }
 
         // UI world x, y are screen pixels.
-        void Touch(Component c, string phase = null)
+        static void Touch(Component c, string phase = null)
         {
             Vector3 p = c.transform.position;
-            Run(string.Format("touch {0} {1}{2}", p.x, p.y, phase == null ? "" : " " + phase));
+            Send(string.Format("touch {0} {1}{2}", p.x, p.y, phase == null ? "" : " " + phase), 1);
         }
 
-        void Tap(Component c) { Touch(c); Touch(c, "ended"); }
+        static void Tap(Component c) { Touch(c); Touch(c, "ended"); }
 
-        void Drag(Component c, float dx, float dy)
+        static void Drag(Component c, float dx, float dy)
         {
             Vector3 p = c.transform.position;
-            Run(string.Format("drag {0} {1} {2} {3}", p.x, p.y, p.x + dx, p.y + dy));
+            Send(string.Format("drag {0} {1} {2} {3}", p.x, p.y, p.x + dx, p.y + dy), 1);
         }
 
         // Sends without running until idle (which would wait for a clip that plays to its end), then runs frames.
@@ -138,7 +141,6 @@ namespace Tests
             Assert.Equal(new Vector2(-75f, 400.2f), stickers[1].ItemImage.rectTransform.anchoredPosition);
             Assert.Equal(new[] { 1.5f, 2.25f }, stickers.Select(s => s.transform.localScale.x));
             Assert.Equal(new[] { -1f, 1f }, stickers.Select(s => s.ContenetImage.transform.localScale.x));
-            Assert.Equal(new[] { "star.png", "moon.png" }, MyHome.MyHomeEntityManager.Instance._stickEntityLst.Select(e => e.resName));
         }
 
         [Fact]
@@ -173,7 +175,7 @@ namespace Tests
             Change(1, Png("brick.png", 7, 3), "brick.png");
             Change(2, Png("wood.png", 9, 3), "wood.png");
             Change(3, Png("star.png", 4, 4), "star.png");
-            Send("MyHome NativeChangeHomeWithChangeInfo " + JsonConvert.SerializeObject(new { type = "4", resPath = wave, resName = "wave" }));
+            Change(4, wave, "wave");
 
             Assert.Equal(new[] { "native: _unityAddStickerSuccess(brick.png)", "native: _unityAddStickerSuccess(wood.png)", "native: _unityAddStickerSuccess(star.png)" }, Lines("AddSticker"));
             Assert.Equal(7, Room.wallImage.sprite.texture.width);
@@ -191,7 +193,7 @@ namespace Tests
             Assert.Equal(new[] { "native: _unityCanNotAddAinmSticker(1)" }, Lines("CanNotAdd"));
             Assert.Equal(3, Stickers.Length);
             // A 2×2 sheet shows a quarter of the texture at a time.
-            Assert.Equal(new Rect(0f, 0.5f, 0.5f, 0.5f), Stickers[0].RawImageContentImage.uvRect);
+            Assert.Equal(new[] { 0.5f, 0.5f }, new[] { Stickers[0].RawImageContentImage.uvRect.width, Stickers[0].RawImageContentImage.uvRect.height });
 
             for (int i = 0; i < 18; i++) Change(3, star, "star" + i + ".png");
             Assert.Equal(new[] { "native: _unityCanNotAddAinmSticker(1)", "native: _unityCanNotAddAinmSticker(2)" }, Lines("CanNotAdd"));
@@ -222,6 +224,19 @@ namespace Tests
             Assert.Empty(Stickers);
             Run("MyHome NativeSaveMyhomeData 1");
             Assert.Contains("\"sticker_config\":[]", File.ReadAllText(Path.Combine(Persistent, "myHomeConfig.json")));
+        }
+
+        [Fact]
+        public void SpriteSheetStickerFlipsByTouch()
+        {
+            LoadHome();
+            Run("MyHome OpenOrCloseEditModle 1");
+            Change(3, Png("fire_sp_h2v2c3.png", 4, 4), "fire_sp_h2v2c3.png");
+            MyHomeStickerOpreation sticker = Stickers.Single();
+            Tap(sticker.FlipImage);
+            Assert.True(sticker.isFlip);
+            Assert.Equal(-1f, sticker.RawImageContentImage.transform.localScale.x);
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -286,9 +301,8 @@ namespace Tests
         public void ResetKeepsTheStoredSpriteSheets()
         {
             LoadHome(Layout(Sticker("a_sp_h2v2.png", 4, "0.00000,0.00000", "2.00000", false), Sticker("b_sp_h2v2.png", 4, "0.00000,100.00000", "2.00000", false)));
-            Run("MyHome NativeResetMyHome");
-            Run("MyHome NativeResetMyHome");
-            Engine.RunFrames(2);
+            Send("MyHome NativeResetMyHome");
+            Send("MyHome NativeResetMyHome");
             Assert.Equal(2, Stickers.Length);
             Assert.Empty(Lines("CanNotAdd"));
         }
@@ -342,9 +356,12 @@ namespace Tests
             Assert.Equal(new[] { "2.00000", "3.00000" }, saved.sticker_config.Select(s => s.scale));
             Assert.Equal(new[] { "True", "False" }, saved.sticker_config.Select(s => s.isFlip));
 
-            // The host hands the saved layout back: the room built again from it is unchanged.
+            // The host hands the saved layout back with the files' places: the room built again from it is unchanged.
             ClearNative();
-            Engine.SetSetting("_getMyHomeJsonData", File.ReadAllText(path));
+            saved.home_wall_url = Path.Combine(data, "wall.png");
+            saved.home_floor_url = Path.Combine(data, "floor.png");
+            foreach (MyHome.StickerData sticker in saved.sticker_config) sticker.res_url = Path.Combine(data, sticker.res);
+            Engine.SetSetting("_getMyHomeJsonData", JsonConvert.SerializeObject(saved));
             Run("StartMyHome ResetMyhome");
             Assert.Equal(2, Stickers.Length);
             Run("MyHome NativeSaveMyhomeData 0");

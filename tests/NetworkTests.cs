@@ -271,7 +271,9 @@ namespace Tests
             Assert.Equal(1, anchor.childCount);
             Assert.Equal(new Vector3(0f, 0.25f, 0f), avatar.localPosition);
             Assert.Equal(Sex.female, avatar.GetComponent<OtherInitAssembleCharacter>().MysSex);
-            Assert.Contains(avatar.GetComponentsInChildren<SkinnedMeshRenderer>(), r => r.sharedMaterial != null && r.sharedMaterial.mainTexture != null && r.sharedMaterial.mainTexture.name == "g_hair_a001");
+            Material hair = avatar.Find("Haircut/g_hair_a001").GetComponent<SkinnedMeshRenderer>().sharedMaterial;
+            Assert.Equal("g_hair_a001", hair.mainTexture.name);
+            Assert.Equal(new Color(0.5f, 0.25f, 0.125f, 1f), hair.color);
             Assert.Equal(new[] { "true" }, Args("_unityDownloadDataStatus"));
 
             Run("ProfileShowTopBar OnBack");

@@ -137,7 +137,7 @@ namespace Tests
             Run("PhotoBooth NativeChangeScale 0.4");
             Assert.Equal(-2f, CharacterRoot.localPosition.z, 3);
 
-            // Two avatars: the emoji path is a folder holding one bundle per side, named with the side and the sex.
+            // The emoji path is then a folder holding one bundle per side, named with the side and the sex.
             Emoji("smile/l_female_smile");
             Emoji("smile/r_male_smile");
             Change(1, Path.Combine(data, "smile"), "smile");

@@ -61,29 +61,24 @@ namespace Player
             GameObject itemPrefab = EdFeatureItemPrefab(), labelPrefab = EdLabelPrefab();
             var grid = EdUi("Feature Grid", feature, typeof(ToggleGroup), typeof(FeatureGrid)).GetComponent<FeatureGrid>();
             grid.Set("femaleTypes", new List<AssetType>(FemaleTabs)).Set("maleTypes", new List<AssetType>(MaleTabs));
-            var lists = new List<GameObject>();
-            GameObject retry = null;
+            GameObject retry = EdButton("Retry", feature, null, null);
+            retry.SetActive(false);
             foreach (AssetType type in EditorTabs)
             {
                 string title = char.ToUpper(type.ToString()[0]) + type.ToString().Substring(1);
                 GameObject list = EdUi(title + " Items", scroll.gameObject, typeof(ToggleGroup), typeof(MixedLayoutGroup), typeof(FeatureItemGrid), typeof(FeatureItemInit));
                 list.GetComponent<RectTransform>().sizeDelta = new Vector2(700f, 0f);
                 list.GetComponent<FeatureItemGrid>().Set("assetType", type).Set("scroll", scroll);
-                lists.Add(list);
-                GameObject tab = EdUi(title + " Tab", grid.gameObject, typeof(Toggle), typeof(FeatureToggle));
-                tab.GetComponent<Toggle>().group = grid.GetComponent<ToggleGroup>();
-                tab.GetComponent<FeatureToggle>().Set("bodyPart", type).Set("grid", list.GetComponent<FeatureItemGrid>());
-                if (lists.Count == 1) tab.GetComponent<Toggle>().Set("m_IsOn", true);
-                else list.SetActive(false);
-            }
-            retry = EdButton("Retry", feature, null, null);
-            retry.SetActive(false);
-            foreach (GameObject list in lists)
-            {
-                list.GetComponent<FeatureItemInit>().Set("assetType", list.GetComponent<FeatureItemGrid>().assetType)
+                list.GetComponent<FeatureItemInit>().Set("assetType", type)
                     .Set("ToggleItemObj", itemPrefab).Set("LabelItemObj", labelPrefab).Set("scroll", scroll)
                     .Set("colorSelectionPanelObj", colorPanel).Set("ReqestLoadingGameObject", loading).Set("MaskUiGameObject", mask)
                     .Set("TapTORetryBtObj", retry).Set("female_defaultIcon", EdTexture()).Set("male_defaultIcon", EdTexture());
+                GameObject tab = EdUi(title + " Tab", grid.gameObject, typeof(Toggle), typeof(FeatureToggle));
+                tab.GetComponent<Toggle>().group = grid.GetComponent<ToggleGroup>();
+                tab.GetComponent<FeatureToggle>().Set("bodyPart", type).Set("grid", list.GetComponent<FeatureItemGrid>());
+                // The first tab starts on, with its list shown.
+                if (type == EditorTabs[0]) tab.GetComponent<Toggle>().Set("m_IsOn", true);
+                else list.SetActive(false);
             }
 
             // The skin colour tab and its grid.
@@ -166,7 +161,6 @@ namespace Player
             DownLoadIconImage icon = root.GetComponent<DownLoadIconImage>();
             FeatureItemToggle toggle = root.GetComponent<FeatureItemToggle>();
             EdThumbnail(root, toggle, icon);
-            icon.Set("titleLb", EdPrefab("Title", root, typeof(Text)).GetComponent<Text>());
             icon.Set("DownLoadBtObj", EdPrefabButton("Download", root, icon, "DownLoadAssetBunldeWith"))
                 .Set("BooLockBtObj", EdPrefabButton("Lock", root, icon, "FeatureItemLock"));
             toggle.Set("downloadButton", icon.DownLoadBtObj).Set("_DownLoadIconImage", icon);
@@ -191,14 +185,13 @@ namespace Player
             DownLoadSuit suit = root.GetComponent<DownLoadSuit>();
             ClothesSuitToggle toggle = root.GetComponent<ClothesSuitToggle>();
             EdThumbnail(root, toggle, suit);
-            suit.Set("titleLb", EdPrefab("Title", root, typeof(Text)).GetComponent<Text>());
             suit.Set("DownLoadBtObj", EdPrefabButton("Download", root, suit, "DownLoadAssetBunldeWith"))
                 .Set("BooLockBtObj", EdPrefabButton("Lock", root, suit, "SuitItemLock"));
             toggle.Set("downloadButton", suit.DownLoadBtObj).Set("downLoadSuit", suit);
             return root;
         }
 
-        // The parts both item kinds share: icon, loading background, status and progress.
+        // The parts both item kinds share: the icon, the background shown until it has loaded, and the progress.
         static void EdThumbnail(GameObject root, ThumbnailToggle toggle, MonoBehaviour downloader)
         {
             RawImage icon = EdPrefab("Icon", root, typeof(RawImage)).GetComponent<RawImage>();
@@ -206,8 +199,7 @@ namespace Player
             progress.SetActive(false);
             toggle.Set("toggle", root.GetComponent<Toggle>()).Set("rawImage", icon).Set("downloadProgress", progress)
                 .Set("progressText", EdPrefab("Progress Text", progress, typeof(Text)).GetComponent<Text>());
-            downloader.Set("IconRawImage", icon).Set("DownLoadBgObj", EdPrefab("Download Bg", root, typeof(Image)))
-                .Set("StatusObj", EdPrefab("Status", root));
+            downloader.Set("IconRawImage", icon).Set("DownLoadBgObj", EdPrefab("Download Bg", root, typeof(Image)));
         }
 
         // A colour swatch: Toggle and Image on the root, with the ColorToggle that stores the pick.

@@ -105,6 +105,7 @@ namespace Player
             else op.ContenetImage = content.GetComponent<Image>();
             GameObject handle = HomePart("MoveAndRotation", root, true, typeof(Image), typeof(BoxCollider2D), typeof(MyHomeStickerMoveImage));
             ((RectTransform)handle.transform).sizeDelta = new Vector2(40f, 40f);
+            handle.transform.localPosition = new Vector3(50f, -50f, 0f);
             handle.GetComponent<BoxCollider2D>().size = new Vector2(40f, 40f);
             handle.GetComponent<MyHomeStickerMoveImage>().parentObj = root;
             op.ScaleOrRotionImage = handle.GetComponent<Image>();

@@ -2,7 +2,7 @@
 // them from any scene): VersionCheck (runs at start), NetWorkCheck (the network watch the downloads listen to),
 // InitCharacer (SendJson) and OldJsonToNewJson (MyOldJsonToNewJson, which hands on to InitCharacer).
 // "Profile": ProfileShowTopBar with its loading image, the anchor the other avatar stands under and the two avatar
-// templates (the avatar prefabs with OtherInitAssembleCharacter).
+// templates (the avatar prefabs with OtherInitAssembleCharacter), and the drag area whose ProfileRotater turns that avatar.
 using System.Linq;
 using Jalnetro.Resources;
 using Jalnetro.UI.Setup;
@@ -34,6 +34,10 @@ namespace Player
             bar.featureSelectionAnchor = anchor;
             bar.otherfemaleTemplatePrefab = AvatarPrefab(Sex.female, true).transform;
             bar.othermaleTemplatePrefab = AvatarPrefab(Sex.male, true).transform;
+            // The area a finger drags to turn the other avatar: ProfileRotater turns the anchor's child.
+            GameObject rotate = Make("Profile Rotate Area", null, typeof(ProfileRotater), typeof(DragEventTrigger));
+            rotate.GetComponent<ProfileRotater>().user = anchor;
+            rotate.GetComponent<DragEventTrigger>().target = rotate;
         }
     }
 }

@@ -6,8 +6,8 @@ namespace Jalnetro.AR
 {
     /// <summary>
     /// Holds the user's avatar in an AR scene: on Start it has the user made and dressed, and
-    /// takes it as its child, so its transform places and scales the avatar. blockInput is set
-    /// while a panel takes the user's drags.
+    /// takes it as its child, so its transform places and scales the avatar. ScenarioGrid raises
+    /// blockInput while its panel is open.
     /// </summary>
     public class CharacterController : MonoSingleton<CharacterController>
     {
