@@ -88,6 +88,7 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.Timer> invokes = new List<Engine.Timer>();
         internal bool started;
+        internal float busySince;
 
         public bool useGUILayout { get; set; }
 

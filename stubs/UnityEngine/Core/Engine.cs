@@ -12,7 +12,8 @@ namespace UnityEngine.StandIn
     public static class Engine
     {
         public const float DeltaTime = 1f / 30f;
-        const float CoroutineIdleAfter = 60f;
+        /// <summary>A script whose coroutines have run this long without a break is taken to be looping, not pending.</summary>
+        const float CoroutineIdleAfter = 30f;
 
         internal class Timer { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
@@ -24,7 +25,6 @@ namespace UnityEngine.StandIn
         static readonly ConcurrentQueue<Action> mainQueue = new ConcurrentQueue<Action>();
         static readonly List<Func<bool>> pendingChecks = new List<Func<bool>>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-        static readonly Dictionary<Coroutine, float> coroutineStart = new Dictionary<Coroutine, float>();
         static int work;
         static int deferDepth;
         static int sceneCounter = 1;
@@ -64,7 +64,7 @@ namespace UnityEngine.StandIn
         public static void Reset()
         {
             foreach (GameObject g in roots.ToArray()) g.DestroyNow();
-            roots.Clear(); all.Clear(); coroutines.Clear(); coroutineStart.Clear(); startQueue.Clear(); destroyQueue.Clear();
+            roots.Clear(); all.Clear(); coroutines.Clear(); startQueue.Clear(); destroyQueue.Clear();
             while (mainQueue.TryDequeue(out _)) { }
             pendingScene = null; pendingOp = null; deferDepth = 0; Exceptions.Clear();
             activeScene = new Scene("", ++sceneCounter);
@@ -72,6 +72,7 @@ namespace UnityEngine.StandIn
             AssetBundle.UnloadAllAssetBundles(true);
             Microphone.End(null);
             Input.Reset();
+            RenderTexture.active = null;
             SceneManager.ClearHandlers();
         }
 
@@ -116,7 +117,7 @@ namespace UnityEngine.StandIn
             if (!mainQueue.IsEmpty || work > 0 || pendingScene != null || startQueue.Count > 0 || destroyQueue.Count > 0) return true;
             if (all.OfType<MonoBehaviour>().Any(m => m.invokes.Any(t => t.repeat < 0))) return true;
             foreach (Coroutine c in coroutines)
-                if (!c.done && GameTime - coroutineStart[c] < CoroutineIdleAfter) return true;
+                if (!c.done && GameTime - c.owner.busySince < CoroutineIdleAfter) return true;
             return pendingChecks.Any(p => p());
         }
 
@@ -328,9 +329,9 @@ namespace UnityEngine.StandIn
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine(owner, routine) { startFrame = FrameCount };
+            if (owner.coroutines.Count == 0) owner.busySince = GameTime;
             owner.coroutines.Add(c);
             coroutines.Add(c);
-            coroutineStart[c] = GameTime;
             Advance(c);
             return c;
         }
@@ -345,7 +346,6 @@ namespace UnityEngine.StandIn
             c.done = true;
             c.owner.coroutines.Remove(c);
             coroutines.Remove(c);
-            coroutineStart.Remove(c);
         }
 
         static void StepCoroutines(bool endOfFrame)
