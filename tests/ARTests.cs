@@ -158,7 +158,6 @@ namespace Tests
         [Fact]
         public void ScreenshotIsWrittenAndItsPathSentOnlyForAnEmptyPath()
         {
-            RenderTexture.active = null; // the engine stand-in keeps one set by an earlier test; Unity's frame rendering resets it
             LoadAR();
             string path = Persistent + "/screenshot.png";
             Run("PhotoTaker TakeScreenshot");

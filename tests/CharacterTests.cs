@@ -17,8 +17,6 @@ namespace Tests
 {
     public class CharacterTests : Host
     {
-        readonly string bundles = Path.Combine(Persistent, "bundles");
-        readonly string user = Path.Combine(Persistent, "user");
 
         // The part slots of featureUpdaters, in order; slot 10 is the eyelash for female, the glass for male.
         static readonly string[] Slots = { "bottom", "shoe", "top", "eyebrow", "eyeball", "haircut", "head", "mouth", "eyeshape", "beard" };
@@ -27,10 +25,8 @@ namespace Tests
         public CharacterTests()
         {
             Engine.SetSetting("_getRootUrl", "http://127.0.0.1:9/");
-            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", bundles);
-            Engine.SetSetting("_getCurrentUserInfoFolder", user);
+            UseFolders();
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(Root, "streaming"));
-            Engine.SetSetting("UNITY_INTERNET_REACHABILITY", null);
             CharacterProfile.Reset();
         }
 
@@ -42,7 +38,7 @@ namespace Tests
         // texture for the parts drawn on the face.
         string Part(string name, bool texture)
         {
-            string value = Url(name), file = Path.Combine(bundles, Help.GetSaveBundleName(value));
+            string value = Url(name), file = Path.Combine(Bundles, Help.GetSaveBundleName(value));
             if (texture) BundleFile.WriteAssets(file, null, new { name, type = "Texture2D", width = 1, height = 1 });
             else BundleFile.WriteAssets(file, null,
                 new { name, type = "GameObject", components = new[] { new { type = "SkinnedMeshRenderer", fields = new { sharedMaterial = new { asset = "material" } } } } },
@@ -53,7 +49,7 @@ namespace Tests
         // A downloaded suit: its folder with tops, bottoms, shoes and a 2x2 body texture of that colour.
         string Suit(string name, Color32 body)
         {
-            string value = Url(name), folder = Path.Combine(bundles, Help.GetSaveBundleName(value));
+            string value = Url(name), folder = Path.Combine(Bundles, Help.GetSaveBundleName(value));
             foreach (string piece in new[] { "tops", "bottoms", "shoes" })
                 BundleFile.WriteAssets(Path.Combine(folder, name + "_" + piece), null,
                     new { name = name + "_" + piece, type = "GameObject", components = new[] { new { type = "SkinnedMeshRenderer" } } });
@@ -115,7 +111,7 @@ namespace Tests
             Material body = Help.GetMaterialWithShaderName(c.gameObject, "Jalnetro/Body");
             Assert.Equal(skin, body.color);
             var png = new Texture2D(1, 1);
-            png.LoadImage(File.ReadAllBytes(Path.Combine(bundles, Help.GetSaveBundleName(file[s + "suit"]), suit + "_body_all.png")));
+            png.LoadImage(File.ReadAllBytes(Path.Combine(Bundles, Help.GetSaveBundleName(file[s + "suit"]), suit + "_body_all.png")));
             Assert.Equal(png.GetPixels32(), ((Texture2D)body.mainTexture).GetPixels32());
         }
 
@@ -126,7 +122,7 @@ namespace Tests
         [Fact]
         public void EditorStartDressesTheUserFromCharacterJson()
         {
-            var file = Outfit(Sex.female, "me", 0.6f, Path.Combine(user, "Character.json"));
+            var file = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
             Boot();
             Run("Home LoadScene Character Setup");
 
@@ -142,7 +138,7 @@ namespace Tests
         [Fact]
         public void DoubleStagePutsTheOtherUserBesideTheUserWithoutMixingTheirKeys()
         {
-            var mine = Outfit(Sex.female, "me", 0.6f, Path.Combine(user, "Character.json"));
+            var mine = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
             string otherPath = Path.Combine(Persistent, "other.json");
             var theirs = Outfit(Sex.female, "you", 0.3f, otherPath);
             Boot();
@@ -202,7 +198,7 @@ namespace Tests
 
         string Prefab(string name)
         {
-            string file = Path.Combine(bundles, name);
+            string file = Path.Combine(Bundles, name);
             BundleFile.WriteAssets(file, null, new { name, type = "GameObject", components = new[] { new { type = "SkinnedMeshRenderer", fields = new { sharedMaterial = new { asset = "m" } } } } },
                 new { name = "m", type = "Material" });
             return file;
@@ -224,7 +220,7 @@ namespace Tests
             Character c = NewAvatar(Sex.female);
             MeshUpdater hair = (MeshUpdater)c.featureUpdaters[5];
             TextureUpdater mouth = (TextureUpdater)c.featureUpdaters[7];
-            string first = Prefab("hair1"), second = Prefab("hair2"), lips = Path.Combine(bundles, "lips");
+            string first = Prefab("hair1"), second = Prefab("hair2"), lips = Path.Combine(Bundles, "lips");
             BundleFile.WriteAssets(lips, null, new { name = "lips", type = "Texture2D", width = 1, height = 1 });
             int done = 0;
             hair.UpdateMesh(first, "hair1", () => done++, Red);
@@ -233,9 +229,9 @@ namespace Tests
             Engine.RunUntilIdle();
             Assert.Equal(Tuple.Create("hair2", Green), Worn(hair));
 
-            hair.UpdateMesh(Path.Combine(bundles, "nothing"), "nothing", () => done++, Black);
+            hair.UpdateMesh(Path.Combine(Bundles, "nothing"), "nothing", () => done++, Black);
             hair.UpdateMesh(first, "hair9", () => done++, Black);
-            mouth.UpdateTexture(Path.Combine(bundles, "nothing"), "nothing", () => done++, Black);
+            mouth.UpdateTexture(Path.Combine(Bundles, "nothing"), "nothing", () => done++, Black);
             mouth.UpdateTexture(lips, "lips9", () => done++, Black);
             Engine.RunUntilIdle();
 

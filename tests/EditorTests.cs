@@ -20,30 +20,15 @@ namespace Tests
     public class EditorTests : Host
     {
         readonly string root;
-        readonly string bundles = Path.Combine(Persistent, "bundles");
-        readonly string user = Path.Combine(Persistent, "user");
 
         public EditorTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            root = ContentServer.Server.Start(port);
-            Engine.SetSetting("_getRootUrl", root);
-            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", bundles);
-            Engine.SetSetting("_getCurrentUserInfoFolder", user);
+            root = StartServer();
+            UseFolders();
             Engine.SetSetting("_getAppCurrentVersion", "1.0");
             Engine.SetSetting("_getBooIsInstall", "0");
-            Engine.SetSetting("UNITY_INTERNET_REACHABILITY", null);
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", DefaultParts());
             CharacterProfile.Reset();
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            ContentServer.Server.Stop();
         }
 
         /// <summary>The default parts the app ships (src/StreamingAssets); InitCharacer copies them on the first start.</summary>
@@ -110,8 +95,8 @@ namespace Tests
         [Fact]
         public void SexScreenBackGoesToTheHost()
         {
-            Directory.CreateDirectory(user);
-            File.WriteAllText(Path.Combine(user, "Character.json"), "{}");
+            Directory.CreateDirectory(User);
+            File.WriteAllText(Path.Combine(User, "Character.json"), "{}");
             Boot();
             Run("Home LoadScene Sex Selection");
             Run("press Back");
@@ -131,7 +116,7 @@ namespace Tests
             Assert.Equal("Clothes Selection Anchor", Character.user.transform.parent.name);
             Run("press OK");
 
-            var saved = JObject.Parse(File.ReadAllText(Path.Combine(user, "Character.json")));
+            var saved = JObject.Parse(File.ReadAllText(Path.Combine(User, "Character.json")));
             Assert.Equal("g_hair_a000", (string)saved["femalehaircut"]);
             Assert.Equal("g_a000", (string)saved["femalesuit"]);
             List<string> native = Native();
@@ -289,7 +274,7 @@ namespace Tests
             Assert.False(hair.DownLoadBtObj.activeSelf);
             Assert.Equal("100%", hair.transform.Find("Progress/Progress Text").GetComponent<Text>().text);
             Assert.Equal(Color.white, hair.IconRawImage.color);
-            Assert.Single(Directory.GetFiles(bundles, "g_hair_a001_*"));
+            Assert.Single(Directory.GetFiles(Bundles, "g_hair_a001_*"));
             Press(hair.gameObject);
 
             Assert.Equal("g_hair_a001", PartOn(5));
@@ -308,12 +293,12 @@ namespace Tests
 
             Assert.True(hair.DownLoadBtObj.activeSelf);
             Assert.False(hair.transform.Find("Progress").gameObject.activeSelf);
-            Assert.Empty(Directory.GetFiles(bundles, "g_hair_a001_*"));
+            Assert.Empty(Directory.GetFiles(Bundles, "g_hair_a001_*"));
 
             Engine.SetSetting("UNITY_INTERNET_REACHABILITY", null);
             Engine.RunUntilIdle();
             Press(hair.DownLoadBtObj);
-            Assert.Single(Directory.GetFiles(bundles, "g_hair_a001_*"));
+            Assert.Single(Directory.GetFiles(Bundles, "g_hair_a001_*"));
         }
 
         [Fact]
@@ -326,7 +311,7 @@ namespace Tests
 
             Assert.Contains("native: _unityFeatureInvariant()", Native());
             Assert.True(hair.DownLoadBtObj.activeSelf);
-            Assert.Empty(Directory.GetFiles(bundles, "g_hair_a001_*"));
+            Assert.Empty(Directory.GetFiles(Bundles, "g_hair_a001_*"));
         }
 
         // ---- J11 ----
@@ -364,10 +349,10 @@ namespace Tests
             Assert.True(suits[0].GetComponent<Toggle>().isOn);
             Press(suits[1].DownLoadBtObj);
 
-            string folder = Directory.GetDirectories(bundles, "g_a001_*").Single();
+            string folder = Directory.GetDirectories(Bundles, "g_a001_*").Single();
             Assert.Equal(new[] { "g_a001_body_all.png", "g_bottoms_a001", "g_shoes_a001", "g_tops_a001" },
                 Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
-            Assert.Empty(Directory.GetFiles(bundles, "*.zip"));
+            Assert.Empty(Directory.GetFiles(Bundles, "*.zip"));
             Assert.False(suits[1].DownLoadBtObj.activeSelf);
             Press(suits[1].gameObject);
 

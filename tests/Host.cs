@@ -18,8 +18,14 @@ namespace Tests
         static readonly string LogFile = Path.Combine(Root, "host.log");
         static bool registered;
 
+        static readonly System.Collections.IDictionary startSettings = Environment.GetEnvironmentVariables();
+
         protected Host()
         {
+            // Settings are environment variables: each test starts from those the process began with.
+            foreach (System.Collections.DictionaryEntry e in Environment.GetEnvironmentVariables())
+                if (!startSettings.Contains(e.Key)) Environment.SetEnvironmentVariable((string)e.Key, null);
+            foreach (System.Collections.DictionaryEntry e in startSettings) Environment.SetEnvironmentVariable((string)e.Key, (string)e.Value);
             if (Directory.Exists(Root)) Directory.Delete(Root, true);
             Directory.CreateDirectory(Persistent);
             Engine.SetSetting("UNITY_PERSISTENT_DATA_PATH", Persistent);
@@ -30,6 +36,27 @@ namespace Tests
         }
 
         /// <summary>Starts as the player does; what the native stand-in printed while loading "Home" is cleared.</summary>
+        /// <summary>The host's folders for downloaded bundles and the user's files.</summary>
+        protected static readonly string Bundles = Path.Combine(Persistent, "bundles"), User = Path.Combine(Persistent, "user");
+
+        protected static void UseFolders()
+        {
+            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", Bundles);
+            Engine.SetSetting("_getCurrentUserInfoFolder", User);
+        }
+
+        /// <summary>Starts the content server stand-in on a free loopback port; its address reaches the code as _getRootUrl.</summary>
+        protected static string StartServer()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string root = ContentServer.Server.Start(port);
+            Engine.SetSetting("_getRootUrl", root);
+            return root;
+        }
+
         protected void Boot() { Engine.Boot("Home"); Engine.RunUntilIdle(); ClearNative(); }
 
         /// <summary>Runs a player command, then frames until nothing is pending.</summary>
@@ -43,6 +70,6 @@ namespace Tests
 
         protected static void ClearNative() { if (File.Exists(LogFile)) File.Delete(LogFile); }
 
-        public virtual void Dispose() { Engine.Reset(); }
+        public virtual void Dispose() { Engine.Reset(); ContentServer.Server.Stop(); }
     }
 }

@@ -19,28 +19,12 @@ namespace Tests
     public class NetworkTests : Host
     {
         readonly string root;
-        readonly string bundles = Path.Combine(Persistent, "bundles");
-        readonly string user = Path.Combine(Persistent, "user");
 
         public NetworkTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            root = ContentServer.Server.Start(port);
-            Engine.SetSetting("_getRootUrl", root);
-            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", bundles);
-            Engine.SetSetting("_getCurrentUserInfoFolder", user);
-            Engine.SetSetting("_unityGetProfileCharacterOffset", null);
-            Engine.SetSetting("UNITY_INTERNET_REACHABILITY", null);
+            root = StartServer();
+            UseFolders();
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(Root, "streaming"));
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            ContentServer.Server.Stop();
         }
 
         /// <summary>A server part as Character.json stores it: "iosUrl,androidUrl,name".</summary>
@@ -51,7 +35,7 @@ namespace Tests
 
         string WriteCharacter(object character, string path = null)
         {
-            path = path ?? Path.Combine(user, "Character.json");
+            path = path ?? Path.Combine(User, "Character.json");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, JsonConvert.SerializeObject(character));
             return path;
@@ -63,9 +47,9 @@ namespace Tests
             return Native().Where(l => l.StartsWith(head)).Select(l => l.Substring(head.Length, l.Length - head.Length - 1)).ToList();
         }
 
-        string[] Bundles(string prefix)
+        static string[] Downloaded(string prefix)
         {
-            return Directory.Exists(bundles) ? Directory.GetFileSystemEntries(bundles, prefix + "*").Select(Path.GetFileName).ToArray() : new string[0];
+            return Directory.Exists(Bundles) ? Directory.GetFileSystemEntries(Bundles, prefix + "*").Select(Path.GetFileName).ToArray() : new string[0];
         }
 
         /// <summary>The old profile as CharacterProfile saved it (JsonUtility: enums as numbers, Color32 channels 0–255).</summary>
@@ -120,9 +104,9 @@ namespace Tests
             });
             Run("InitCharacer SendJson " + path);
 
-            Assert.Single(Bundles("g_hair_a001_"));
-            Assert.Single(Bundles("g_eyebrow_a008_"));
-            string suitFolder = Path.Combine(bundles, Bundles("g_a001_").Single());
+            Assert.Single(Downloaded("g_hair_a001_"));
+            Assert.Single(Downloaded("g_eyebrow_a008_"));
+            string suitFolder = Path.Combine(Bundles, Downloaded("g_a001_").Single());
             Assert.Equal(new[] { "g_a001_body_all.png", "g_bottoms_a001", "g_shoes_a001", "g_tops_a001" },
                 Directory.GetFiles(suitFolder).Select(Path.GetFileName).OrderBy(f => f, System.StringComparer.Ordinal));
             List<float> progress = Args("_unityDownloadProcess").Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToList();
@@ -140,14 +124,14 @@ namespace Tests
         public void SendJsonWithoutAFileSaysFalseAndWithoutTheServerSaysFailure()
         {
             Boot();
-            Run("InitCharacer SendJson " + Path.Combine(user, "nothing.json"));
+            Run("InitCharacer SendJson " + Path.Combine(User, "nothing.json"));
             Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
 
             ClearNative();
             ContentServer.Server.Stop();
             Run("InitCharacer SendJson " + WriteCharacter(new Dictionary<string, string> { ["malehaircut"] = Part("b_hair_a025") }));
             Assert.Equal(new[] { "failure" }, Args("_unityDownloadDataStatus"));
-            Assert.Empty(Bundles(""));
+            Assert.Empty(Downloaded(""));
         }
 
         [Fact]
@@ -163,7 +147,7 @@ namespace Tests
             Run("InitCharacer SendJson " + path);
             Assert.Equal("g_eyebrow_a007", PlayerPrefs.GetString("femaleeyebrow"));
             Assert.Equal("g_glasses_a000", PlayerPrefs.GetString("femaleglass"));
-            Assert.Equal(2, Bundles("").Length);
+            Assert.Equal(2, Downloaded("").Length);
 
             ClearNative();
             Run("InitCharacer SendJson " + path);
@@ -182,8 +166,8 @@ namespace Tests
             Thread.Sleep(500); // both answers are in before the next frame, so the failure is read first
             Engine.RunUntilIdle();
             Assert.Equal(new[] { "failure" }, Args("_unityDownloadDataStatus"));
-            Assert.Empty(Bundles("g_hair_a999"));
-            Assert.Single(Bundles("g_eyebrow_a008_"));
+            Assert.Empty(Downloaded("g_hair_a999"));
+            Assert.Single(Downloaded("g_eyebrow_a008_"));
         }
 
         [Fact]
@@ -195,7 +179,7 @@ namespace Tests
             Engine.SetSetting("UNITY_INTERNET_REACHABILITY", "NotReachable");
             Engine.RunUntilIdle();
             Assert.Equal(new[] { "failure" }, Args("_unityDownloadDataStatus"));
-            Assert.Empty(Bundles(""));
+            Assert.Empty(Downloaded(""));
         }
 
         // ---- J5 ----
@@ -209,14 +193,14 @@ namespace Tests
             Run("OldJsonToNewJson MyOldJsonToNewJson");
 
             Assert.False(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
-            var migrated = JObject.Parse(File.ReadAllText(Path.Combine(user, "Character.json")));
+            var migrated = JObject.Parse(File.ReadAllText(Path.Combine(User, "Character.json")));
             Assert.Equal(Part("b_a021", ".zip"), (string)migrated["malesuit"]);
             Assert.Equal(Part("b_hair_a025"), (string)migrated["malehaircut"]);
             Assert.Equal("b_eyebrow_a011", (string)migrated["maleeyebrow"]);
             Assert.Equal("RGBA(" + (128 / 255f) + ",1,0,1)", (string)migrated["maleeyebrowcolor"]);
             Assert.Null(migrated["maletop"]);
-            Assert.Single(Bundles("b_hair_a025_"));
-            Assert.Single(Bundles("b_a021_"));
+            Assert.Single(Downloaded("b_hair_a025_"));
+            Assert.Single(Downloaded("b_a021_"));
             Assert.Equal("1", Args("_unityDownloadProcess").Last());
             Assert.Equal(new[] { "true" }, Args("_unityDownloadDataStatus"));
         }
@@ -228,7 +212,7 @@ namespace Tests
             ContentServer.Server.Stop();
             WriteOldProfile(0, "assets/female/haircut/g_hair_a000", "assets/female/mouth/g_mouth_a001");
             Run("OldJsonToNewJson MyOldJsonToNewJson");
-            var migrated = JObject.Parse(File.ReadAllText(Path.Combine(user, "Character.json")));
+            var migrated = JObject.Parse(File.ReadAllText(Path.Combine(User, "Character.json")));
             Assert.Equal("g_hair_a000", (string)migrated["femalehaircut"]);
             Assert.Equal("g_mouth_a001", (string)migrated["femalemouth"]);
             Assert.False(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
@@ -243,7 +227,7 @@ namespace Tests
             WriteOldProfile(1, "assets/male/haircut/b_hair_a025");
             Run("OldJsonToNewJson MyOldJsonToNewJson");
             Assert.True(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
-            Assert.False(File.Exists(Path.Combine(user, "Character.json")));
+            Assert.False(File.Exists(Path.Combine(User, "Character.json")));
             Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
 
             ClearNative();
