@@ -68,6 +68,11 @@ namespace Jalnetro.NetWork
             {
                 reason = Help.REQUEST_ERROR;
             }
+            if (!request.isNetworkError)
+            {
+                // The server's own error is shown as no network is, so the user gets the retry.
+                NetWorkCheck.HandleErrorLikeNoNet();
+            }
             if (fail != null) fail(new Dictionary<string, string> { { JalneTroInterface.ERRORMESSAGE, reason } });
         }
 

@@ -46,7 +46,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; }
     }
 
     public sealed partial class AssetBundle : Object
@@ -76,11 +75,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary)
-        {
-            return Open(binary, null, Directory.GetCurrentDirectory(), "");
-        }
-
         static AssetBundle Open(byte[] bytes, string path, string folder, string fileName)
         {
             JObject root;
@@ -103,8 +97,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 
         public Object LoadAsset(string name, Type type)
@@ -114,31 +106,15 @@ namespace UnityEngine
             return e == null ? null : Fit(Build(e), type);
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-
         public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
 
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             Object a = LoadAsset(name, type);
-            var r = new AssetBundleRequest { asset = a, allAssets = a == null ? new Object[0] : new[] { a } };
+            var r = new AssetBundleRequest { asset = a };
             r.Complete();
             return r;
         }
-
-        public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-
-        public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
-
-        public Object[] LoadAllAssets(Type type)
-        {
-            if (destroyed) return new Object[0];
-            return entries.Where(e => Fits(EntryType(e), type)).Select(e => Fit(Build(e), type)).Where(o => o != null).ToArray();
-        }
-
-        public string[] GetAllAssetNames() { return entries.Select(e => (string)e["name"] ?? "").ToArray(); }
-
-        public bool Contains(string name) { return !destroyed && name != null && entries.Any(e => NameMatches(e, name)); }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -11,7 +11,5 @@ namespace UnityEngine
             Cloning.DefaultSerializedFields(o);
             return o;
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 }

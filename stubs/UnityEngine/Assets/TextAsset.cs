@@ -9,10 +9,6 @@ namespace UnityEngine
 
         public TextAsset() { }
 
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
-
         public string text { get { return Encoding.UTF8.GetString(data); } }
-
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
     }
 }

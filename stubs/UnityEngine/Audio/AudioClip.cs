@@ -21,7 +21,6 @@ namespace UnityEngine
         public int channels { get { return channelCount; } }
         public int frequency { get { return sampleRate; } }
         public int samples { get { return data.Length / channelCount; } }
-        public float length { get { return samples / (float)sampleRate; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -39,15 +38,6 @@ namespace UnityEngine
             if (buffer == null || offsetSamples < 0) return false;
             int n = data.Length, start = (int)((long)offsetSamples * channelCount % n);
             for (int i = 0; i < buffer.Length; i++) buffer[i] = data[(start + i) % n];
-            return true;
-        }
-
-        // Writes interleaved samples from sample frame offsetSamples on, wrapping at the end.
-        public bool SetData(float[] buffer, int offsetSamples)
-        {
-            if (buffer == null || offsetSamples < 0) return false;
-            int n = data.Length, start = (int)((long)offsetSamples * channelCount % n);
-            for (int i = 0; i < buffer.Length; i++) data[(start + i) % n] = buffer[i];
             return true;
         }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         AudioClip clipValue;
         double position;
-        bool playing, paused;
+        bool playing;
         float volumeValue = 1f;
 
         public AudioSource() { live.Add(this); }
@@ -25,7 +25,7 @@ namespace UnityEngine
         public AudioClip clip
         {
             get { return clipValue; }
-            set { if (clipValue == value) return; playing = paused = false; position = 0; clipValue = value; }
+            set { if (clipValue == value) return; playing = false; position = 0; clipValue = value; }
         }
 
         public bool loop { get; set; }
@@ -33,7 +33,7 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
 
-        public bool isPlaying { get { return playing && !paused; } }
+        public bool isPlaying { get { return playing; } }
 
         public int timeSamples
         {
@@ -41,25 +41,14 @@ namespace UnityEngine
             set { position = clipValue == null ? 0 : Math.Max(0, Math.Min(value, clipValue.samples - 1)); }
         }
 
-        public float time
-        {
-            get { return clipValue == null ? 0f : (float)(position / clipValue.frequency); }
-            set { if (clipValue != null) timeSamples = (int)(value * (double)clipValue.frequency); }
-        }
-
         public void Play()
         {
             if (clipValue == null) return;
-            if (playing && !paused) position = 0;
+            if (playing) position = 0;
             playing = true;
-            paused = false;
         }
 
-        public void Stop() { playing = paused = false; position = 0; }
-
-        public void Pause() { if (playing) paused = true; }
-
-        public void UnPause() { paused = false; }
+        public void Stop() { playing = false; position = 0; }
 
         internal override void EngineOnEnable() { if (playOnAwake && clipValue != null) Play(); }
 

@@ -50,8 +50,6 @@ namespace UnityEngine
             if (dev != null) recordings.Remove(dev);
         }
 
-        public static bool IsRecording(string deviceName) { return Active(deviceName) != null; }
-
         // Sample frame the device writes next; 0 when it is not recording.
         public static int GetPosition(string deviceName)
         {

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -19,25 +18,17 @@ namespace UnityEngine
 
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-
         public bool CompareTag(string t) { return go.CompareTag(t); }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
 
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, parameter, options); }
 
         /// <summary>Per-frame work of built-in components (animation, audio, physics); called for enabled components on active objects.</summary>
         internal virtual void EngineUpdate() { }
@@ -90,8 +81,6 @@ namespace UnityEngine
         internal bool started;
         internal float busySince;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -105,28 +94,17 @@ namespace UnityEngine
 
         bool isActiveAndEnabledForCoroutines { get { return go != null && go.activeInHierarchy && !destroyed; } }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             object r = Messages.Invoke(this, methodName, value, out bool found);
             if (!found) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            if (r is IEnumerator e) { var c = StartCoroutine(e); if (c != null) c.methodName = methodName; return c; }
+            if (r is IEnumerator e) return StartCoroutine(e);
             return null;
         }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Owns(routine)); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(t => t.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(t => t.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// WaitUntil, WaitWhile, CustomYieldInstruction and AsyncOperation.
-using System;
+// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame and AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -15,7 +13,6 @@ namespace UnityEngine
         internal readonly IEnumerator root;
         internal object waitingOn;
         internal bool done;
-        internal string methodName;
         internal int startFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -36,50 +33,14 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> completedHandlers;
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (isDone) value(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
 
         internal void Complete()
         {
             if (isDone) return;
-            progress = 1f;
             isDone = true;
-            completedHandlers?.Invoke(this);
         }
     }
 }

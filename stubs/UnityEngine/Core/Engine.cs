@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
         /// <summary>A script whose coroutines have run this long without a break is taken to be looping, not pending.</summary>
         const float CoroutineIdleAfter = 30f;
 
-        internal class Timer { public MonoBehaviour owner; public string method; public float due; public float repeat; }
+        internal class Timer { public string method; public float due; }
 
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Component> all = new List<Component>();
@@ -31,7 +31,6 @@ namespace UnityEngine.StandIn
         static string pendingScene;
         static AsyncOperation pendingOp;
         internal static Scene activeScene = new Scene("", 1);
-        internal static readonly Scene dontDestroyScene = new Scene("DontDestroyOnLoad", -1);
 
         /// <summary>Exceptions thrown by scripts during messages and coroutines (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -51,8 +50,6 @@ namespace UnityEngine.StandIn
 
         // ---- host controls ----
         public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
-
-        public static IEnumerable<string> SceneNames { get { return sceneBuilders.Keys; } }
 
         /// <summary>Loads the first scene at once, as the player does when it starts.</summary>
         public static void Boot(string firstScene)
@@ -115,7 +112,7 @@ namespace UnityEngine.StandIn
         public static bool Pending()
         {
             if (!mainQueue.IsEmpty || work > 0 || pendingScene != null || startQueue.Count > 0 || destroyQueue.Count > 0) return true;
-            if (all.OfType<MonoBehaviour>().Any(m => m.invokes.Any(t => t.repeat < 0))) return true;
+            if (all.OfType<MonoBehaviour>().Any(m => m.invokes.Count > 0)) return true;
             foreach (Coroutine c in coroutines)
                 if (!c.done && GameTime - c.owner.busySince < CoroutineIdleAfter) return true;
             return pendingChecks.Any(p => p());
@@ -200,19 +197,7 @@ namespace UnityEngine.StandIn
             SceneManager.RaiseSceneLoaded(activeScene);
         }
 
-        internal static Scene SceneOf(GameObject g)
-        {
-            GameObject r = g.transform.root.gameObject;
-            if (r.isPrefab) return default(Scene);
-            return r.dontDestroy ? dontDestroyScene : r.sceneHandle == activeScene.handle ? activeScene : new Scene("", r.sceneHandle);
-        }
-
         internal static IEnumerable<GameObject> LiveRoots() { return roots.Where(r => !r.destroyed).ToArray(); }
-
-        internal static IEnumerable<GameObject> SceneRoots(Scene s)
-        {
-            return roots.Where(r => !r.destroyed && (s.handle == dontDestroyScene.handle ? r.dontDestroy : !r.dontDestroy && r.sceneHandle == s.handle)).ToArray();
-        }
 
         internal static void AddRoot(GameObject g)
         {
@@ -307,9 +292,9 @@ namespace UnityEngine.StandIn
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour m, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour m, string method, float time)
         {
-            m.invokes.Add(new Timer { owner = m, method = method, due = GameTime + time, repeat = repeat });
+            m.invokes.Add(new Timer { method = method, due = GameTime + time });
         }
 
         static void RunInvokes()
@@ -319,7 +304,7 @@ namespace UnityEngine.StandIn
                 foreach (Timer t in m.invokes.ToArray())
                 {
                     if (t.due > GameTime + 1e-4f || m.destroyed || !m.isActiveAndEnabled) continue;
-                    if (t.repeat < 0) m.invokes.Remove(t); else t.due += Math.Max(t.repeat, DeltaTime);
+                    m.invokes.Remove(t);
                     Messages.Send(m, t.method, null, false);
                 }
             }
@@ -368,7 +353,6 @@ namespace UnityEngine.StandIn
                 case float until: return GameTime + 1e-4f >= until;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine inner: return inner.done;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return FrameCount > c.startFrame;
             }
         }
@@ -393,7 +377,6 @@ namespace UnityEngine.StandIn
                 switch (y)
                 {
                     case WaitForSeconds s: c.waitingOn = GameTime + s.seconds; return;
-                    case CustomYieldInstruction custom: if (!custom.keepWaiting) continue; c.waitingOn = custom; return;
                     case IEnumerator nested: c.stack.Push(nested); continue;
                     case Coroutine inner: if (inner.done) continue; c.waitingOn = inner; return;
                     case AsyncOperation op: if (op.isDone) { c.waitingOn = null; return; } c.waitingOn = op; return;

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
         /// <summary>Wires a persistent call: the method of that name on the target (a component, or a GameObject's scripts).</summary>
         public void AddPersistentListener(Object target, string methodName) { persistent.Add(new KeyValuePair<Object, string>(target, methodName)); }
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-
         protected void InvokePersistent(object arg)
         {
             foreach (var p in persistent.ToArray())
@@ -43,8 +41,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -59,8 +55,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {

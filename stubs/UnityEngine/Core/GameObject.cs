@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -43,15 +42,11 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag { get { return tagValue; } set { tagValue = value; } }
 
         public int layer { get; set; }
 
         public bool CompareTag(string t) { return tagValue == t; }
-
-        public Scene scene { get { return Engine.SceneOf(this); } }
 
         public bool activeSelf { get { return activeSelfFlag; } }
 
@@ -94,8 +89,7 @@ namespace UnityEngine
             if (Attribute.IsDefined(componentType, typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
                 return null;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && !t.IsAssignableFrom(componentType) && GetComponent(t) == null) AddComponent(t);
+                if (req.m_Type0 != null && !req.m_Type0.IsAssignableFrom(componentType) && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = AddComponentNoAwake(componentType);
             Engine.Awaken(c);
             return c;
@@ -120,11 +114,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
 
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
@@ -136,8 +125,6 @@ namespace UnityEngine
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -172,14 +159,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
         public static GameObject Find(string name)
         {
             if (name == null) return null;
@@ -212,20 +191,7 @@ namespace UnityEngine
             return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveComponents(typeof(Transform)).Select(c => c.gameObject).Where(g => g.tagValue == tag && g.activeInHierarchy).ToArray();
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -235,13 +201,6 @@ namespace UnityEngine
                     received |= Messages.Send(mb, methodName, value, true);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.children.ToArray())
-                if (child.gameObject.activeInHierarchy) child.gameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         internal override void DestroyNow()

@@ -1,12 +1,11 @@
 // Stand-in for Unity's SceneManager: scenes are built by name from the scene stand-ins registered with
 // the engine; a load destroys what is not DontDestroyOnLoad and raises sceneLoaded.
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
@@ -16,13 +15,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int handle) { sceneName = name; this.handle = handle; }
 
         public string name { get { return sceneName; } }
-        public bool isLoaded { get { return handle != 0; } }
-        public bool IsValid() { return handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public GameObject[] GetRootGameObjects() { return Engine.SceneRoots(this).ToArray(); }
 
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
         public override int GetHashCode() { return handle; }
     }
@@ -43,7 +36,5 @@ namespace UnityEngine.SceneManagement
             Engine.RequestScene(sceneName, op);
             return op;
         }
-
-        public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName, null); }
     }
 }

@@ -13,18 +13,13 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.GameTime; } }
         public static float deltaTime { get { return Engine.DeltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.DeltaTime; } }
-        public static float realtimeSinceStartup { get { return Engine.GameTime; } }
-        public static float timeSinceLevelLoad { get { return Engine.GameTime; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11 }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }
 
     public static class Application
     {
@@ -42,7 +37,6 @@ namespace UnityEngine
         {
             get { return Engine.Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets")).Replace('\\', '/'); }
         }
-        public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "run/cache"); } }
 
         public static RuntimePlatform platform
         {
@@ -60,8 +54,6 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool isPlaying { get { return true; } }
     }
 
     public static class Screen
@@ -102,7 +94,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { Write("log", string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { Write("warning", string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { Write("error", string.Format(format, args)); }
-        public static void LogException(Exception e) { Engine.LogException(e); }
     }
 
     public static class PlayerPrefs
@@ -133,14 +124,11 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void SetInt(string key, int value) { Set(key, (long)value); }
-        public static void SetFloat(string key, float value) { Set(key, (double)value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
     }
 }

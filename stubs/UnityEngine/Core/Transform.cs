@@ -51,10 +51,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localRot * Vector3.Scale(localScl, p) + localPos;
@@ -69,9 +65,6 @@ namespace UnityEngine
         }
 
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 
@@ -93,10 +86,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -128,17 +117,7 @@ namespace UnityEngine
             if (p.gameObject.isPrefab) gameObject.isPrefab = true;
         }
 
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
-
         public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this);
-        }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -156,8 +135,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
 

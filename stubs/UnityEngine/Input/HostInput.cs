@@ -1,25 +1,13 @@
 // Stand-in for the user's fingers: what the host (player commands, tests) sets in Input between frames, and
-// presses of UI Buttons and Toggles. Call on the main thread between frames; Tap, Drag and Key run frames.
+// presses of UI Buttons and Toggles. Call on the main thread between frames; Drag and Key run frames.
 using UnityEngine.UI;
 
 namespace UnityEngine.StandIn
 {
     public static class HostInput
     {
-        // Replaces the touches as given (phases and deltas included); the mouse follows the first.
-        public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
-
         // One finger: Began puts it down, Moved/Stationary moves it, Ended/Canceled lifts it (gone after the next frame).
         public static void Touch(float x, float y, TouchPhase phase, int fingerId = 0) { Input.PutTouch(x, y, phase, fingerId); }
-
-        // Finger down for one frame, up the next.
-        public static void Tap(float x, float y)
-        {
-            Touch(x, y, TouchPhase.Began);
-            Engine.Frame();
-            Touch(x, y, TouchPhase.Ended);
-            Engine.Frame();
-        }
 
         // Down at (x0,y0) for a frame, `steps` frames of equal moves to (x1,y1), then up there for a frame.
         public static void Drag(float x0, float y0, float x1, float y1, int steps = 5)
@@ -35,10 +23,6 @@ namespace UnityEngine.StandIn
             Touch(x1, y1, TouchPhase.Ended);
             Engine.Frame();
         }
-
-        public static void MouseMove(float x, float y) { Input.MouseMove(x, y, true); }
-        public static void MouseDown(float x, float y, int button = 0) { Input.MouseMove(x, y, true); Input.MouseButton(button, true); }
-        public static void MouseUp(float x, float y, int button = 0) { Input.MouseMove(x, y, true); Input.MouseButton(button, false); }
 
         public static void KeyDown(KeyCode key) { Input.Key(key, true); }
         public static void KeyUp(KeyCode key) { Input.Key(key, false); }
@@ -65,8 +49,5 @@ namespace UnityEngine.StandIn
             }
             return false;
         }
-
-        // Clears all input state (no touches, keys or buttons held; mouse at 0,0).
-        public static void Reset() { Input.Reset(); }
     }
 }

@@ -75,13 +75,6 @@ namespace UnityEngine
         }
 
         // ---- set by the host (HostInput) ----
-        internal static void SetTouches(Touch[] ts)
-        {
-            touchList.Clear();
-            touchList.AddRange(ts);
-            if (ts.Length > 0) Follow(ts[0]);
-        }
-
         // Began starts (or restarts) a finger; other phases move it, adding to this frame's delta. A touch that
         // began this frame stays Began until the frame has seen it, unless it ends.
         internal static void PutTouch(float x, float y, TouchPhase phase, int fingerId)

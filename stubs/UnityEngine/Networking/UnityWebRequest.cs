@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -63,7 +62,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (op != null) throw new InvalidOperationException("UnityWebRequest has already been sent; create a new one");
-            op = new UnityWebRequestAsyncOperation { webRequest = this };
+            op = new UnityWebRequestAsyncOperation();
             Engine.BeginWork();
             new Thread(Run) { IsBackground = true, Name = "UnityWebRequest" }.Start();
             return op;
@@ -110,7 +109,6 @@ namespace UnityEngine.Networking
             {
                 error = err;
                 isNetworkError = network;
-                op.progress = progress;
                 op.Complete();
             });
             Engine.EndWork();

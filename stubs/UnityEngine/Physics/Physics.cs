@@ -8,9 +8,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public class Collider : Component
@@ -53,7 +50,7 @@ namespace UnityEngine
                 if (hit && d == best) continue;
                 best = d;
                 hit = true;
-                hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hit;
         }

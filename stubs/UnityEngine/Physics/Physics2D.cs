@@ -13,11 +13,10 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        internal Collision2D(Collider2D collider, Collider2D otherCollider) { this.collider = collider; this.otherCollider = otherCollider; rigidbody = collider.attachedRigidbody; }
+        internal Collision2D(Collider2D collider) { this.collider = collider; rigidbody = collider.attachedRigidbody; }
 
         // The incoming side: its collider and body; gameObject is the body's object when it has one, as in Unity.
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
         public Rigidbody2D rigidbody { get; }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
     }
@@ -56,7 +55,7 @@ namespace UnityEngine
         void Send(string message, Collider2D other)
         {
             if (!destroyed && gameObject.activeInHierarchy)
-                gameObject.SendMessage(message, new Collision2D(other, this), SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(message, new Collision2D(other), SendMessageOptions.DontRequireReceiver);
         }
 
         internal override void EngineOnDisable() { contacts.Remove(this); }

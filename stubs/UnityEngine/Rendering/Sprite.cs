@@ -1,4 +1,4 @@
-// Stand-in for Unity's Sprite: a rectangle of a Texture2D with a pivot.
+// Stand-in for Unity's Sprite: a rectangle of a Texture2D.
 using System;
 
 namespace UnityEngine
@@ -9,9 +9,7 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        // pivot is given normalised to the rect, and read back in pixels, as in Unity.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             if (texture == null) throw new ArgumentNullException("texture");
@@ -20,7 +18,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite: the rect lies outside the texture");
                 return null;
             }
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGB565 = 7 }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Bilinear = 1, Trilinear = 2 }
 
     public class Texture : Object
     {

@@ -23,9 +23,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public BaseRaycaster module;
-        public int index;
-        public int depth;
     }
 
     public abstract class BaseRaycaster : UIBehaviour
@@ -47,8 +44,6 @@ namespace UnityEngine.EventSystems
             }
             set { chosen = value; }
         }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
 
         // -1 (or any negative id) is the mouse; otherwise the touch with that fingerId, false when there is none.
         public bool IsPointerOverGameObject(int pointerId)
@@ -84,7 +79,7 @@ namespace UnityEngine.UI
             int depth = 0;
             Collect(canvas.transform, true, eventData.position, hits, ref depth);
             foreach (var h in hits.OrderByDescending(h => h.Value))
-                resultAppendList.Add(new EventSystems.RaycastResult { gameObject = h.Key.gameObject, module = this, depth = h.Value, index = resultAppendList.Count });
+                resultAppendList.Add(new EventSystems.RaycastResult { gameObject = h.Key.gameObject });
         }
 
         static void Collect(Transform t, bool root, Vector2 point, List<KeyValuePair<Graphic, int>> hits, ref int depth)

@@ -18,8 +18,6 @@ namespace UnityEngine.UI
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
