@@ -80,25 +80,15 @@ public class InitCharacer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The default parts ship in StreamingAssets, a file per bundle and a folder per suit; each
-	/// missing one is copied into the bundle folder.
+	/// The default parts ship in StreamingAssets, a zip per suit and a file per other bundle; each
+	/// missing one is put into the bundle folder.
 	/// </summary>
 	void CopyDefaultAssetBundle()
 	{
 		foreach (string name in Help.DEFAULT_AB_NAMES)
 		{
-			string from = Application.streamingAssetsPath + "/" + name;
-			string to = Help.GetBodyABSaveFolder(name) + name;
-			string[] files = Directory.Exists(from) ? Directory.GetFiles(from) : File.Exists(from) ? new[] { from } : new string[0];
-			foreach (string file in files)
-			{
-				string target = file == from ? to : to + "/" + Path.GetFileName(file);
-				Directory.CreateDirectory(Path.GetDirectoryName(target));
-				if (!File.Exists(target))
-				{
-					File.Copy(file, target);
-				}
-			}
+			Help.CopyZipFileToDocment(name);
+			Help.CopyAssetbundleToDocment(name);
 		}
 	}
 
