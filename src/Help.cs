@@ -771,7 +771,6 @@ public class Help : MonoBehaviour
             case AssetType.suit:
                 // For a suit, bundleSaveName is a folder. Its files are sorted into bottoms,
                 // shoes, tops and a body texture by their file names.
-                CopyZipFileToDocment(bundleSaveName);
                 Dictionary<string, string> suitDic = GetfilePathWithRootFilePath
                     (GetBodyABSaveFolder(assetBundleName) + bundleSaveName);
 
