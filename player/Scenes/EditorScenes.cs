@@ -1,7 +1,7 @@
 // Scene stand-ins for the avatar editor: "Sex Selection" (SexSelection with its female, male and back buttons),
 // "Character Setup" (TopBar, the two anchors the avatar moves between, the feature panel with its tabs, one
 // FeatureItemInit list per part type, the shared colour panel and the skin colour grid, the clothes panel with
-// SuitItemInit, the rotate areas) and "Feature Item Debugger" (FeatureItemDebugger with its panels). Item, colour
+// SuitItemInit, the rotate areas, an EventSystem) and "Feature Item Debugger" (FeatureItemDebugger with its panels). Item, colour
 // and tab prefabs are blank placeholders with the components and references the scripts use.
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,8 @@ namespace Player
             Transform featureAnchor = Make("Feature Selection Anchor").transform;
             Transform clothesAnchor = Make("Clothes Selection Anchor").transform;
             EdAvatars();
-            GameObject canvas = Make("Canvas", null, typeof(RectTransform), typeof(Canvas));
+            Make("EventSystem", null, typeof(EventSystem));
+            GameObject canvas = Make("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
 
             // The feature panel. The colour panel comes before the lists, so its grid has started before a list
             // fills it.
@@ -214,9 +215,30 @@ namespace Player
         // The area a finger drags to turn the avatar, CharacterRotater turning the anchor that holds it.
         static void EdRotateArea(string name, GameObject parent, Transform anchor)
         {
-            GameObject area = EdUi(name, parent, typeof(Image), typeof(CharacterRotater), typeof(DragEventTrigger));
+            GameObject area = EdUi(name, parent, typeof(Image), typeof(CharacterRotater));
             area.GetComponent<CharacterRotater>().rootCharacter = anchor;
-            area.GetComponent<DragEventTrigger>().target = area;
+            RotateArea(area, area.GetComponent<CharacterRotater>());
+        }
+
+        // A rotate area covers the screen behind the panels; its EventTrigger sends the drag to the rotater's
+        // OnBeginDrag, OnDrag and OnEndDrag.
+        static void RotateArea(GameObject area, Component rotater)
+        {
+            ((RectTransform)area.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            OnEvent(area, EventTriggerType.BeginDrag, rotater, "OnBeginDrag");
+            OnEvent(area, EventTriggerType.Drag, rotater, "OnDrag");
+            OnEvent(area, EventTriggerType.EndDrag, rotater, "OnEndDrag");
+        }
+
+        // An EventTrigger entry as the Inspector wires it: the event calls the method on the target, with the
+        // fixed argument when one is given.
+        static void OnEvent(GameObject g, EventTriggerType id, Component target, string method, object argument = null)
+        {
+            EventTrigger trigger = g.GetComponent<EventTrigger>();
+            if (trigger == null) trigger = g.AddComponent<EventTrigger>();
+            EventTrigger.Entry entry = trigger.triggers.Find(e => e.eventID == id);
+            if (entry == null) trigger.triggers.Add(entry = new EventTrigger.Entry { eventID = id });
+            entry.callback.AddPersistentListener(target, method, argument);
         }
 
         static GameObject EdUi(string name, GameObject parent, params Type[] components)
@@ -252,40 +274,5 @@ namespace Player
         static Texture2D EdTexture() { return new Texture2D(2, 2); }
 
         static Sprite EdSprite() { return Sprite.Create(EdTexture(), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)); }
-    }
-
-    /// <summary>
-    /// Stand-in for a scene's EventTrigger with Begin Drag, Drag and End Drag entries: the first finger's press,
-    /// moves and lift send OnBeginDrag, OnDrag (with the frame's move as the pointer delta) and OnEndDrag to the
-    /// target object's scripts, as the entries wired to them do.
-    /// </summary>
-    public class DragEventTrigger : MonoBehaviour
-    {
-        public GameObject target;
-        bool dragging;
-
-        void Update()
-        {
-            if (Input.touchCount == 0)
-            {
-                return;
-            }
-            Touch t = Input.GetTouch(0);
-            BaseEventData data = new PointerEventData(EventSystem.current) { position = t.position, delta = t.deltaPosition };
-            if (t.phase == TouchPhase.Began)
-            {
-                dragging = true;
-                target.SendMessage("OnBeginDrag", data);
-            }
-            else if (dragging && t.deltaPosition != Vector2.zero)
-            {
-                target.SendMessage("OnDrag", data);
-            }
-            if (dragging && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
-            {
-                dragging = false;
-                target.SendMessage("OnEndDrag", data);
-            }
-        }
     }
 }

@@ -3,9 +3,8 @@
 // camera, the UI camera with the canvas holding wall, floor, the floor line (ColloderTest) and the stickers, the
 // photo plane with its watermark, MyHomeRePlayCam and PlayMyHomeGreetinig with its MicroPhoneManager), the two
 // sticker prefabs, a CharacterManager with the avatar prefabs (their "Character1_Hips" collider takes taps) and an
-// EventSystem whose HomeTouchRouter stands in for the stickers' EventTriggers.
+// EventSystem, which sends touches to the stickers' EventTriggers.
 using System;
-using System.Collections.Generic;
 using FriendGreet;
 using Jalnetro.Characters;
 using Jalnetro.Resources;
@@ -23,7 +22,7 @@ namespace Player
 
         static void BuildMyHome()
         {
-            Make("EventSystem", null, typeof(EventSystem), typeof(HomeTouchRouter));
+            Make("EventSystem", null, typeof(EventSystem));
             CharacterManager manager = Make("CharacterManager", null, typeof(CharacterManager)).GetComponent<CharacterManager>();
             manager.femalePrefabs = new[] { AvatarPrefab(Sex.female) };
             manager.malePrefabs = new[] { AvatarPrefab(Sex.male) };
@@ -118,19 +117,15 @@ namespace Player
             foreach (GameObject g in new[] { handle, close, flip }) g.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
             foreach (GameObject g in new[] { close, flip }) ((RectTransform)g.transform).sizeDelta = new Vector2(40f, 40f);
 
-            HomeTrigger(root, op).Set("pointerDown", new[] { "TouchEnter", "SelectCurentSticker", "SelfHideEditImages true" })
-                .Set("drag", new[] { "OnStickerDarg" }).Set("endDrag", new[] { "OnStickerDargEnd" });
-            HomeTrigger(handle, op).Set("pointerDown", new[] { "TouchEnter" }).Set("drag", new[] { "ScaleOrRotation" });
-            HomeTrigger(close, op).Set("click", new[] { "DelSticker" });
-            HomeTrigger(flip, op).Set("click", new[] { "FlipContentImage" });
+            foreach (string call in new[] { "TouchEnter", "SelectCurentSticker" }) OnEvent(root, EventTriggerType.PointerDown, op, call);
+            OnEvent(root, EventTriggerType.PointerDown, op, "SelfHideEditImages", true);
+            OnEvent(root, EventTriggerType.Drag, op, "OnStickerDarg");
+            OnEvent(root, EventTriggerType.EndDrag, op, "OnStickerDargEnd");
+            OnEvent(handle, EventTriggerType.PointerDown, op, "TouchEnter");
+            OnEvent(handle, EventTriggerType.Drag, op, "ScaleOrRotation");
+            OnEvent(close, EventTriggerType.PointerClick, op, "DelSticker");
+            OnEvent(flip, EventTriggerType.PointerClick, op, "FlipContentImage");
             return root;
-        }
-
-        static HomeStickerTrigger HomeTrigger(GameObject g, MyHomeStickerOpreation op)
-        {
-            HomeStickerTrigger trigger = g.AddComponent<HomeStickerTrigger>();
-            trigger.sticker = op;
-            return trigger;
         }
 
         static GameObject HomePart(string name, GameObject parent, bool rect, params Type[] components)
@@ -139,75 +134,6 @@ namespace Player
             foreach (Type t in components) g.AddComponent(t);
             g.transform.SetParent(parent.transform, false);
             return g;
-        }
-    }
-
-    /// <summary>
-    /// Stand-in for the EventTrigger entries the sticker prefab's images carry, as the Inspector wires them: calls
-    /// on the sticker's MyHomeStickerOpreation by name, with an optional bool argument ("SelfHideEditImages true").
-    /// </summary>
-    public class HomeStickerTrigger : MonoBehaviour
-    {
-        public MyHomeStickerOpreation sticker;
-        public string[] pointerDown, drag, endDrag, click;
-
-        internal void Fire(string[] calls)
-        {
-            foreach (string call in calls)
-            {
-                string[] parts = call.Split(' ');
-                if (sticker) sticker.SendMessage(parts[0], parts.Length > 1 ? (object)bool.Parse(parts[1]) : null);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Stand-in for the EventSystem's touch input module: the first finger's press goes to the HomeStickerTrigger
-    /// on or above the topmost UI object under it, its moves to that trigger's drag, its lift to endDrag after a
-    /// move, else to click when it lifts over the same trigger. Runs in LateUpdate, after the scripts' Update.
-    /// </summary>
-    public class HomeTouchRouter : MonoBehaviour
-    {
-        HomeStickerTrigger pressed;
-        bool moved;
-
-        void LateUpdate()
-        {
-            if (Input.touchCount == 0)
-            {
-                return;
-            }
-            Touch t = Input.GetTouch(0);
-            if (t.phase == TouchPhase.Began)
-            {
-                pressed = Hit(t.position);
-                moved = false;
-                if (pressed) pressed.Fire(pressed.pointerDown);
-                return;
-            }
-            if (!pressed)
-            {
-                return;
-            }
-            if (t.phase == TouchPhase.Moved)
-            {
-                moved = true;
-                pressed.Fire(pressed.drag);
-            }
-            else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
-            {
-                HomeStickerTrigger p = pressed;
-                pressed = null;
-                if (moved) p.Fire(p.endDrag);
-                else if (Hit(t.position) == p) p.Fire(p.click);
-            }
-        }
-
-        static HomeStickerTrigger Hit(Vector2 position)
-        {
-            var results = new List<RaycastResult>();
-            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = position }, results);
-            return results.Count > 0 ? results[0].gameObject.GetComponentInParent<HomeStickerTrigger>() : null;
         }
     }
 }

@@ -2,12 +2,15 @@
 // them from any scene): VersionCheck (runs at start), NetWorkCheck (the network watch the downloads listen to),
 // InitCharacer (SendJson) and OldJsonToNewJson (MyOldJsonToNewJson, which hands on to InitCharacer).
 // "Profile": ProfileShowTopBar with its loading image, the anchor the other avatar stands under and the two avatar
-// templates (the avatar prefabs with OtherInitAssembleCharacter), and the drag area whose ProfileRotater turns that avatar.
+// templates (the avatar prefabs with OtherInitAssembleCharacter), an EventSystem, and on a canvas the drag area whose ProfileRotater
+// turns that avatar.
 using System.Linq;
 using Jalnetro.Resources;
 using Jalnetro.UI.Setup;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -35,9 +38,11 @@ namespace Player
             bar.otherfemaleTemplatePrefab = AvatarPrefab(Sex.female, true).transform;
             bar.othermaleTemplatePrefab = AvatarPrefab(Sex.male, true).transform;
             // The area a finger drags to turn the other avatar: ProfileRotater turns the anchor's child.
-            GameObject rotate = Make("Profile Rotate Area", null, typeof(ProfileRotater), typeof(DragEventTrigger));
+            Make("EventSystem", null, typeof(EventSystem));
+            GameObject canvas = Make("Canvas", null, typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+            GameObject rotate = Make("Profile Rotate Area", canvas.transform, typeof(RectTransform), typeof(Image), typeof(ProfileRotater));
             rotate.GetComponent<ProfileRotater>().user = anchor;
-            rotate.GetComponent<DragEventTrigger>().target = rotate;
+            RotateArea(rotate, rotate.GetComponent<ProfileRotater>());
         }
     }
 }

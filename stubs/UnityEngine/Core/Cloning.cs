@@ -140,7 +140,7 @@ namespace UnityEngine
                 foreach (object e in (IList)v) list.Add(Remap(e, map));
                 return list;
             }
-            if (t.IsSerializable && t.Assembly != engine && t.GetConstructor(Type.EmptyTypes) != null)
+            if (t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 object copy = Activator.CreateInstance(t);
                 CopyFields(v, copy, map, false);

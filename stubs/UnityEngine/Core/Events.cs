@@ -12,25 +12,27 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal List<KeyValuePair<Object, string>> persistent = new List<KeyValuePair<Object, string>>();
+        internal List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
 
-        /// <summary>Wires a persistent call: the method of that name on the target (a component, or a GameObject's scripts).</summary>
-        public void AddPersistentListener(Object target, string methodName) { persistent.Add(new KeyValuePair<Object, string>(target, methodName)); }
+        /// <summary>Wires a persistent call: the method of that name on the target (a component, or a GameObject's scripts),
+        /// given the event's argument, or the fixed argument when one is set (the Inspector's static parameter).</summary>
+        public void AddPersistentListener(Object target, string methodName, object argument = null) { persistent.Add((target, methodName, argument)); }
 
         protected void InvokePersistent(object arg)
         {
             foreach (var p in persistent.ToArray())
             {
-                if (!p.Key) continue;
-                if (p.Key is GameObject g) g.SendMessage(p.Value, arg, SendMessageOptions.DontRequireReceiver);
-                else if (p.Key is MonoBehaviour m) Messages.Invoke(m, p.Value, arg, out _);
+                if (!p.target) continue;
+                object a = p.argument ?? arg;
+                if (p.target is GameObject g) g.SendMessage(p.method, a, SendMessageOptions.DontRequireReceiver);
+                else if (p.target is MonoBehaviour m) Messages.Invoke(m, p.method, a, out _);
             }
         }
 
         internal UnityEventBase CloneRemapped(Func<object, object> remap)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            copy.persistent = persistent.Select(p => new KeyValuePair<Object, string>((Object)remap(p.Key), p.Value)).ToList();
+            copy.persistent = persistent.Select(p => ((Object)remap(p.target), p.method, p.argument)).ToList();
             return copy;
         }
     }

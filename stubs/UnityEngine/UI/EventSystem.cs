@@ -1,5 +1,6 @@
 // Stand-in for Unity's EventSystem, raycasters and pointer event data: RaycastAll asks every active
-// GraphicRaycaster which Graphics of its canvas lie under a screen point, topmost (last drawn) first.
+// GraphicRaycaster which Graphics of its canvas lie under a screen point, topmost (last drawn) first; the current
+// EventSystem sends the first touch's events to EventTriggers as the touch input module does.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.StandIn;
@@ -52,6 +53,46 @@ namespace UnityEngine.EventSystems
             var results = new List<RaycastResult>();
             RaycastAll(new PointerEventData(this) { position = pos }, results);
             return results.Count > 0;
+        }
+
+        EventTrigger pressed;
+        bool dragging;
+
+        // After the scripts' Update: a press goes to the EventTrigger on or above the topmost object under it, which
+        // then takes BeginDrag once and Drag (with the frame's move as delta) for each move, and on release EndDrag
+        // after a drag, else PointerClick when released over it.
+        void LateUpdate()
+        {
+            if (current != this || Input.touchCount == 0) return;
+            Touch t = Input.GetTouch(0);
+            var data = new PointerEventData(this) { position = t.position, delta = t.deltaPosition };
+            if (t.phase == TouchPhase.Began)
+            {
+                pressed = Hit(data);
+                dragging = false;
+                if (pressed) pressed.Execute(EventTriggerType.PointerDown, data);
+                return;
+            }
+            if (!pressed) return;
+            if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
+            {
+                if (t.deltaPosition == Vector2.zero) return;
+                if (!dragging) pressed.Execute(EventTriggerType.BeginDrag, data);
+                dragging = true;
+                pressed.Execute(EventTriggerType.Drag, data);
+                return;
+            }
+            EventTrigger p = pressed;
+            pressed = null;
+            if (dragging) p.Execute(EventTriggerType.EndDrag, data);
+            else if (Hit(data) == p) p.Execute(EventTriggerType.PointerClick, data);
+        }
+
+        EventTrigger Hit(PointerEventData data)
+        {
+            var results = new List<RaycastResult>();
+            RaycastAll(data, results);
+            return results.Count > 0 ? results[0].gameObject.GetComponentInParent<EventTrigger>() : null;
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
