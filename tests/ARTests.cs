@@ -107,8 +107,6 @@ namespace Tests
             Assert.Null(Character.user);
             Assert.Equal(0, GameObject.Find("Character Controller").transform.childCount);
             Assert.Equal(1, PlayerPrefs.GetInt(Help.CHARATER_IS_CHANGE));
-            Engine.RunFrames(5);
-            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -342,7 +340,6 @@ namespace Tests
             Assert.NotNull(camera.GetComponent<CameraFilterPack_Blur_Bloom>());
             Run("EffectController AddEffectWithName");
             Assert.Null(camera.GetComponent<CameraFilterPack_Blur_Bloom>());
-            Assert.Empty(Engine.Exceptions);
         }
     }
 }

@@ -23,8 +23,6 @@ namespace Jalnetro.AR
         protected override void Update()
         {
             base.Update();
-            if (Character.user == null)
-                return;
 
             var distance = (transform.position - Character.user.characterCenter.position).magnitude;
             // The clip planes hug the character at ± offset × controller scale. For example, a
