@@ -20,6 +20,9 @@ namespace Player
     {
         public static int Main(string[] args)
         {
+            // The native app hands over its folders; unless given, they lie beside the engine's run/persistent.
+            foreach (var folder in new[] { new[] { "_getCurrentFeatureSaveBundleFolder", "run/bundles" }, new[] { "_getCurrentUserInfoFolder", "run/user" } })
+                Engine.SetSetting(folder[0], Engine.Setting(folder[0], System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), folder[1])));
             Scenes.RegisterAll();
             Engine.Boot("Home");
             Engine.RunUntilIdle();

@@ -145,7 +145,7 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
                 }
             }
             
-            // Snapshots the number of downloads started. Each result counts down from this value.
+            // Snapshots the number of downloads started. Each successful result counts down from this value.
             iDownloadStartCount = (int)DownLoadCout;
             Help.DebugLog("2 DownLoadOrCopyAssetBundle == " + DownLoadCout);
             // When nothing needs downloading, full progress and "true" are sent at once and the

@@ -1,4 +1,4 @@
-// J14–J20: the AR scenes (scenario picker, controls, screenshot, video, camera and focus, filters) and the face scenes.
+// The AR scenes (scenario picker, controls, screenshot, video, camera and focus, filters) and the face scenes.
 using System.IO;
 using System.Linq;
 using Jalnetro.AR;

@@ -1,6 +1,6 @@
-// Issue 5, avatars assembled from their data: the user's as the editor starts, another user's beside the user's
+// Avatars assembled from their data: the user's as the editor starts, another user's beside the user's
 // ("_other" keys), one from a character file (CharacterManager); the rules these rest on (feature updaters, the
-// default clips); J13's ProfileRotater. Every part is a bundle already in the bundle folder, so no server is needed.
+// default clips); the Profile screen's rotater. Every part is a bundle already in the bundle folder, so no server is needed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,7 +25,6 @@ namespace Tests
         public CharacterTests()
         {
             Engine.SetSetting("_getRootUrl", "http://127.0.0.1:9/");
-            UseFolders();
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(Root, "streaming"));
             CharacterProfile.Reset();
         }
@@ -269,7 +268,7 @@ namespace Tests
             Assert.True(player.GetComponent<Animation>()["PlayDefaultBreathAnim"].time > 0f);
         }
 
-        // ---- J13: the other user's avatar turned by a drag on the Profile screen ----
+        // ---- the other user's avatar turned by a drag on the Profile screen ----
 
         [Fact]
         public void ProfileDragTurnsTheOtherUsersAvatarThenItTurnsBack()

@@ -1,4 +1,4 @@
-// J7–J13, the avatar editor: the sex screen, the editor session (TopBar), part lists, part downloads, colours,
+// The avatar editor: the sex screen, the editor session (TopBar), part lists, part downloads, colours,
 // outfits, rotating the avatar and the debug walk, against the content server stand-in on a loopback port.
 using System;
 using System.Collections.Generic;
@@ -24,7 +24,6 @@ namespace Tests
         public EditorTests()
         {
             root = StartServer();
-            UseFolders();
             Engine.SetSetting("_getAppCurrentVersion", "1.0");
             Engine.SetSetting("_getBooIsInstall", "0");
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", DefaultParts());
@@ -74,7 +73,7 @@ namespace Tests
 
         static bool Active(string name) { return GameObject.Find(name) != null; }
 
-        // ---- J7 ----
+        // ---- the sex screen ----
 
         [Fact]
         public void SexButtonOpensTheEditorWithThatSex()
@@ -105,7 +104,7 @@ namespace Tests
             Assert.Equal(0, PlayerPrefs.GetInt("RESET_CHAR"));
         }
 
-        // ---- J8 ----
+        // ---- the editor session ----
 
         [Fact]
         public void NewCharacterOkSavesItAndTellsTheHost()
@@ -204,7 +203,7 @@ namespace Tests
             Assert.Equal(4, Items<DownLoadIconImage>("Haircut Items").Count);
         }
 
-        // ---- J9 ----
+        // ---- part tabs and lists ----
 
         [Fact]
         public void TabsAndListsComeFromTheServer()
@@ -262,7 +261,7 @@ namespace Tests
             Assert.Equal(4, ((JArray)JObject.Parse(File.ReadAllText(cache))["info"]).Count);
         }
 
-        // ---- J10 ----
+        // ---- picking and downloading a part ----
 
         [Fact]
         public void DownloadedPartGoesOnTheAvatar()
@@ -314,7 +313,7 @@ namespace Tests
             Assert.Empty(Directory.GetFiles(Bundles, "g_hair_a001_*"));
         }
 
-        // ---- J11 ----
+        // ---- part and skin colours ----
 
         [Fact]
         public void PartAndSkinColoursAreStoredAndShownAgain()
@@ -337,7 +336,7 @@ namespace Tests
             Assert.Equal(new[] { false, false, true }, Items<Toggle>("Skin Colors").Select(t => t.isOn));
         }
 
-        // ---- J12 ----
+        // ---- outfits ----
 
         [Fact]
         public void OutfitDownloadsUnpacksAndDressesTheAvatar()
@@ -368,7 +367,7 @@ namespace Tests
             Assert.All(Items<DownLoadSuit>("Suit Items"), s => Assert.False(s.BooLockBtObj.activeSelf));
         }
 
-        // ---- J13 ----
+        // ---- rotating the avatar and the debug walk ----
 
         [Fact]
         public void DragTurnsTheAvatarThenItTurnsBack()

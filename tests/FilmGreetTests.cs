@@ -1,5 +1,5 @@
-// J33–J35 (a film from the host's folder: default roles, loop, friends in roles, recording, pause) and J36 (a
-// friend's greetings), through the player's "Film" and "FriendGreet" scene stand-ins.
+// Films (a film from the host's folder: default roles, loop, friends in roles, recording, pause) and a friend's
+// greetings, through the player's "Film" and "FriendGreet" scene stand-ins.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -261,6 +261,9 @@ namespace Tests
             Player.Program.Run("touch 375 667 ended");
         }
 
+        // The count badge: the number of greetings not yet played, shown while any is left.
+        static GameObject Badge() { return GameObject.Find("FriendGreetView").transform.Find("TopView/Border").gameObject; }
+
         static AudioSource Voice() { return Friend().GetComponent<CrazyMinnow.SALSA.Salsa3D>().audioSrc; }
 
         // Runs frames until the friend's voice plays (its file loads on a background thread), then a third of a second.
@@ -301,9 +304,12 @@ namespace Tests
             Assert.Contains("native: _unityShowCurrentSceneSuccess(FriendGreet)", Native());
             Assert.Null(GameObject.Find("LoadingView"));
             AssertPlaying("g1");
+            Assert.True(Badge().activeSelf);
+            Assert.Equal("2", Badge().GetComponentInChildren<UnityEngine.UI.Text>().text);
 
             Engine.RunUntilIdle();
             Assert.Single(Native(), "native: _unityGreetPlayFinish(g1)");
+            Assert.Equal("1", Badge().GetComponentInChildren<UnityEngine.UI.Text>().text);
             Assert.Null(GameObject.Find("g1_prop(Clone)"));
             ClearNative();
             Tap();
@@ -311,6 +317,7 @@ namespace Tests
             AssertPlaying("g2");
             Engine.RunUntilIdle();
             Assert.Equal(new[] { "native: _unityGreetPlayFinish(g2)" }, Native());
+            Assert.False(Badge().activeSelf);
 
             ClearNative();
             Tap();

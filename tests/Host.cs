@@ -31,19 +31,14 @@ namespace Tests
             Engine.SetSetting("UNITY_PERSISTENT_DATA_PATH", Persistent);
             Engine.SetSetting("UNITY_DATA_PATH", Path.Combine(Root, "data"));
             Engine.SetSetting("HOST_LOG", LogFile);
+            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", Bundles);
+            Engine.SetSetting("_getCurrentUserInfoFolder", User);
             Engine.Reset();
             if (!registered) { Player.Scenes.RegisterAll(); registered = true; }
         }
 
-        /// <summary>Starts as the player does; what the native stand-in printed while loading "Home" is cleared.</summary>
         /// <summary>The host's folders for downloaded bundles and the user's files.</summary>
         protected static readonly string Bundles = Path.Combine(Persistent, "bundles"), User = Path.Combine(Persistent, "user");
-
-        protected static void UseFolders()
-        {
-            Engine.SetSetting("_getCurrentFeatureSaveBundleFolder", Bundles);
-            Engine.SetSetting("_getCurrentUserInfoFolder", User);
-        }
 
         /// <summary>Starts the content server stand-in on a free loopback port; its address reaches the code as _getRootUrl.</summary>
         protected static string StartServer()
@@ -57,6 +52,7 @@ namespace Tests
             return root;
         }
 
+        /// <summary>Starts as the player does; what the native stand-in printed while loading "Home" is cleared.</summary>
         protected void Boot() { Engine.Boot("Home"); Engine.RunUntilIdle(); ClearNative(); }
 
         /// <summary>Runs a player command, then frames until nothing is pending.</summary>

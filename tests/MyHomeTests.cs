@@ -1,4 +1,4 @@
-// J25–J32 (My Home: the room from the stored layout, host changes, sticker editing by touch, edit mode, reset and
+// My Home (the room from the stored layout, host changes, sticker editing by touch, edit mode, reset and
 // the avatar, change check and save, photo, video, greetings), through the player's "MyHome" scene stand-in.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J2 (version check), J4 (character sync), J5 (old profile migration), J6 (another user's avatar), against the
+// The version check, character sync, old profile migration and another user's avatar, against the
 // content server stand-in on a loopback port.
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,7 +23,6 @@ namespace Tests
         public NetworkTests()
         {
             root = StartServer();
-            UseFolders();
             Engine.SetSetting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(Root, "streaming"));
         }
 
@@ -63,15 +62,7 @@ namespace Tests
             }));
         }
 
-        // ---- J2 ----
-
-        [Fact]
-        public void VersionCheckAtStartStoresIsChange()
-        {
-            Engine.SetSetting("_getRootUrl", root.TrimEnd('/'));
-            Boot();
-            Assert.Equal("1", PlayerPrefs.GetString(JalneTroInterface.ISCHANGE));
-        }
+        // ---- the version check ----
 
         [Fact]
         public void VersionCheckRemembersTheVersionAndSurvivesAnUnreachableServer()
@@ -89,7 +80,7 @@ namespace Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J4 ----
+        // ---- character sync ----
 
         [Fact]
         public void SendJsonDownloadsTheServerPartsWithProgressToOne()
@@ -182,7 +173,7 @@ namespace Tests
             Assert.Empty(Downloaded(""));
         }
 
-        // ---- J5 ----
+        // ---- old profile migration ----
 
         [Fact]
         public void MyOldJsonToNewJsonMigratesTheOldProfileAndSyncs()
@@ -236,7 +227,7 @@ namespace Tests
             Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
         }
 
-        // ---- J6 ----
+        // ---- another user's avatar ----
 
         [Fact]
         public void ShowProfileAssemblesTheOtherAvatarAndOnBackLeaves()

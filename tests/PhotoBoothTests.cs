@@ -1,4 +1,4 @@
-// J21–J24 (the photo booth: open the editor, host edits, save the layout, off-screen renders), through the
+// The photo booth (open the editor, host edits, save the layout, off-screen renders), through the
 // player's "PhotoBooth" scene stand-in. Emoji and pose bundles are prefabs with PhotoEmojiScenario (head clip,
 // eye clips) or PhotoPoseScenario (body clip); backgrounds and stickers are PNG files.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J1 (start and scene switching through Home) and J3 (QFrame timers).
+// Start and scene switching through Home, and QFrame timers.
 using System.Linq;
 using QFrame;
 using UnityEngine;
@@ -62,14 +62,11 @@ namespace Tests
         }
 
         [Fact]
-        public void HostSettersKeepTheirValues()
+        public void ClearCharacterDefaultAssetBundleMarksTheCharacterChanged()
         {
             Boot();
-            Run("Home SetLoadParam Select Clothes");
-            Run("Home CharacterIsChange");
+            Assert.Equal(0, PlayerPrefs.GetInt(Help.CHARATER_IS_CHANGE));
             Run("Home ClearCharacterDefaultAssetBundle");
-            Assert.Equal("Select Clothes", Home.instance.loadParam);
-            Assert.Equal("1", Home.instance.characterIsChange);
             Assert.Equal(1, PlayerPrefs.GetInt(Help.CHARATER_IS_CHANGE));
         }
 

@@ -69,6 +69,7 @@ namespace FriendGreet
         /// <param name="greetCount"></param>
         public void UpdateGreetCount(int greetCount)
         {
+            this._txtGreetCount.text = greetCount.ToString();
         }
         /// <summary>
         /// 设置红点是否显示
@@ -76,6 +77,7 @@ namespace FriendGreet
         /// <param name="isActive"></param>
         public void SetBgGreetCountActive(bool isActive)
         {
+            this._BgGreetCountGo.SetActive(isActive);
         }
 
     }
