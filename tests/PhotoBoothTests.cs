@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_OpenEditor_PlacesTheAvatarAndHidesTheLoadingScreen()
+        public void OpenEditor_PlacesTheAvatarAndHidesTheLoadingScreen()
         {
             Open();
             Assert.Single(Avatars);
@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_TwoAvatars_TakeTheirSidesPosesAndSideEmojis()
+        public void TwoAvatars_TakeTheirSidesPosesAndSideEmojis()
         {
             Engine.SetSetting("_getPhotoBoothOtherJson", other);
             Open();
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_HostEdits_EmojiPoseBackgroundStickers_RotateScaleReset()
+        public void HostEdits_EmojiPoseBackgroundStickers_RotateScaleReset()
         {
             Open();
             Character avatar = Avatars[0];
@@ -177,7 +177,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J23_Save_WritesStickersBackgroundAndAvatarState()
+        public void Save_WritesStickersBackgroundAndAvatarState()
         {
             Open();
             Change(1, Emoji("female_smile"), "smile");
@@ -203,8 +203,46 @@ namespace Tests
             Assert.Equal("False", (string)first["isFlip"]);
         }
 
+        void Tap(int x, int y)
+        {
+            Run("touch " + x + " " + y + " began");
+            Run("touch " + x + " " + y + " ended");
+        }
+
+        // The sticker canvas is the screen (750 x 1334), a new sticker 100 x 100 at its centre with its buttons on the
+        // corners: scale/rotate bottom right, close top left, flip top right.
         [Fact]
-        public void J24_RenderSavedLayout_Writes1024Png()
+        public void StickersAreMovedScaledTurnedFlippedAndDeletedByTouch()
+        {
+            Open();
+            string heart = Png("heart.png");
+            Change(4, heart, "heart");
+            Change(4, Png("star.png"), "star");
+            // The newer lies on top: a drag moves it with the finger, then its scale/rotate button is dragged to twice
+            // its distance from the centre, a quarter turn on, and the flip button, now on the turned corner, tapped.
+            Run("drag 375 667 575 967");
+            Run("drag 625 917 675 1067");
+            Tap(475, 1067);
+            // A press on the other selects it and shows its buttons; its close button deletes it.
+            Tap(375, 667);
+            Tap(325, 717);
+            JToken star = Save()["sticker_config"].Single();
+            Assert.Equal("star", (string)star["res"]);
+            Assert.Equal("266.66670,400.00000", (string)star["pos"]);
+            Assert.Equal("2.66667", (string)star["scale"]);
+            Assert.Equal(90f, float.Parse((string)star["rotation"], System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal("True", (string)star["isFlip"]);
+
+            // With ten stickers, one deleted makes room for another.
+            for (int i = 0; i < 9; i++) Change(4, heart, "heart");
+            Tap(325, 717);
+            Change(4, heart, "heart");
+            Assert.Equal(10, Booth.GetComponentsInChildren<StickerOpreation>().Length);
+            Assert.DoesNotContain("native: _unityCanNotAddSticker()", Native());
+        }
+
+        [Fact]
+        public void RenderSavedLayout_Writes1024Png()
         {
             Open();
             Change(1, Emoji("female_smile"), "smile");
@@ -236,7 +274,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J24_RenderEmojiAndPoseIcons_Write200Pngs()
+        public void RenderEmojiAndPoseIcons_Write200Pngs()
         {
             Open();
             string emoji = Path.Combine(data, "emoji.png"), pose = Path.Combine(data, "pose.png");
@@ -250,7 +288,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J24_RequestWhileRendering_IsDropped_StopCancelsAndReopens()
+        public void RequestWhileRendering_IsDropped_StopCancelsAndReopens()
         {
             Open();
             string first = Path.Combine(data, "first.png"), dropped = Path.Combine(data, "dropped.png"), stopped = Path.Combine(data, "stopped.png"),

@@ -41,15 +41,8 @@ namespace Player
             camera.transform.localPosition = new Vector3(0f, 1f, -3f);
             root.AddComponent<CharacterRotationContr>().Set("myCamera", camera.GetComponent<Camera>()).Set("characterRoot", characterRoot);
 
-            // The UI camera faces the room's canvas so that its rays meet the canvas at the screen point; the canvas
-            // holds wall, floor, the line stickers stop at, then the stickers.
-            GameObject uiCamera = HomePart("UICamera", root, false, typeof(Camera));
-            float distance = Screen.height / 2f / (float)Math.Tan(uiCamera.GetComponent<Camera>().fieldOfView * Math.PI / 360.0);
-            uiCamera.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -distance);
-            GameObject canvas = HomePart("HomeCanvas", uiCamera, true, typeof(Canvas), typeof(GraphicRaycaster));
-            var canvasRect = (RectTransform)canvas.transform;
-            canvasRect.localPosition = new Vector3(0f, 0f, distance);
-            canvasRect.sizeDelta = new Vector2(Screen.width, Screen.height);
+            // The room's canvas holds wall, floor, the line stickers stop at, then the stickers.
+            GameObject canvas = UICameraCanvas(root, "HomeCanvas"), uiCamera = canvas.transform.parent.gameObject;
             GameObject wall = HomePart("Wall", canvas, true, typeof(Image));
             GameObject floor = HomePart("Floor", canvas, true, typeof(Image));
             GameObject line = HomePart("FloorLine", canvas, true, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ColloderTest));
@@ -126,6 +119,20 @@ namespace Player
             OnEvent(close, EventTriggerType.PointerClick, op, "DelSticker");
             OnEvent(flip, EventTriggerType.PointerClick, op, "FlipContentImage");
             return root;
+        }
+
+        // A UI camera "UICamera" under the root that faces a screen-sized canvas (with a GraphicRaycaster), so that
+        // its rays meet the canvas at the screen point; the canvas is returned.
+        static GameObject UICameraCanvas(GameObject root, string name)
+        {
+            GameObject uiCamera = HomePart("UICamera", root, false, typeof(Camera));
+            float distance = Screen.height / 2f / (float)Math.Tan(uiCamera.GetComponent<Camera>().fieldOfView * Math.PI / 360.0);
+            uiCamera.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -distance);
+            GameObject canvas = HomePart(name, uiCamera, true, typeof(Canvas), typeof(GraphicRaycaster));
+            var canvasRect = (RectTransform)canvas.transform;
+            canvasRect.localPosition = new Vector3(0f, 0f, distance);
+            canvasRect.sizeDelta = new Vector2(Screen.width, Screen.height);
+            return canvas;
         }
 
         static GameObject HomePart(string name, GameObject parent, bool rect, params Type[] components)

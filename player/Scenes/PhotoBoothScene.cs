@@ -2,7 +2,7 @@
 // "PhotoBooth") and the off-screen renderer (RenderNeedTexture with the render prefab "PhotoBoothRender", whose
 // child holds RenderPhotoBoothTexture with its cameras, raw images and the share background of GetShareBgImage),
 // the CharacterManager with the avatar prefabs, the main camera (its rect set by InitPhotoBooCamereRect) and an
-// EventSystem.
+// EventSystem, which sends touches to the stickers' EventTriggers.
 using Jalnetro.Characters;
 using Jalnetro.Resources;
 using PhotoBooth;
@@ -53,8 +53,8 @@ namespace Player
         }
 
         // A photo booth prefab: PhotoBoothComponent on the root, CharacterRoot with CharacterControl, the background
-        // (sized by ScaleBackGroundSize) and its render image, the sticker canvas (whose Camera is the UI camera the
-        // component looks up) with the sticker prefab, the pose clips and the default eye clips.
+        // (sized by ScaleBackGroundSize) and its render image, the UI camera facing the sticker canvas, the sticker
+        // prefab, the pose clips and the default eye clips.
         static GameObject PhotoBoothPrefab(string name)
         {
             GameObject root = Engine.CreatePrefab(name);
@@ -63,28 +63,49 @@ namespace Player
             GameObject bgCanvas = BoothChild(root, "BgCanvas", true, typeof(Canvas));
             GameObject bg = BoothChild(bgCanvas, "BackGround", true, typeof(Image), typeof(ScaleBackGroundSize));
             bg.GetComponent<ScaleBackGroundSize>().bg_image = bg.GetComponent<Image>();
-            GameObject stickers = BoothChild(root, "StickerCanvas", true, typeof(Canvas), typeof(Camera));
+            GameObject stickers = UICameraCanvas(root, "StickerCanvas");
             AnimationClip[] eyes = { BoothClip("eye_default") };
             root.GetComponent<PhotoBoothComponent>().Set("backGround", bg.GetComponent<Image>())
                 .Set("bgRenderImg", BoothChild(bgCanvas, "BgRenderImg", true, typeof(RawImage)).GetComponent<RawImage>())
                 .Set("stickerParent", stickers).Set("stickerEditPrefab", BoothStickerPrefab())
+                .Set("uiCamera", stickers.transform.parent.GetComponent<Camera>())
                 .Set("leftPoseClip", BoothClip("l_pose_default")).Set("rightPoseClip", BoothClip("r_pose_default"))
                 .Set("_defaultMaleEyeClip", eyes).Set("_defaultFemaleEyeClip", eyes);
             return root;
         }
 
-        // The sticker prefab: StickerOpreation on the root, its frame, content and the three edit buttons.
+        // The sticker prefab: StickerOpreation on the root, its frame, content and the three edit buttons on the frame's
+        // corners (scale/rotate bottom right, close top left, flip top right); colliders over the sticker and the
+        // buttons, so that a press on them keeps the buttons shown, and EventTriggers that send touches to it.
         static GameObject BoothStickerPrefab()
         {
             GameObject root = Engine.CreatePrefab("Sticker", true);
             StickerOpreation op = root.AddComponent<StickerOpreation>();
+            root.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
             GameObject item = BoothChild(root, "ItemImage", true, typeof(Image));
             op.ItemImage = item.GetComponent<Image>();
             op.ContenetImage = BoothChild(item, "ContentImage", true, typeof(Image)).GetComponent<Image>();
-            op.ScaleOrRotionImage = BoothChild(item, "ScaleOrRotionImage", true, typeof(Image)).GetComponent<Image>();
-            op.CloseImage = BoothChild(item, "CloseImage", true, typeof(Image)).GetComponent<Image>();
-            op.FlipImage = BoothChild(item, "FlipImage", true, typeof(Image)).GetComponent<Image>();
+            GameObject handle = BoothButton(item, "ScaleOrRotionImage", 50f, -50f), close = BoothButton(item, "CloseImage", -50f, 50f);
+            GameObject flip = BoothButton(item, "FlipImage", 50f, 50f);
+            op.ScaleOrRotionImage = handle.GetComponent<Image>();
+            op.CloseImage = close.GetComponent<Image>();
+            op.FlipImage = flip.GetComponent<Image>();
+
+            OnEvent(root, EventTriggerType.PointerDown, op, "SelectCurentSticker");
+            OnEvent(root, EventTriggerType.Drag, op, "OnStickerDarg");
+            OnEvent(handle, EventTriggerType.Drag, op, "ScaleOrRotation");
+            OnEvent(close, EventTriggerType.PointerClick, op, "DelSticker");
+            OnEvent(flip, EventTriggerType.PointerClick, op, "FlipContentImage");
             return root;
+        }
+
+        static GameObject BoothButton(GameObject item, string name, float x, float y)
+        {
+            GameObject button = BoothChild(item, name, true, typeof(Image), typeof(BoxCollider));
+            button.GetComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
+            ((RectTransform)button.transform).sizeDelta = new Vector2(40f, 40f);
+            button.transform.localPosition = new Vector3(x, y, 0f);
+            return button;
         }
 
         static GameObject BoothChild(GameObject parent, string name, bool rect, params System.Type[] components)

@@ -60,5 +60,70 @@ namespace PhotoBooth
             isFlip = flip;
             ContenetImage.transform.localScale = new Vector3(flip ? -1f : 1f, 1f, 1f);
         }
+
+        //按下时贴纸中心到手指的偏移
+        private Vector2 grabOffset;
+
+        /// <summary>
+        /// A press on the sticker brings it to the front with its edit buttons shown, and keeps the
+        /// offset from the finger to its centre for OnStickerDarg.
+        /// </summary>
+        public void SelectCurentSticker()
+        {
+            grabOffset = GetComponent<RectTransform>().anchoredPosition - GetMouseVector();
+            transform.SetAsLastSibling();
+            if (CallBackSelectSticker != null)
+            {
+                CallBackSelectSticker(this);
+            }
+            HideEditImages(true, true);
+        }
+
+        /// <summary>
+        /// 贴纸拖拽: the sticker follows the finger.
+        /// </summary>
+        public void OnStickerDarg()
+        {
+            GetComponent<RectTransform>().anchoredPosition = GetMouseVector() + grabOffset;
+        }
+
+        /// <summary>
+        /// 缩放和旋转按钮拖拽: the sticker is scaled and turned about its centre so that the button
+        /// follows the finger.
+        /// </summary>
+        public void ScaleOrRotation()
+        {
+            RectTransform rect = GetComponent<RectTransform>();
+            // The button's place in the sticker before its scale and turn.
+            Vector2 button = rect.InverseTransformPoint(ScaleOrRotionImage.transform.position);
+            Vector2 finger = GetMouseVector() - rect.anchoredPosition;
+            float scale = finger.magnitude / button.magnitude;
+            rect.localScale = new Vector3(scale, scale, 1f);
+            rect.localEulerAngles = new Vector3(0, 0, (Mathf.Atan2(finger.y, finger.x) - Mathf.Atan2(button.y, button.x)) * Mathf.Rad2Deg);
+        }
+
+        public void FlipContentImage()
+        {
+            Vector3 scale = ContenetImage.transform.localScale;
+            ContenetImage.transform.localScale = new Vector3(-scale.x, scale.y, scale.z);
+            isFlip = !isFlip;
+        }
+
+        public void DelSticker()
+        {
+            if (DelSelfAction != null)
+            {
+                DelSelfAction(gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The pointer relative to the screen centre, as anchoredPosition is for a sticker on the
+        /// screen-sized canvas.
+        /// </summary>
+        Vector2 GetMouseVector()
+        {
+            return new Vector2(Input.mousePosition.x - Screen.width / 2, Input.mousePosition.y - Screen.height / 2);
+        }
     }
 }
