@@ -35,41 +35,41 @@ namespace Player
         {
             GameObject root = Engine.CreatePrefab("MyHome");
             MyHomeComponent home = root.AddComponent<MyHomeComponent>();
-            GameObject characterRoot = HomePart("CharacterRoot", root, false, typeof(CharacterControl));
-            GameObject camera = HomePart("MyCamera", root, false, typeof(Camera));
+            GameObject characterRoot = PrefabPart("CharacterRoot", root, false, typeof(CharacterControl));
+            GameObject camera = PrefabPart("MyCamera", root, false, typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.localPosition = new Vector3(0f, 1f, -3f);
             root.AddComponent<CharacterRotationContr>().Set("myCamera", camera.GetComponent<Camera>()).Set("characterRoot", characterRoot);
 
             // The room's canvas holds wall, floor, the line stickers stop at, then the stickers.
             GameObject canvas = UICameraCanvas(root, "HomeCanvas"), uiCamera = canvas.transform.parent.gameObject;
-            GameObject wall = HomePart("Wall", canvas, true, typeof(Image));
-            GameObject floor = HomePart("Floor", canvas, true, typeof(Image));
-            GameObject line = HomePart("FloorLine", canvas, true, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ColloderTest));
+            GameObject wall = PrefabPart("Wall", canvas, true, typeof(Image));
+            GameObject floor = PrefabPart("Floor", canvas, true, typeof(Image));
+            GameObject line = PrefabPart("FloorLine", canvas, true, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ColloderTest));
             line.GetComponent<BoxCollider2D>().size = new Vector2(Screen.width, 4f);
 
-            GameObject plan = HomePart("HomeBgPlan", root, false, typeof(MeshRenderer));
+            GameObject plan = PrefabPart("HomeBgPlan", root, false, typeof(MeshRenderer));
             plan.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture")) { name = "homeBg" };
             plan.transform.localPosition = new Vector3(0f, 1f, 2f);
             plan.SetActive(false);
-            GameObject waterMark = HomePart("PhotoWaterMark", plan, false);
+            GameObject waterMark = PrefabPart("PhotoWaterMark", plan, false);
             waterMark.SetActive(false);
-            GameObject shape = HomePart("Shape", root, false);
+            GameObject shape = PrefabPart("Shape", root, false);
             shape.SetActive(false);
 
-            GameObject replay = HomePart("MyHomeRePlayCam", root, false, typeof(AudioSource), typeof(MyHomeRePlayCam));
+            GameObject replay = PrefabPart("MyHomeRePlayCam", root, false, typeof(AudioSource), typeof(MyHomeRePlayCam));
             MyHomeRePlayCam replayCam = replay.GetComponent<MyHomeRePlayCam>();
             replayCam.audioSource = replay.GetComponent<AudioSource>();
             replayCam.NativeCamera = camera.GetComponent<Camera>();
-            GameObject greeting = HomePart("PlayMyHomeGreetinig", root, false, typeof(MicroPhoneManager), typeof(PlayMyHomeGreetinig));
+            GameObject greeting = PrefabPart("PlayMyHomeGreetinig", root, false, typeof(MicroPhoneManager), typeof(PlayMyHomeGreetinig));
             PlayMyHomeGreetinig greet = greeting.GetComponent<PlayMyHomeGreetinig>();
             greet._microPhoneManager = greeting.GetComponent<MicroPhoneManager>();
             greet._myHomeRePlayCam = replayCam;
 
-            GameObject labels = HomePart("Labels", root, true, typeof(Canvas), typeof(SetLanguage));
-            labels.GetComponent<SetLanguage>().recordTx = HomePart("RecordText", labels, true, typeof(Text)).GetComponent<Text>();
-            labels.GetComponent<SetLanguage>().recordingTx = HomePart("RecordingText", labels, true, typeof(Text)).GetComponent<Text>();
-            labels.GetComponent<SetLanguage>().noMoreGreetingTx = HomePart("NoMoreGreetingText", labels, true, typeof(Text)).GetComponent<Text>();
+            GameObject labels = PrefabPart("Labels", root, true, typeof(Canvas), typeof(SetLanguage));
+            labels.GetComponent<SetLanguage>().recordTx = PrefabPart("RecordText", labels, true, typeof(Text)).GetComponent<Text>();
+            labels.GetComponent<SetLanguage>().recordingTx = PrefabPart("RecordingText", labels, true, typeof(Text)).GetComponent<Text>();
+            labels.GetComponent<SetLanguage>().noMoreGreetingTx = PrefabPart("NoMoreGreetingText", labels, true, typeof(Text)).GetComponent<Text>();
 
             var blank = new Texture2D(2, 2) { name = "photoBg" };
             home.Set("wallImage", wall.GetComponent<Image>()).Set("floorImage", floor.GetComponent<Image>())
@@ -92,19 +92,19 @@ namespace Player
             root.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
             MyHomeStickerOpreation op = root.AddComponent<MyHomeStickerOpreation>();
             op.ItemImage = root.GetComponent<Image>();
-            GameObject content = HomePart("Content", root, true, sheet ? typeof(RawImage) : typeof(Image));
+            GameObject content = PrefabPart("Content", root, true, sheet ? typeof(RawImage) : typeof(Image));
             if (sheet) op.RawImageContentImage = content.GetComponent<RawImage>();
             else op.ContenetImage = content.GetComponent<Image>();
-            GameObject handle = HomePart("MoveAndRotation", root, true, typeof(Image), typeof(BoxCollider2D), typeof(MyHomeStickerMoveImage));
+            GameObject handle = PrefabPart("MoveAndRotation", root, true, typeof(Image), typeof(BoxCollider2D), typeof(MyHomeStickerMoveImage));
             ((RectTransform)handle.transform).sizeDelta = new Vector2(40f, 40f);
             handle.transform.localPosition = new Vector3(50f, -50f, 0f);
             handle.GetComponent<BoxCollider2D>().size = new Vector2(40f, 40f);
             handle.GetComponent<MyHomeStickerMoveImage>().parentObj = root;
             op.ScaleOrRotionImage = handle.GetComponent<Image>();
-            GameObject close = HomePart("Close", root, true, typeof(Image));
+            GameObject close = PrefabPart("Close", root, true, typeof(Image));
             close.transform.localPosition = new Vector3(-50f, 50f, 0f);
             op.CloseImage = close.GetComponent<Image>();
-            GameObject flip = HomePart("Flip", root, true, typeof(Image));
+            GameObject flip = PrefabPart("Flip", root, true, typeof(Image));
             flip.transform.localPosition = new Vector3(50f, 50f, 0f);
             op.FlipImage = flip.GetComponent<Image>();
             foreach (GameObject g in new[] { handle, close, flip }) g.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
@@ -119,28 +119,6 @@ namespace Player
             OnEvent(close, EventTriggerType.PointerClick, op, "DelSticker");
             OnEvent(flip, EventTriggerType.PointerClick, op, "FlipContentImage");
             return root;
-        }
-
-        // A UI camera "UICamera" under the root that faces a screen-sized canvas (with a GraphicRaycaster), so that
-        // its rays meet the canvas at the screen point; the canvas is returned.
-        static GameObject UICameraCanvas(GameObject root, string name)
-        {
-            GameObject uiCamera = HomePart("UICamera", root, false, typeof(Camera));
-            float distance = Screen.height / 2f / (float)Math.Tan(uiCamera.GetComponent<Camera>().fieldOfView * Math.PI / 360.0);
-            uiCamera.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -distance);
-            GameObject canvas = HomePart(name, uiCamera, true, typeof(Canvas), typeof(GraphicRaycaster));
-            var canvasRect = (RectTransform)canvas.transform;
-            canvasRect.localPosition = new Vector3(0f, 0f, distance);
-            canvasRect.sizeDelta = new Vector2(Screen.width, Screen.height);
-            return canvas;
-        }
-
-        static GameObject HomePart(string name, GameObject parent, bool rect, params Type[] components)
-        {
-            GameObject g = Engine.CreatePrefab(name, rect);
-            foreach (Type t in components) g.AddComponent(t);
-            g.transform.SetParent(parent.transform, false);
-            return g;
         }
     }
 }

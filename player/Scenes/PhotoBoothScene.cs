@@ -30,21 +30,21 @@ namespace Player
             manager.malePrefabs = new[] { AvatarPrefab(Sex.male) };
 
             GameObject render = PhotoBoothPrefab("PhotoBoothRender");
-            GameObject rt = BoothChild(render, "RenderPhotoBoothTexture", false, typeof(RenderPhotoBoothTexture));
-            Camera renderCam = BoothChild(rt, "RenderCamera", false, typeof(Camera)).GetComponent<Camera>();
-            Camera view3D = BoothChild(rt, "View3DCamera", false, typeof(Camera), typeof(InitPhotoBooCamereRect)).GetComponent<Camera>();
-            Camera bgCam = BoothChild(rt, "BgCamera", false, typeof(Camera)).GetComponent<Camera>();
-            Camera poseCam = BoothChild(rt, "PoseRenderCamera", false, typeof(Camera)).GetComponent<Camera>();
+            GameObject rt = PrefabPart("RenderPhotoBoothTexture", render, false, typeof(RenderPhotoBoothTexture));
+            Camera renderCam = PrefabPart("RenderCamera", rt, false, typeof(Camera)).GetComponent<Camera>();
+            Camera view3D = PrefabPart("View3DCamera", rt, false, typeof(Camera), typeof(InitPhotoBooCamereRect)).GetComponent<Camera>();
+            Camera bgCam = PrefabPart("BgCamera", rt, false, typeof(Camera)).GetComponent<Camera>();
+            Camera poseCam = PrefabPart("PoseRenderCamera", rt, false, typeof(Camera)).GetComponent<Camera>();
             foreach (Camera c in new[] { renderCam, view3D, bgCam, poseCam }) c.transform.localPosition = new Vector3(0f, 1f, -3f);
-            GameObject canvas = BoothChild(rt, "RenderCanvas", true, typeof(Canvas));
-            GameObject share = BoothChild(canvas, "ShareBg", true, typeof(Image), typeof(GetShareBgImage));
+            GameObject canvas = PrefabPart("RenderCanvas", rt, true, typeof(Canvas));
+            GameObject share = PrefabPart("ShareBg", canvas, true, typeof(Image), typeof(GetShareBgImage));
             share.GetComponent<GetShareBgImage>().Set("bgImage", share.GetComponent<Image>())
                 .Set("shareBg_Domestic", BoothSprite()).Set("shareBg_Foreign", BoothSprite());
             rt.GetComponent<RenderPhotoBoothTexture>().Set("RenderCamera", renderCam).Set("View3DCamera", view3D)
                 .Set("BgCamera", bgCam).Set("PoseRenderCamera", poseCam)
-                .Set("view3d_rawImage", BoothChild(canvas, "View3dRawImage", true, typeof(RawImage)).GetComponent<RawImage>())
-                .Set("viewBg_rawImage", BoothChild(canvas, "ViewBgRawImage", true, typeof(RawImage)).GetComponent<RawImage>())
-                .Set("BgCamera_bg_image", BoothChild(canvas, "BgCameraBgImage", true, typeof(Image)).GetComponent<Image>());
+                .Set("view3d_rawImage", PrefabPart("View3dRawImage", canvas, true, typeof(RawImage)).GetComponent<RawImage>())
+                .Set("viewBg_rawImage", PrefabPart("ViewBgRawImage", canvas, true, typeof(RawImage)).GetComponent<RawImage>())
+                .Set("BgCamera_bg_image", PrefabPart("BgCameraBgImage", canvas, true, typeof(Image)).GetComponent<Image>());
 
             StartPhotoBooth start = Make("StartPhotoBooth", null, typeof(StartPhotoBooth)).GetComponent<StartPhotoBooth>();
             RenderNeedTexture renderNeed = Make("RenderNeedTexture", null, typeof(RenderNeedTexture)).GetComponent<RenderNeedTexture>();
@@ -59,14 +59,14 @@ namespace Player
         {
             GameObject root = Engine.CreatePrefab(name);
             root.AddComponent<PhotoBoothComponent>();
-            BoothChild(root, "CharacterRoot", false, typeof(CharacterControl));
-            GameObject bgCanvas = BoothChild(root, "BgCanvas", true, typeof(Canvas));
-            GameObject bg = BoothChild(bgCanvas, "BackGround", true, typeof(Image), typeof(ScaleBackGroundSize));
+            PrefabPart("CharacterRoot", root, false, typeof(CharacterControl));
+            GameObject bgCanvas = PrefabPart("BgCanvas", root, true, typeof(Canvas));
+            GameObject bg = PrefabPart("BackGround", bgCanvas, true, typeof(Image), typeof(ScaleBackGroundSize));
             bg.GetComponent<ScaleBackGroundSize>().bg_image = bg.GetComponent<Image>();
             GameObject stickers = UICameraCanvas(root, "StickerCanvas");
             AnimationClip[] eyes = { BoothClip("eye_default") };
             root.GetComponent<PhotoBoothComponent>().Set("backGround", bg.GetComponent<Image>())
-                .Set("bgRenderImg", BoothChild(bgCanvas, "BgRenderImg", true, typeof(RawImage)).GetComponent<RawImage>())
+                .Set("bgRenderImg", PrefabPart("BgRenderImg", bgCanvas, true, typeof(RawImage)).GetComponent<RawImage>())
                 .Set("stickerParent", stickers).Set("stickerEditPrefab", BoothStickerPrefab())
                 .Set("uiCamera", stickers.transform.parent.GetComponent<Camera>())
                 .Set("leftPoseClip", BoothClip("l_pose_default")).Set("rightPoseClip", BoothClip("r_pose_default"))
@@ -82,9 +82,9 @@ namespace Player
             GameObject root = Engine.CreatePrefab("Sticker", true);
             StickerOpreation op = root.AddComponent<StickerOpreation>();
             root.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-            GameObject item = BoothChild(root, "ItemImage", true, typeof(Image));
+            GameObject item = PrefabPart("ItemImage", root, true, typeof(Image));
             op.ItemImage = item.GetComponent<Image>();
-            op.ContenetImage = BoothChild(item, "ContentImage", true, typeof(Image)).GetComponent<Image>();
+            op.ContenetImage = PrefabPart("ContentImage", item, true, typeof(Image)).GetComponent<Image>();
             GameObject handle = BoothButton(item, "ScaleOrRotionImage", 50f, -50f), close = BoothButton(item, "CloseImage", -50f, 50f);
             GameObject flip = BoothButton(item, "FlipImage", 50f, 50f);
             op.ScaleOrRotionImage = handle.GetComponent<Image>();
@@ -101,19 +101,11 @@ namespace Player
 
         static GameObject BoothButton(GameObject item, string name, float x, float y)
         {
-            GameObject button = BoothChild(item, name, true, typeof(Image), typeof(BoxCollider));
+            GameObject button = PrefabPart(name, item, true, typeof(Image), typeof(BoxCollider));
             button.GetComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
             ((RectTransform)button.transform).sizeDelta = new Vector2(40f, 40f);
             button.transform.localPosition = new Vector3(x, y, 0f);
             return button;
-        }
-
-        static GameObject BoothChild(GameObject parent, string name, bool rect, params System.Type[] components)
-        {
-            GameObject g = Engine.CreatePrefab(name, rect);
-            foreach (System.Type t in components) g.AddComponent(t);
-            g.transform.SetParent(parent.transform, false);
-            return g;
         }
 
         static AnimationClip BoothClip(string name) { return new AnimationClip { name = name, length = 1f }; }
