@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Jalnetro.NetWork;
 using UnityEngine;
@@ -75,6 +76,8 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
     public void DownLoadOrCopyAssetBundle(Dictionary<string, string> otherDictionary, Action<Dictionary<string, string>> handerDownloadComplete = null)
     {
         Help.DebugLog("1 DownLoadOrCopyAssetBundle == " + otherDictionary);
+        // The handler gets this batch's dictionary.
+        otherCharacrDictionary = otherDictionary;
 
         // A null handler keeps the handler that was set earlier.
         if (handerDownloadComplete != null) {
@@ -238,7 +241,7 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
         DownLoadProgess += progess;
         Help.DebugLog("人物特征资源下载=="+DownLoadProgess);
         Help.DebugLog("DownLoadCout=="+DownLoadCout);
-        HomeNative._unityDownloadProcess((DownLoadProgess / DownLoadCout).ToString());
+        HomeNative._unityDownloadProcess((DownLoadProgess / DownLoadCout).ToString(CultureInfo.InvariantCulture));
     }
 
     // Update is called once per frame

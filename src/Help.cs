@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 using System.IO;
 using Jalnetro.Characters;
 using Jalnetro.Resources;
@@ -370,7 +371,7 @@ public class Help : MonoBehaviour
             DebugLog("转byte流");
             IFormatter iFormatter = new BinaryFormatter();
             iFormatter.Serialize(ms, obj);
-            buff = ms.GetBuffer();
+            buff = ms.ToArray();
         }
         return buff;
     }
@@ -419,17 +420,23 @@ public class Help : MonoBehaviour
         {
             FileStream _fs = new FileStream(_path, FileMode.Open);
             StreamReader l_sr = new StreamReader(_fs);
-            JsonData _jsonData =
-                JsonMapper.ToObject(l_sr.ReadToEnd());
-            foreach (string _data in _jsonData.Keys)
+            try
             {
-                DebugLog("添加values==" + _jsonData[_data].ToString());
-                Dic_Value.Add(_data, _jsonData[_data].ToString());
+                JsonData _jsonData =
+                    JsonMapper.ToObject(l_sr.ReadToEnd());
+                foreach (string _data in _jsonData.Keys)
+                {
+                    DebugLog("添加values==" + _jsonData[_data].ToString());
+                    Dic_Value.Add(_data, _jsonData[_data].ToString());
+                }
             }
-            if (_fs != null)
-                _fs.Close();
-            if (l_sr != null)
-                l_sr.Close();
+            finally
+            {
+                if (_fs != null)
+                    _fs.Close();
+                if (l_sr != null)
+                    l_sr.Close();
+            }
         }
     }
 
@@ -448,17 +455,23 @@ public class Help : MonoBehaviour
         {
             FileStream _fs = new FileStream(_path, FileMode.Open);
             StreamReader l_sr = new StreamReader(_fs);
-            JsonData _jsonData =
-                JsonMapper.ToObject(l_sr.ReadToEnd());
-            foreach (string _data in _jsonData.Keys)
+            try
             {
-                DebugLog("添加values==" + _jsonData[_data].ToString());
-                _Dic_Value.Add(_data, _jsonData[_data].ToString());
+                JsonData _jsonData =
+                    JsonMapper.ToObject(l_sr.ReadToEnd());
+                foreach (string _data in _jsonData.Keys)
+                {
+                    DebugLog("添加values==" + _jsonData[_data].ToString());
+                    _Dic_Value.Add(_data, _jsonData[_data].ToString());
+                }
             }
-            if (_fs != null)
-                _fs.Close();
-            if (l_sr != null)
-                l_sr.Close();
+            finally
+            {
+                if (_fs != null)
+                    _fs.Close();
+                if (l_sr != null)
+                    l_sr.Close();
+            }
         }
         return _Dic_Value;
     }
@@ -884,10 +897,10 @@ public class Help : MonoBehaviour
         replaceStr = str.Replace("RGBA(", string.Empty);
         replaceStr = replaceStr.Replace(")", string.Empty);
         string[] tempColorArr = replaceStr.Split(new char[] { ',' }); ;
-        float r = Convert.ToSingle(tempColorArr[0]);
-        float g = Convert.ToSingle(tempColorArr[1]);
-        float b = Convert.ToSingle(tempColorArr[2]);
-        float a = Convert.ToSingle(tempColorArr[3]);
+        float r = Convert.ToSingle(tempColorArr[0], CultureInfo.InvariantCulture);
+        float g = Convert.ToSingle(tempColorArr[1], CultureInfo.InvariantCulture);
+        float b = Convert.ToSingle(tempColorArr[2], CultureInfo.InvariantCulture);
+        float a = Convert.ToSingle(tempColorArr[3], CultureInfo.InvariantCulture);
         color = new Color(r, g, b, a);
         return color;
     }
@@ -908,9 +921,9 @@ public class Help : MonoBehaviour
         hsbStr = hsbStr.Replace(")", string.Empty);
 
         string[] tempColorArr = hsbStr.Split(new char[] { ',' }); ;
-        float hue = Convert.ToSingle(tempColorArr[0]);
-        float saturation = Convert.ToSingle(tempColorArr[1]);
-        float brightness = Convert.ToSingle(tempColorArr[2]);
+        float hue = Convert.ToSingle(tempColorArr[0], CultureInfo.InvariantCulture);
+        float saturation = Convert.ToSingle(tempColorArr[1], CultureInfo.InvariantCulture);
+        float brightness = Convert.ToSingle(tempColorArr[2], CultureInfo.InvariantCulture);
         float alpha = 1;
 
         var colorRGB = ColorUtils.HSB2RGB(hue, saturation, brightness);
@@ -1121,16 +1134,21 @@ public class Help : MonoBehaviour
             DebugLog("path 存在 --- ");
             FileStream _fs = new FileStream(jsonPath, FileMode.Open);
             StreamReader l_sr = new StreamReader(_fs);
-            JsonData _jsonData =
-                JsonMapper.ToObject(l_sr.ReadToEnd());
+            try
+            {
+                JsonData _jsonData =
+                    JsonMapper.ToObject(l_sr.ReadToEnd());
 
-            DebugLog("添加==" + _jsonData.ToJson());
-            _returnStr = _jsonData.ToJson();
-
-            if (_fs != null)
-                _fs.Close();
-            if (l_sr != null)
-                l_sr.Close();
+                DebugLog("添加==" + _jsonData.ToJson());
+                _returnStr = _jsonData.ToJson();
+            }
+            finally
+            {
+                if (_fs != null)
+                    _fs.Close();
+                if (l_sr != null)
+                    l_sr.Close();
+            }
         }
         return _returnStr;
     }
@@ -1593,9 +1611,11 @@ public class Help : MonoBehaviour
         string versionName = "0";
         versionName = HomeNative._getAppCurrentVersion();
         Debug.LogError("app_version===" + versionName);
-        // string.Compare compares text, not version numbers. For example, "1.10" against "1.9"
-        // gives -1, because '1' sorts before '9'. Only a result of 1 triggers the native call.
-        int retint = string.Compare(last_sup_version, versionName);
+        // Versions such as "1.10" and "1.9" are compared by their numbers; text that is not a
+        // version is compared as text. Only a result of 1 triggers the native call.
+        Version supVersion, appVersion;
+        int retint = Version.TryParse(last_sup_version, out supVersion) && Version.TryParse(versionName, out appVersion)
+            ? supVersion.CompareTo(appVersion) : string.Compare(last_sup_version, versionName);
         //retint=1代表小于需要更新
         if (retint == 1)
         {

@@ -125,12 +125,17 @@ public class InitAssembleCharacter : MonoBehaviour {
 				Help.SaveInitAssets( currentBundleName , MysSex.ToString() , assetType);
 			}
 		}
+		// With no saved type no coroutine reports back, so the callback runs here.
+		if (mAssembleCount <= 0 && mAssembleCreaterEnd != null)
+		{
+			mAssembleCreaterEnd();
+		}
     }
     void HanderAssembleCharacterItemBack(BodyTypeData handerBodyTypeData)
     {
         mAssembleCount --;
         Help.DebugLog("handerBodyTypeData SelfName" + handerBodyTypeData._character.name);
-        // Fires when the count reaches zero; if no type was saved, it never runs.
+        // Fires when the count reaches zero.
         if (mAssembleCount <= 0 && mAssembleCreaterEnd != null)
         {
             mAssembleCreaterEnd();

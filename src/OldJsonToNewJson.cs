@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Jalnetro.Resources;
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 using Jalnetro.NetWork;
 using LitJson;
@@ -56,28 +57,35 @@ public class OldJsonToNewJson : MonoBehaviour
         needRequesDictionary.Clear();
         FileStream fs = new FileStream(oldJsonPath, FileMode.Open);
         StreamReader streamReader = new StreamReader(fs);
-        string jsonStr = streamReader.ReadToEnd();
-        JsonData jsonData = JsonMapper.ToObject(jsonStr);
-        Help.DebugLog("添加==" + jsonData);
-        foreach (string key in jsonData.Keys)
+        try
         {
-            if (!resultDictionary.ContainsKey(key))
+            string jsonStr = streamReader.ReadToEnd();
+            JsonData jsonData = JsonMapper.ToObject(jsonStr);
+            Help.DebugLog("添加==" + jsonData);
+            foreach (string key in jsonData.Keys)
             {
-                resultDictionary.Add(key, jsonData[key]);
+                if (!resultDictionary.ContainsKey(key))
+                {
+                    resultDictionary.Add(key, jsonData[key]);
+                }
             }
         }
-        if (fs != null)
+        finally
         {
-            fs.Close();
+            if (fs != null)
+            {
+                fs.Close();
+            }
+            if (streamReader != null)
+            {
+                streamReader.Close();
+            }
         }
-        if (streamReader != null)
-        {
-            streamReader.Close();
-        }
-        // An empty old file returns without calling SendJson, so the caller is not notified in
-        // that case.
+        // An empty old file has nothing to convert, so SendJson gets an empty string as for a
+        // missing file.
         if (resultDictionary.Count == 0)
         {
+            initInitCharacer.SendJson(string.Empty);
             return;
         }
         // "1" maps to male and any other value to female; with no "sex" key, sexStr keeps its
@@ -202,12 +210,14 @@ public class OldJsonToNewJson : MonoBehaviour
     /// </summary>
     private string RGBChangeToNewRGB(string str)
     {
-        float rgbInt = Convert.ToSingle(str);
-        return ((rgbInt / 255f)).ToString();
+        float rgbInt = Convert.ToSingle(str, CultureInfo.InvariantCulture);
+        return ((rgbInt / 255f)).ToString(CultureInfo.InvariantCulture);
     }
 
     private void RequestSucces(Dictionary<string, object> RequestResultDic)
     {
+        // The bundle names the answer links; a suit's answer names its tops, bottoms and shoes.
+        List<string> answeredNames = new List<string>();
         if (RequestResultDic.ContainsKey(JalneTroInterface.REQUESTRS))
         {
             JsonData mRequestJsonData = RequestResultDic[JalneTroInterface.REQUESTRS] as JsonData;
@@ -218,6 +228,7 @@ public class OldJsonToNewJson : MonoBehaviour
                     string mResNameStr = mRequestJsonData[i]["res_name"].ToString();
                     string ResultAssetsUrl = mRequestJsonData[i]["download_url_all"].ToString();
                     string[] mResNames = mResNameStr.Split('#');
+                    answeredNames.AddRange(mResNames);
                     UnityEngine.Debug.LogError(mResNames.Length);
                     // A name containing at least two '#' is taken as a suit and stored under the
                     // single sex+"suit" key.
@@ -252,7 +263,13 @@ public class OldJsonToNewJson : MonoBehaviour
 
         }
 
-        // The new file is saved and the old one deleted even when the response has no result data.
+        // An answer without a link for every requested bundle is taken as a failed request, so
+        // the old profile is kept until all of it can be converted.
+        if (needRequesDictionary.Values.Any(name => !answeredNames.Contains(name)))
+        {
+            RequestFail(null);
+            return;
+        }
         Help.DebugLog("保存新json文件");
         Help.DictionaryToJson(newDictionary);
         File.Delete(oldJsonPath);

@@ -93,6 +93,11 @@ public class OtherInitAssembleCharacter : MonoBehaviour
                 }
             }
         }
+        // If no part matches, no coroutine reports back, so the end callback runs here.
+        if (mAssembleCount <= 0 && mAssembleCreaterEnd != null)
+        {
+            mAssembleCreaterEnd();
+        }
     }
 
     /// <summary>
@@ -104,7 +109,6 @@ public class OtherInitAssembleCharacter : MonoBehaviour
         mAssembleCount -= 1;
         Debug.Log("handerBodyTypeDataOtherName==" + handerBodyTypeData._character.name);
         Help.DebugLog("HanderOtherAssembleCharacterItemBack == ");
-        // If no part matches, the count stays 0 and the end callback never runs.
         if (mAssembleCount <= 0)
         {
             if (mAssembleCreaterEnd != null)

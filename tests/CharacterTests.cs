@@ -118,14 +118,24 @@ namespace Tests
 
         // ---- the user's avatar, as the editor starts ----
 
-        [Fact]
-        public void EditorStartDressesTheUserFromCharacterJson()
+        // On a device whose numbers take a decimal comma too: the stored colours have decimal points.
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void EditorStartDressesTheUserFromCharacterJson(string culture)
         {
             var file = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
-            Boot();
-            Run("Home LoadScene Character Setup");
+            CultureInfo was = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                Boot();
+                Run("Home LoadScene Character Setup");
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = was; }
 
             Assert.Equal(Sex.female, Character.user.CharacterSex);
+            Assert.Equal(new Color(0.6f, 0.9f, 0.8f, 1f), Help.GetMaterialWithShaderName(Character.user.gameObject, "Jalnetro/Body").color);
             AssertWears(Character.user, file);
             Assert.Empty(Engine.Exceptions);
         }
@@ -134,13 +144,8 @@ namespace Tests
 
         // AssembleDoubleCharacter, set up as its fields ask (no scene of the app holds one): the user's avatar on the
         // left from Character.json, then the other user's on the right from its file.
-        [Fact]
-        public void DoubleStagePutsTheOtherUserBesideTheUserWithoutMixingTheirKeys()
+        static AssembleDoubleCharacter Stage()
         {
-            var mine = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
-            string otherPath = Path.Combine(Persistent, "other.json");
-            var theirs = Outfit(Sex.female, "you", 0.3f, otherPath);
-            Boot();
             var stage = new GameObject("Double Stage", typeof(AssembleDoubleCharacter)).GetComponent<AssembleDoubleCharacter>();
             stage.L_Character = new GameObject("Left").transform;
             stage.R_Character = new GameObject("Right").transform;
@@ -151,6 +156,17 @@ namespace Tests
             stage.otherPrefab_girl = Player.Scenes.AvatarPrefab(Sex.female, true);
             stage.otherPrefab_boy = Player.Scenes.AvatarPrefab(Sex.male, true);
             Engine.RunUntilIdle();
+            return stage;
+        }
+
+        [Fact]
+        public void DoubleStagePutsTheOtherUserBesideTheUserWithoutMixingTheirKeys()
+        {
+            var mine = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
+            string otherPath = Path.Combine(Persistent, "other.json");
+            var theirs = Outfit(Sex.female, "you", 0.3f, otherPath);
+            Boot();
+            AssembleDoubleCharacter stage = Stage();
             int ends = 0;
             stage.initOtherCharacter(otherPath, () => ends++);
             Engine.RunUntilIdle();
@@ -166,6 +182,22 @@ namespace Tests
             Assert.Equal(theirs["femalehaircut"], PlayerPrefs.GetString("femalehaircut_other"));
             Assert.Equal(theirs["femaleskincolor"], PlayerPrefs.GetString("femaleskincolor_other"));
             Assert.Empty(Engine.Exceptions);
+        }
+
+        // A user with no saved parts yet: the user's avatar has nothing to put on, and the other user still comes.
+        [Fact]
+        public void DoubleStageWithoutTheUsersPartsStillBuildsTheOtherUser()
+        {
+            string otherPath = Path.Combine(Persistent, "other.json");
+            var theirs = Outfit(Sex.male, "you", 0.3f, otherPath);
+            Boot();
+            AssembleDoubleCharacter stage = Stage();
+            int ends = 0;
+            stage.initOtherCharacter(otherPath, () => ends++);
+            Engine.RunUntilIdle();
+
+            Assert.Equal(1, ends);
+            AssertWears(Avatar(stage.R_Character), theirs);
         }
 
         // ---- an avatar from a character file (CharacterManager, as the Memoji scenes ask for theirs) ----

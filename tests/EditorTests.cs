@@ -300,12 +300,16 @@ namespace Tests
             Assert.Single(Directory.GetFiles(Bundles, "g_hair_a001_*"));
         }
 
-        [Fact]
-        public void PartForANewerAppIsNotDownloaded()
+        // Versions compare by their numbers: 1.10 is newer than 1.9.
+        [Theory]
+        [InlineData("0.9", "1.0")]
+        [InlineData("1.9", "1.10")]
+        public void PartForANewerAppIsNotDownloaded(string app, string needs)
         {
-            Engine.SetSetting("_getAppCurrentVersion", "0.9");
+            Engine.SetSetting("_getAppCurrentVersion", app);
             OpenEditor();
             DownLoadIconImage hair = Part("Haircut Items", "g_hair_a001");
+            hair.last_version = needs;
             Press(hair.DownLoadBtObj);
 
             Assert.Contains("native: _unityFeatureInvariant()", Native());

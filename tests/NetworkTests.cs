@@ -162,6 +162,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ABatchStartedWithItsOwnPartsHandsThemToItsHandler()
+        {
+            Boot();
+            Run("InitCharacer SendJson " + WriteCharacter(new Dictionary<string, string> { ["femalehaircut"] = Part("g_hair_a001") }));
+            var parts = new Dictionary<string, string> { ["femaleeyebrow"] = Part("g_eyebrow_a008") };
+            Dictionary<string, string> handed = null;
+            DownLoadOtherCharaterBundles.instance.DownLoadOrCopyAssetBundle(parts, d => handed = d);
+            Engine.RunUntilIdle();
+            Assert.Same(parts, handed);
+            Assert.Single(Downloaded("g_eyebrow_a008_"));
+        }
+
+        [Fact]
         public void LosingTheNetworkCancelsTheDownloadsAndReportsFailure()
         {
             Boot();
@@ -175,25 +188,43 @@ namespace Tests
 
         // ---- old profile migration ----
 
-        [Fact]
-        public void MyOldJsonToNewJsonMigratesTheOldProfileAndSyncs()
+        // On a device whose numbers take a decimal comma too: the file and the host keep decimal points.
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void MyOldJsonToNewJsonMigratesTheOldProfileAndSyncs(string culture)
         {
             Boot();
             WriteOldProfile(1, "assets/male/top/b_tops_a021", "assets/male/bottom/b_bottoms_a021", "assets/male/shoe/b_shoes_a021",
                 "assets/male/haircut/b_hair_a025", "assets/male/eyebrow/b_eyebrow_a011");
-            Run("OldJsonToNewJson MyOldJsonToNewJson");
+            CultureInfo was = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try { Run("OldJsonToNewJson MyOldJsonToNewJson"); }
+            finally { Thread.CurrentThread.CurrentCulture = was; }
 
             Assert.False(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
             var migrated = JObject.Parse(File.ReadAllText(Path.Combine(User, "Character.json")));
             Assert.Equal(Part("b_a021", ".zip"), (string)migrated["malesuit"]);
             Assert.Equal(Part("b_hair_a025"), (string)migrated["malehaircut"]);
             Assert.Equal("b_eyebrow_a011", (string)migrated["maleeyebrow"]);
-            Assert.Equal("RGBA(" + (128 / 255f) + ",1,0,1)", (string)migrated["maleeyebrowcolor"]);
+            Assert.Equal("RGBA(" + (128 / 255f).ToString(CultureInfo.InvariantCulture) + ",1,0,1)", (string)migrated["maleeyebrowcolor"]);
             Assert.Null(migrated["maletop"]);
             Assert.Single(Downloaded("b_hair_a025_"));
             Assert.Single(Downloaded("b_a021_"));
             Assert.Equal("1", Args("_unityDownloadProcess").Last());
+            Assert.All(Args("_unityDownloadProcess"), p => Assert.InRange(float.Parse(p, CultureInfo.InvariantCulture), 0f, 1f));
             Assert.Equal(new[] { "true" }, Args("_unityDownloadDataStatus"));
+        }
+
+        [Fact]
+        public void MigrationKeepsTheOldProfileWhenTheServerLacksOneOfItsParts()
+        {
+            Boot();
+            WriteOldProfile(1, "assets/male/haircut/b_hair_a025", "assets/male/eyebrow/b_eyebrow_a999");
+            Run("OldJsonToNewJson MyOldJsonToNewJson");
+            Assert.True(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
+            Assert.False(File.Exists(Path.Combine(User, "Character.json")));
+            Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
         }
 
         [Fact]
@@ -223,6 +254,11 @@ namespace Tests
 
             ClearNative();
             File.Delete(Path.Combine(Persistent, "Character Profile.json"));
+            Run("OldJsonToNewJson MyOldJsonToNewJson");
+            Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
+
+            ClearNative();
+            File.WriteAllText(Path.Combine(Persistent, "Character Profile.json"), "{}");
             Run("OldJsonToNewJson MyOldJsonToNewJson");
             Assert.Equal(new[] { "false" }, Args("_unityDownloadDataStatus"));
         }
@@ -273,6 +309,11 @@ namespace Tests
             Assert.Equal(Sex.male, anchor.GetChild(0).GetComponent<OtherInitAssembleCharacter>().MysSex);
             Assert.Equal(Vector3.zero, anchor.GetChild(0).localPosition);
             Assert.Equal(Part("b_hair_a025"), PlayerPrefs.GetString("malehaircut_other"));
+
+            // A file with no part of its sex: the bare avatar still comes into view.
+            Run("ProfileShowTopBar showProfile " + WriteCharacter(new Dictionary<string, string> { ["maleskincolor"] = "RGBA(0.5, 0.5, 0.5, 1.0)" }, Path.Combine(Persistent, "bare.json")));
+            Assert.Equal(1, anchor.childCount);
+            Assert.Equal(Vector3.zero, anchor.GetChild(0).localPosition);
         }
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Jalnetro.NetWork;
 
 namespace Jalnetro.UI.Setup
@@ -137,7 +138,7 @@ namespace Jalnetro.UI.Setup
             string charaterOffSetStr = HomeNative._unityGetProfileCharacterOffset();
             // A missing or bad offset from the host falls back to 0, e.g. "abc" places the model
             // at y = 0.
-            if (!float.TryParse(charaterOffSetStr, out profileCharacterOffset))
+            if (!float.TryParse(charaterOffSetStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out profileCharacterOffset))
             {
                 profileCharacterOffset = 0f;
             }
