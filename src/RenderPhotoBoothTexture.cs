@@ -204,6 +204,7 @@ public class RenderPhotoBoothTexture : MonoBehaviour
     {
         Debug.LogWarning("RenderTextureDone");
         byte[] bytesNormal= tex.EncodeToPNG ();
+        Destroy(tex);
 		// TextureSavePath must be set beforehand, since it is the only source of the output path.
 		Utils.FileUtility.WriteBytes(getSaveImagePath(), bytesNormal);
 		isRendering = false;
@@ -270,6 +271,19 @@ public class RenderPhotoBoothTexture : MonoBehaviour
         tex.Apply();
         byte[] bytes = tex.EncodeToPNG();
         Utils.FileUtility.WriteBytes(TextureSavePath, bytes);
+    }
+
+    private void OnDestroy()
+    {
+        // The render textures belong to this render copy and are released with it.
+        foreach (RenderTexture rt in new[] { _renderTexture, view3DRenderTexture, viewBgRenderTexture, _poseRenderTexture })
+        {
+            if (rt != null)
+            {
+                rt.Release();
+                Destroy(rt);
+            }
+        }
     }
 
 	public void RenderTextureWithType (string _renderType,Action RenderDone)

@@ -169,7 +169,10 @@ namespace Tests
             Run("PhotoBooth NativeChangeRotate 0.7");
             Run("PhotoBooth NativeChangeRotate oops");
             Assert.Equal(288f, CharacterRoot.localEulerAngles.y, 3);
+            // Depth moves the root within its parent, wherever the booth stands.
+            Booth.transform.position = new Vector3(0.5f, 1f, 0f);
             Run("PhotoBooth NativeChangeScale 0.3");
+            Assert.Equal(Vector2.zero, (Vector2)CharacterRoot.localPosition);
             Assert.Equal(-1f, CharacterRoot.localPosition.z, 3);
             Run("PhotoBooth NativeResetCharacter");
             Assert.Equal(Vector3.zero, CharacterRoot.localPosition);
@@ -306,6 +309,20 @@ namespace Tests
 
             Run(RenderRequest("3", pose, after));
             Assert.Contains("native: _unityRenderResult(" + after + ", 3)", Native());
+        }
+
+        [Fact]
+        public void RendersWithAMissingLayoutOrScenario_AnswerTheHostAndLeaveTheRendererFree()
+        {
+            Open();
+            string bareEmoji = Path.Combine(data, "female_bare"), barePose = Path.Combine(data, "pose_bare");
+            BundleFile.WriteAssets(bareEmoji, null, new { name = "female_bare", type = "GameObject" });
+            BundleFile.WriteAssets(barePose, null, new { name = "pose_bare", type = "GameObject" });
+            // Each request is answered, so the next one is taken.
+            string[] types = { "1", "2", "3", "3" }, layouts = { Path.Combine(data, "no_layout.json"), bareEmoji, barePose, Pose("pose_wave") };
+            for (int i = 0; i < 4; i++) Run(RenderRequest(types[i], layouts[i], Path.Combine(data, i + ".png")));
+            Assert.Equal(Enumerable.Range(0, 4).Select(i => "native: _unityRenderResult(" + Path.Combine(data, i + ".png") + ", " + types[i] + ")"),
+                Native().Where(l => l.StartsWith("native: _unityRenderResult(")));
         }
 
         [Fact]

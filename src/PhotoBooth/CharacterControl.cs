@@ -7,16 +7,16 @@ namespace PhotoBooth
     {
         public GameObject characterRoot;
         [SerializeField]
-        private readonly float _minRotateValue = -360;
+        private float _minRotateValue = -360;
         [SerializeField]
-        private readonly float _maxRotateValue = 360;
+        private float _maxRotateValue = 360;
         private readonly float _rotateBase = 360;
         private readonly float _oriRotateValue = 0;
 
         [SerializeField]
-        private readonly float _minDepthValue = -8;
+        private float _minDepthValue = -8;
         [SerializeField]
-        private readonly float _maxDepthValue = 2;
+        private float _maxDepthValue = 2;
         private readonly float _depthBase = 10;
         [SerializeField]
         private float _oriDepthValue = 0;
@@ -124,8 +124,8 @@ namespace PhotoBooth
             // 2].
             _depthVaue += changeValue * _depthBase;
             characterRoot.transform.localPosition = new Vector3(
-                characterRoot.transform.position.x,
-                 characterRoot.transform.position.y,
+                characterRoot.transform.localPosition.x,
+                 characterRoot.transform.localPosition.y,
                 Mathf.Clamp(_depthVaue,_minDepthValue,_maxDepthValue));
 
             // Refreshes the stored screen depth so later drags use the new distance.

@@ -66,7 +66,7 @@ namespace PhotoBooth
         
             if (null == uiCamera)
             {
-                uiCamera = stickerParent.GetComponent<Canvas>().GetComponent<Camera>();
+                uiCamera = stickerParent.GetComponent<Canvas>().worldCamera;
 
             }
             if (null == characterRoot)
@@ -433,11 +433,12 @@ namespace PhotoBooth
                     
                     PhotoEmojiScenario cenario = asset.GetComponent<PhotoEmojiScenario>();
 
-                    // Returning here skips handleLoadComplete, so callers waiting on this load
-                    // never hear back when the component is missing.
                     if (null == cenario)
                     {
                         Log.Error("bundle  the script Photoemojiscenario is null  => {0}",abName);
+                        if(handleLoadComplete != null){
+                            handleLoadComplete(false);
+                        }
                         return;
                     }
 
@@ -540,6 +541,9 @@ namespace PhotoBooth
                     if (null == cenario)
                     {
                         Log.Error("bundle  the script PhotoPoseScenario is null  => {0}", abName);
+                        if(handleLoadComplete != null){
+                            handleLoadComplete(false);
+                        }
                         return;
                     }
                     character.animationPlayer.PlayBodyAnimation(cenario.bodyAnimClip);
@@ -740,12 +744,18 @@ namespace PhotoBooth
                 if(string.IsNullOrEmpty(renderMoji))
                 {
                     Debug.LogErrorFormat("PhotoBoothComponent::ReBuildPhotoBooth read jsonfile is error");
+                    if(handleComplete != null){
+                        handleComplete();
+                    }
                     return;
                 }
                 PhotoBoothData data = Json.ToObject<PhotoBoothData>(renderMoji);
 
                 if(null == data){
                     Debug.LogErrorFormat("PhotoBoothComponent::ReBuildPhotoBooth parse json is error");
+                    if(handleComplete != null){
+                        handleComplete();
+                    }
                     return;
                 }
 
@@ -798,6 +808,7 @@ namespace PhotoBooth
                             // registration, so rebuilt stickers never count toward stickerLimit.
                             // SelectDecoration makes the new sticker _curSelectSticker, and the
                             // status set below relies on that.
+                            StickerOpreation lastSticker = _curSelectSticker;
                             SelectDecoration(iter.res_url, string.Empty);
 
                             string[] posValueAry = iter.pos.Split(',');
@@ -816,9 +827,9 @@ namespace PhotoBooth
                             bool isFlip = bool.Parse(iter.isFlip);
 
                             // If SelectDecoration returned early (read error or limit reached),
-                            // _curSelectSticker is still the previous sticker, so this status
-                            // would be applied to it.
-                            if (null != _curSelectSticker)
+                            // _curSelectSticker is still the previous sticker, so the status is
+                            // not applied.
+                            if (null != _curSelectSticker && lastSticker != _curSelectSticker)
                             {
                                 _curSelectSticker.InitStickerStatus(new Vector2(posX, posY), rotValue, scaleValue, isFlip);
                             }

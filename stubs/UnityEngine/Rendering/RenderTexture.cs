@@ -16,6 +16,8 @@ namespace UnityEngine
             w = width; h = height;
         }
 
+        public void Release() { pixels = null; }
+
         internal Color32[] Pixels { get { return pixels ?? (pixels = new Color32[w * h]); } }
     }
 }

@@ -5,6 +5,8 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
+        public Camera worldCamera { get; set; }
+
         internal override void EngineOnEnable() { FitScreen(); }
         internal override void EngineUpdate() { FitScreen(); }
 
