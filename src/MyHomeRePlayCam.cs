@@ -97,9 +97,10 @@ public class MyHomeRePlayCam : MonoBehaviour {
 
     IEnumerator DelayToStartAudio(IClock recordingClock)
     {
-        // Waits one frame so the audio starts after NatCorder has begun recording.
+        // Waits one frame so the audio starts after NatCorder has begun recording; a recording
+        // already stopped by then gets no audio.
         yield return null;
-        if (recordMicrophone)
+        if (recordMicrophone && NatCorder.IsRecording)
         {
             startAudioSource();
             audioRecorder = AudioRecorder.Create(audioSource, false, recordingClock);
@@ -164,7 +165,7 @@ public class MyHomeRePlayCam : MonoBehaviour {
                     
                     audioSource.Stop();
                     audioSource.clip = null;
-                    audioRecorder.Dispose();
+                    audioRecorder?.Dispose();
                 }
                 isOk = false;
                 videoRecorder.Dispose();
@@ -198,7 +199,7 @@ public class MyHomeRePlayCam : MonoBehaviour {
                     
                     audioSource.Stop();
                     audioSource.clip = null;
-                    audioRecorder.Dispose();
+                    audioRecorder?.Dispose();
                 }
                 isOk = true;
                 videoRecorder.Dispose();
