@@ -70,8 +70,8 @@ public class MyHomeStickerOpreation : MonoBehaviour
     public float dis_X;
 
     /// <summary>
-    /// limtValue is set on every Start, before the early return, because Update relies on it even
-    /// for stickers already set up by InitStickerStatus.
+    /// limtValue and wheelRect are set on every Start, before the early return, because Update and
+    /// SetRotation rely on them even for stickers already set up by InitStickerStatus.
     /// </summary>
     void Start()
     {
@@ -79,6 +79,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
         // the centre.
         limtValue = Screen.height / 2 - Screen.height / 2 * 0.44f;
         stickerIsMove = true;
+        wheelRect = ItemImage.rectTransform;
         // InitStickerStatus has already applied a saved position, rotation and scale, so the
         // defaults below must not overwrite them.
         if (isStart)
@@ -86,7 +87,6 @@ public class MyHomeStickerOpreation : MonoBehaviour
             return;
         }
         isFlip = false;
-        wheelRect = ItemImage.rectTransform;
         currEvent = EventSystem.current;
         ItemImage.rectTransform.anchoredPosition = new Vector2(0f, 0f);
         // Starting scale grows with screen width, e.g. 1080 px gives 1080 / 100 * 0.3 = 3.24.
@@ -261,7 +261,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
           ScaleOrRotionImage.rectTransform.anchoredPosition = new Vector2(objx, objy);
 
         moveBt_itemCenter_dis = itemV2.y - scaleRotationV2.y;
-        float tempDis = Vector2.Distance(scaleRotationV2, itemV2);
+        float tempDis = Vector2.Distance(ScaleOrRotionImage.rectTransform.anchoredPosition, itemV2);
 
         // Scale comes from the centre-to-handle distance: a handle 100 units away on the diagonal
         // gives sqrt(100^2/2) ≈ 70.7 and l ≈ 1.41.

@@ -158,6 +158,10 @@ public class PlayMyHomeGreetinig : MonoBehaviour
                 remoteAudioUrl = Path.GetRemotePath(remoteAudioUrl);
                 StartCoroutine(_microPhoneManager.LoadAudioClip(remoteAudioUrl, (audioClip) =>
                 {
+                    if (audioClip == null)
+                    {
+                        return;
+                    }
                     //外部加载完成的远程声音 传入到录音回放播放类中
                     if (_myHomeRePlayCam)
                     {
@@ -436,6 +440,7 @@ public class PlayMyHomeGreetinig : MonoBehaviour
         if (_greetingEffectGo == null || _curCharacterAnimPath != _lastCharacterAnimPath)
         {
             _lastCharacterAnimPath = _curCharacterAnimPath;
+            string loadingAnimPath = _curCharacterAnimPath;
             if (_greetingEffectGo != null)
             {
                 _greetingEffectGo.SetActive(false);
@@ -452,13 +457,14 @@ public class PlayMyHomeGreetinig : MonoBehaviour
                 // 通过资源管理器到指定的路径下  按照名字到bundles里面查找
                 MonoSingleton<ResourceManager>.instance.LoadAssetAsync<GameObject>(bgAssetPath, fileName, (effectPrefab) =>
                 {
+                    // A load that a later greeting or a finish has overtaken is dropped.
+                    if (loadingAnimPath != _lastCharacterAnimPath)
+                    {
+                        return;
+                    }
                     if (effectPrefab == null)
                     {
                         Debug.LogErrorFormat("LoadAndPlayGreetingEffect load error abName => {0}", bgAssetPath);
-                        if (handleLoadEffectFinish != null)
-                        {
-                            handleLoadEffectFinish();
-                        }
                         return;
                     }
                     // The new instance is hidden at once. LoadAndPlayGreet later reparents it

@@ -144,6 +144,42 @@ namespace Tests
         }
 
         [Fact]
+        public void StickerWhoseFileIsMissingLeavesTheOneBeforeItAndThatOneTurns()
+        {
+            LoadHome(Layout(Sticker("star.png", 4, "200.00000,-100.00000", "2.00000", true),
+                new { res = "gone.png", res_url = Path.Combine(data, "gone.png"), pos = "-100.00000,300.00000", scale = "3.00000", rotation = "", isFlip = "False" }));
+            MyHomeStickerOpreation sticker = Stickers.Single();
+            Assert.Equal(new Vector2(150f, -133.4f), sticker.ItemImage.rectTransform.anchoredPosition);
+            Assert.Equal(1.5f, sticker.transform.localScale.x);
+            Assert.Equal(-1f, sticker.ContenetImage.transform.localScale.x);
+
+            // The restored sticker is scaled and turned by its handle.
+            Run("MyHome OpenOrCloseEditModle 1");
+            Drag(sticker.ScaleOrRotionImage, 50f, -50f);
+            sticker.SetRotation();
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LayoutReadsAndWritesDotsUnderACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                LoadHome(Layout(Sticker("star.png", 4, "200.00000,-100.00000", "2.00000", false)));
+                Assert.Equal(new Vector2(150f, -133.4f), Stickers.Single().ItemImage.rectTransform.anchoredPosition);
+                Run("MyHome NativeSaveMyhomeData 1");
+                var saved = JsonConvert.DeserializeObject<MyHome.MyHomeData>(File.ReadAllText(Path.Combine(Persistent, "myHomeConfig.json")));
+                Assert.Equal(new[] { "200.00000,-100.00000", "2.00000" }, new[] { saved.sticker_config.Single().pos, saved.sticker_config.Single().scale });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void EmptyStoredLayoutGivesTheDefaultRoomUnchanged()
         {
             LoadHome();
@@ -210,9 +246,10 @@ namespace Tests
             MyHomeStickerOpreation sticker = Stickers.Single();
             Assert.Equal(2.25f, sticker.transform.localScale.x);
 
-            // The handle on the bottom-right corner scales along the diagonal.
+            // The handle on the bottom-right corner scales along the diagonal, to where the finger left it:
+            // 2.25 × 50 + 50 = 162.5 px from the centre on each axis.
             Drag(sticker.ScaleOrRotionImage, 50f, -50f);
-            Assert.Equal(3.05f, sticker.transform.localScale.x, 3);
+            Assert.Equal(3.25f, sticker.transform.localScale.x, 3);
             Drag(sticker.ItemImage, -100f, 150f);
             Assert.Equal(new Vector2(-100f, 150f), sticker.ItemImage.rectTransform.anchoredPosition);
             Tap(sticker.FlipImage);
@@ -368,6 +405,20 @@ namespace Tests
             Assert.Equal(new[] { "native: _unityMyhomeIsChange(0)" }, Lines("IsChange"));
         }
 
+        // A stored layout of an older form, without a key the current one writes, counts as changed.
+        [Theory]
+        [InlineData("home_floor")]
+        [InlineData("rotation")]
+        [InlineData("sticker_config")]
+        public void StoredLayoutWithoutAKeyCountsAsChanged(string key)
+        {
+            var layout = Newtonsoft.Json.Linq.JObject.Parse(Layout(Sticker("star.png", 4, "0.00000,0.00000", "2.00000", false)));
+            foreach (var o in layout.DescendantsAndSelf().OfType<Newtonsoft.Json.Linq.JObject>().ToList()) o.Remove(key);
+            LoadHome(layout.ToString());
+            Run("MyHome NativeSaveMyhomeData 0");
+            Assert.Equal(new[] { "native: _unityMyhomeIsChange(1)" }, Lines("IsChange"));
+        }
+
         [Fact]
         public void PhotoIsWrittenWithATransparentOrRoomBackground()
         {
@@ -389,6 +440,18 @@ namespace Tests
             Run("MyHome NativeGetPhotoTexture " + photo);
             Assert.Equal(2, Lines("PhotoSaveDone").Count);
             Assert.Null(Room.uiCamera.targetTexture);
+        }
+
+        [Fact]
+        public void PhotoAndBackgroundCapturesFreeTheirRenderTextures()
+        {
+            LoadHome();
+            Run("MyHome NativeChangeGetPhotoBg 1");
+            RenderTexture background = Room.uiCamera.targetTexture;
+            Run("MyHome NativeChangeGetPhotoBg 1");
+            Assert.True(background == null);
+            Run("MyHome NativeGetPhotoTexture " + Path.Combine(Persistent, "photo.png"));
+            Assert.True(RenderTexture.active == null);
         }
 
         [Fact]
@@ -470,6 +533,27 @@ namespace Tests
 
             Send("MyHome NativeSendGreetFinish");
             Assert.Equal("PlayDefalutRecMsgAnim", Playing(anim));
+        }
+
+        [Fact]
+        public void GreetingWhosePropBundleLacksThePropDoesNotSkipTheNext()
+        {
+            Engine.SetSetting("_unityGetFriendGreetJson", JsonConvert.SerializeObject(new
+            {
+                friendGreetItemLst = new[] { Greeting("1", "hello", 1f, false), Greeting("2", "bye", 1f, false) }
+            }));
+            // The first greeting's prop bundle holds no prop: it plays without one, and the next tap plays the second.
+            BundleFile.WriteAssets(Path.Combine(data, "greet", "hello_prop"), null, new { name = "other", type = "GameObject" });
+            LoadHome();
+            Salsa3D salsa = Avatar.GetComponent<Salsa3D>();
+
+            TapAvatar();
+            Until(() => salsa.audioSrc.isPlaying);
+            Engine.RunFrames((int)(1.5f / Engine.DeltaTime));
+            TapAvatar();
+            Until(() => salsa.audioSrc.isPlaying);
+            Engine.RunFrames(2);
+            Assert.Equal("bye_body", Playing(Avatar.GetComponent<Animation>()));
         }
 
         [Fact]

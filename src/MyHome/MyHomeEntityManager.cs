@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using QFrame;
 using System;
+using System.Globalization;
 
 namespace MyHome
 {
@@ -203,10 +204,10 @@ namespace MyHome
                     // X is scaled by 1000 over Screen.width, but Y uses PosBase, so both axes only
                     // reload correctly with the same PosBase. Example: x = 54 on a 1080-wide
                     // screen gives "50.00000".
-                    entity.pos = ((rectTransform.anchoredPosition.x * 1000) / Screen.width).ToString("0.00000") + "," + ((rectTransform.anchoredPosition.y * 1000) / PosBase).ToString("0.00000");
+                    entity.pos = ((rectTransform.anchoredPosition.x * 1000) / Screen.width).ToString("0.00000", CultureInfo.InvariantCulture) + "," + ((rectTransform.anchoredPosition.y * 1000) / PosBase).ToString("0.00000", CultureInfo.InvariantCulture);
                     // Only localScale.x is kept, so non-uniform scaling is lost. Example: scale
                     // 1.5 with ScaleBase 1000 gives "1.50000".
-                    entity.scale = ((rectTransform.localScale.x * 1000) / ScaleBase).ToString("0.00000");
+                    entity.scale = ((rectTransform.localScale.x * 1000) / ScaleBase).ToString("0.00000", CultureInfo.InvariantCulture);
                     entity.isFlip = stickerEntity.stickGo.GetComponent<MyHomeStickerOpreation>().isFlip.ToString();
                     myHomeConfigData.sticker_config.Add(entity);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Jalnetro.Characters;
 using Jalnetro.Resources;
@@ -38,6 +39,7 @@ namespace PhotoBooth
         public Camera myCamera;
         public RawImage bgRenderImg;
         public GameObject homeBgPlan;
+        private RenderTexture homeBgTexture;
 
         [SerializeField] private float _curSlidreRoateValue;
         [SerializeField] private float _curSlidreScaleValue;
@@ -165,7 +167,7 @@ namespace PhotoBooth
 
             if (null == uiCamera)
             {
-                uiCamera = stickerParent.GetComponent<Canvas>().GetComponent<Camera>();
+                uiCamera = stickerParent.GetComponent<Canvas>().worldCamera;
             }
             
             if (null == characterRoot)
@@ -233,22 +235,23 @@ namespace PhotoBooth
                 {
                     if (stickData != null)
                     {
+                        MyHomeStickerOpreation lastSticker = _curSelectSticker;
                         SelectDecoration(stickData.res_url, stickData.res);
                         string[] posStr = stickData.pos.Split(',');//拿到新的坐标信息
                         // Stored values are per mille. x = 500 on a 1080 px wide screen gives 540.
                         // y = 500 with PosBase 1920 gives 960. Malformed numbers throw a
                         // FormatException.
-                        float posX = float.Parse(posStr[0]) * Screen.width/1000;//适配
-                        float posY = float.Parse(posStr[1]) * PosBase / 1000;
+                        float posX = float.Parse(posStr[0], CultureInfo.InvariantCulture) * Screen.width/1000;//适配
+                        float posY = float.Parse(posStr[1], CultureInfo.InvariantCulture) * PosBase / 1000;
                         Debug.LogError("posY66666666=="+posY);
                         Debug.LogError("float.Parse(stickData.scale)=="+float.Parse(stickData.scale));
                         // Scale is per mille of ScaleBase: 1000 with ScaleBase 1080 gives 1080.
-                        float scale = float.Parse(stickData.scale) * ScaleBase/1000;
+                        float scale = float.Parse(stickData.scale, CultureInfo.InvariantCulture) * ScaleBase/1000;
                         Debug.LogError("scalescalescale=="+scale);
                         bool isFlip = bool.Parse(stickData.isFlip);
-                        // The status is applied to whichever sticker SelectDecoration left
-                        // selected, which is the one it just created when creation succeeded.
-                        if (_curSelectSticker != null)
+                        // The status is applied to the sticker SelectDecoration just created and
+                        // selected; when it created none, the selection is unchanged and skipped.
+                        if (_curSelectSticker != null && _curSelectSticker != lastSticker)
                         {
                             Debug.LogError("InitStickerStatus11111==="+new Vector2(posX, posY));
                             _curSelectSticker.InitStickerStatus(new Vector2(posX, posY), 0, scale,isFlip);
@@ -984,7 +987,7 @@ namespace PhotoBooth
                     continue;
                 }
                 JsonData newValueJson = newJsonData[key];
-                JsonData oldValueJson = oldJsonoData[key];
+                JsonData oldValueJson = oldJsonoData.ContainsKey(key) ? oldJsonoData[key] : null;
                 Debug.Log("NewStr=="+newValueJson);
                 Debug.Log("OldStr=="+oldValueJson);
                 // A key that exists on only one side counts as a change.
@@ -1018,7 +1021,7 @@ namespace PhotoBooth
                                continue;
                            }
                            string newValue =subNewJsonData[jsonDataKey].ToJson();
-                           string  oldValue =subOldJsonData[jsonDataKey].ToJson();
+                           string  oldValue =subOldJsonData.ContainsKey(jsonDataKey) ? subOldJsonData[jsonDataKey].ToJson() : null;
                            
                            Debug.Log("newValue555555==="+newValue);
                            Debug.Log("oldValue555555==="+oldValue);
@@ -1068,6 +1071,10 @@ namespace PhotoBooth
                 idict.Remove("home_wall_url");
             }
             //sticker_config
+            if (!idict.Contains("sticker_config"))
+            {
+                return homeTable;
+            }
             JsonData stickTable = JsonMapper.ToObject(homeTable["sticker_config"].ToJson());
             for (int i = 0; i < stickTable.Count; i++)
             {
@@ -1134,7 +1141,9 @@ namespace PhotoBooth
            
             // The UI camera renders the room into a texture shown on the plane behind the avatar,
             // so photos and video include the room background.
-            RenderTexture rentex=new RenderTexture(width,height,24);
+            // The previous background render is no longer shown once this one replaces it.
+            if (homeBgTexture != null) Destroy(homeBgTexture);
+            RenderTexture rentex = homeBgTexture = new RenderTexture(width,height,24);
             uiCamera.targetTexture = rentex;
             uiCamera.Render();
             RenderTexture.active = rentex;
@@ -1186,6 +1195,9 @@ namespace PhotoBooth
             photoWaterMarkObj.SetActive(false);
             homeBgPlan.SetActive(false);
             myCamera.targetTexture = null;
+            RenderTexture.active = null;
+            Destroy(rentex);
+            Destroy(tex);
             // Taking a photo also ends any greeting that is playing.
             StopHomeGreeting();//截图的时候，关闭问候
             
