@@ -226,6 +226,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ARestartKeepsTheNewClipAndTheNativeCameraRecordsWhenNoCameraIsTaggedMain()
+        {
+            LoadAR();
+            Run("ReplayCam StartRecording");
+            Engine.RunFrames(10);
+            Run("ReplayCam StartRecording");
+            Engine.RunFrames(10);
+            Run("ReplayCam StopRecording");
+            var lines = Native();
+            Assert.Equal(new[] { "native: _unityReloadData()", "native: _switchFlashLights()", "native: _unityReloadData()" }, lines.Take(3));
+            Assert.Equal(new[] { Recorded(lines[3]) }, Directory.GetFiles(Persistent, "recording_*"));
+
+            Camera.main.gameObject.tag = "Untagged";
+            ClearNative();
+            Run("ReplayCam StartFristRecording");
+            Engine.RunFrames(10);
+            Run("ReplayCam StopRecording");
+            Assert.True(File.Exists(Recorded(Native()[1])));
+        }
+
+        [Fact]
         public void FaceSceneTellsTheHostAndMovesScalesAndResetsTheAvatarRoot()
         {
             Boot();

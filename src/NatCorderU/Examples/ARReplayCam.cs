@@ -18,6 +18,7 @@ namespace NatCorderU.Examples {
     {
         private bool bHasInitMicrophone = false;
         private double dTimeStartRecord = 0;
+        private string mMicrophoneName = null;
 
         public bool bForARRecord = false;
 
@@ -89,9 +90,7 @@ namespace NatCorderU.Examples {
             audioRecorder = AudioRecorder.Create(microphoneSource, true, recordingClock);
 
             NatCorder.StartRecording(container, videoFormat, audioFormat, OnReplay);
-            // This always records Camera.main, so the cameraForRecord fallback above changes
-            // nothing here.
-            videoRecorder = CameraRecorder.Create(Camera.main, recordingClock);
+            videoRecorder = CameraRecorder.Create(cameraForRecord, recordingClock);
 
 
             HomeNative._unityReloadData("");
@@ -135,7 +134,7 @@ namespace NatCorderU.Examples {
             {
                 Help.DebugLog("booreplaycam -- RealStartRecording1 start 2 == " + getDateTimeReturn());
 
-                StopRecordingMin();
+                yield return base.StartCoroutine(RealStopRecording1());
                 Help.DebugLog("booreplaycam -- RealStartRecording1 start 3 == " + getDateTimeReturn());
 
                 // Gives the previous session a moment to stop before a new one starts.
@@ -171,7 +170,7 @@ namespace NatCorderU.Examples {
             {
                 Help.DebugLog("booreplaycam -- RealStartRecording start 1 == " + getDateTimeReturn());
 
-                StopRecordingMin();
+                yield return base.StartCoroutine(RealStopRecording1());
                 Help.DebugLog("booreplaycam -- RealStartRecording start 2 == " + getDateTimeReturn());
 
                 yield return new WaitForSeconds(0.1f);
@@ -201,7 +200,7 @@ namespace NatCorderU.Examples {
 
                 // The microphone stops first and the recorders close after. StopRecording comes
                 // last, and it triggers OnReplay.
-                Microphone.End(null);
+                Microphone.End(mMicrophoneName);
                 microphoneSource.Stop();
 
                 audioRecorder.Dispose();
@@ -236,7 +235,7 @@ namespace NatCorderU.Examples {
                 // This stop only serves a restart, so OnReplay deletes the file it produces.
                 isOk = true;
 
-                Microphone.End(null);
+                Microphone.End(mMicrophoneName);
                 microphoneSource.Stop();
 
                 audioRecorder.Dispose();
@@ -311,7 +310,7 @@ namespace NatCorderU.Examples {
 
         void StartMicrophone()
         {
-            string mMicrophoneName = null;
+            mMicrophoneName = null;
             // This picks the last listed device. With no devices the name stays null, and Unity
             // treats null as the default microphone.
             foreach (string device in Microphone.devices)
@@ -328,9 +327,11 @@ namespace NatCorderU.Examples {
             // its default rate.
             microphoneSource.clip = Microphone.Start(mMicrophoneName, true, 60, maxFreq);
 
-            // This spins on the main thread until the microphone delivers its first samples. The
-            // playback position then starts at the live write point to keep latency low.
-            while (Microphone.GetPosition(mMicrophoneName) <= 0) { }
+            // This spins on the main thread until the microphone delivers its first samples, for at
+            // most a second, as a missing or failed microphone never does. The playback position
+            // then starts at the live write point to keep latency low.
+            double dTimeStartMicrophone = getDateTimeReturn();
+            while (Microphone.GetPosition(mMicrophoneName) <= 0 && getDateTimeReturn() - dTimeStartMicrophone < 1000) { }
             microphoneSource.timeSamples = Microphone.GetPosition(mMicrophoneName);
 
             microphoneSource.loop = true;
