@@ -50,7 +50,7 @@ public class EffectController : MonoBehaviour
         }
 
         System.Type type = System.Type.GetType(strEffectName);
-        mLastComponet = Camera.main.gameObject.AddComponent(type);
+        mLastComponet = type == null ? null : Camera.main.gameObject.AddComponent(type);
     }
 
     public void ClearDoubleUser()

@@ -130,7 +130,7 @@ public class FaceARMoveRotateScale : MonoBehaviour
             }
 
             // 缩放
-            if (enableRotation && enablePinchScaling)
+            if (enablePinchScaling)
             {
                 characterRoot.transform.localScale = new Vector3(clampedNewAugmentationScale,
                     clampedNewAugmentationScale, clampedNewAugmentationScale);

@@ -163,7 +163,8 @@ public class FilmRePlayCam : MonoBehaviour
                     // before it starts.
                     audioSource.clip = null;
 
-                    audioRecorder.Dispose();
+                    if (audioRecorder != null)
+                        audioRecorder.Dispose();
                 }
 
                 //正常结束
@@ -198,7 +199,8 @@ public class FilmRePlayCam : MonoBehaviour
                     audioSource.Stop();
                     audioSource.clip = null;
 
-                    audioRecorder.Dispose();
+                    if (audioRecorder != null)
+                        audioRecorder.Dispose();
                 }
                 //异常结束
                 isOk = true;

@@ -59,6 +59,7 @@ namespace Jalnetro.UI.AR
                 screenTexture.Compress(true);
                 screenTexture.Apply();
                 Utils.FileUtility.WriteBytes(filePathName, dataToSave);
+                Destroy(screenTexture);
             	Help.DebugLog("Screenshot has been taken, path : " + filePathName);
                 StartCoroutine(backScreenImagePath());
 
