@@ -4,8 +4,8 @@ using UnityEngine.Networking;
 using Jalnetro.NetWork;
 
 /// <summary>
-/// Relays one asset download at a time to NetworkService and passes its progress and result back to
-/// the caller.
+/// Passes asset downloads to NetworkService; each download's progress and result go back to the
+/// caller that started it.
 /// </summary>
 public class DownLoadAssetTypeBundle : MonoBehaviour
 {
@@ -20,8 +20,8 @@ public class DownLoadAssetTypeBundle : MonoBehaviour
         {
             if (sInstance == null)
             {
-                // The instance is created with new, not added as a component.
-                sInstance = new DownLoadAssetTypeBundle();
+                // A MonoBehaviour lives on a GameObject, so the instance is added as a component.
+                sInstance = new GameObject("DownLoadAssetTypeBundle").AddComponent<DownLoadAssetTypeBundle>();
             }
 
             return sInstance;
@@ -34,8 +34,8 @@ public class DownLoadAssetTypeBundle : MonoBehaviour
 
     }
     /// <summary>
-    /// Only the most recent caller's handlers are kept. A second call before the first finishes
-    /// sends both downloads' callbacks to the second caller.
+    /// The most recent caller's handlers are kept, but each download reports to the handlers it was
+    /// started with, so a second call before the first finishes does not take the first's callbacks.
     /// </summary>
     public void StartDownLoadAssetTyptBundle(string requestUrl, System.Action<Dictionary<string, object>> HanderRequestResult, System.Action<float> HanderRequestProgess,string assetBundleSaveName) {
         downLoadAssetTypeResultAction = HanderRequestResult;
@@ -43,7 +43,7 @@ public class DownLoadAssetTypeBundle : MonoBehaviour
 
         // The file is saved at the root of the body bundle folder under the name given by the
         // caller, with fulldose progress reporting.
-        NetworkService.DownloadFileForAsset(requestUrl, null, AssetBunldeDownLoadResult,AssetBunldeLoadProgess, ProgessType.fulldose,Help.GetBodyABSaveFolder(string.Empty), assetBundleSaveName);
+        NetworkService.DownloadFileForAsset(requestUrl, null, HanderRequestResult, HanderRequestProgess, ProgessType.fulldose,Help.GetBodyABSaveFolder(string.Empty), assetBundleSaveName);
 
     }
 

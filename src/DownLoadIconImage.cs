@@ -161,11 +161,15 @@ public class DownLoadIconImage : MonoBehaviour {
     }
 
     private void AssetBunldeDownLoadResult (Dictionary<string, object> resultDic) {
-        
+        // The download is over either way, so the item may download again and a later network
+        // loss no longer concerns it.
+        isDownLoading = false;
+        NetWorkCheck.netWorkCheckDelegate -= NetWorkChange;
          // 判断存在删除
         if (!resultDic[Help.RESULT].Equals (Help.SUCCES)) {
             // A failed download deletes any partial file, so the existence check on the next icon
-            // load does not take it for a finished bundle.
+            // load does not take it for a finished bundle, and offers the download again.
+            _thumbnailToggle.SetReTry ();
             if (resultDic.ContainsKey (Help.SAVE_BUNDLE_NAME)) {
                 string assetBundleName = resultDic[Help.SAVE_BUNDLE_NAME].ToString ();
                 string fullPath = Help.GetBodyABSaveFolder (assetBundleName) + assetBundleName;
@@ -178,7 +182,7 @@ public class DownLoadIconImage : MonoBehaviour {
     }
 
     private void AssetBunldeLoadProgess (float progess) {
-        // The flag clears only at a progress of exactly 1.
+        // The flag also clears when the result arrives, whatever the progress reached.
         if (progess == 1) {
             isDownLoading = false;
         }

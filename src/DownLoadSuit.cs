@@ -171,17 +171,20 @@ public class DownLoadSuit : MonoBehaviour
         _thumbnailToggle.currentLoadAbPath = assetBundleName;
         // Subscribes first so a dropped connection can cancel and offer retry.
         NetWorkCheck.netWorkCheckDelegate += NetWorkChange;
-        // The archive is saved as "<saveName>.zip". It is unpacked and removed once the result
-        // arrives.
+        // The archive is saved as "<saveName>.zip". It is unpacked and removed once a successful
+        // result arrives.
         DownLoadAssetTypeBundle.instance.StartDownLoadAssetTyptBundle(Help.GetCurrentPlanfromAssetsBundleUrl(assetBundleUrlAll), AssetBunldeDownLoadResult, AssetBunldeLoadProgess, assetBundleSaveName + ".zip");
         isDownLoading = true;
     }
 
     private void AssetBunldeDownLoadResult(Dictionary<string, object> resultDic)
     {
-             
-        // On failure the partial zip is removed. The save name from the result is given the ".zip"
-        // suffix to match the file on disk.
+        // The download is over either way, so the item may download again and a later network
+        // loss no longer concerns it.
+        isDownLoading = false;
+        NetWorkCheck.netWorkCheckDelegate -= NetWorkChange;
+        // On failure the partial zip is removed, retry is offered and nothing is unpacked. The save
+        // name from the result is given the ".zip" suffix to match the file on disk.
         if (!resultDic[Help.RESULT].Equals(Help.SUCCES))
         {
             if (resultDic.ContainsKey(Help.SAVE_BUNDLE_NAME))
@@ -194,6 +197,8 @@ public class DownLoadSuit : MonoBehaviour
                     Debug.LogError("删除坏的资源文件");
                 }
             }
+            _thumbnailToggle.SetReTry();
+            return;
         }
         Debug.LogError("assetBundleSaveName11111111==="+assetBundleSaveName);
         // Unpacks into a folder named after the save name, which the folder check in

@@ -245,7 +245,16 @@ public class FeatureItemInit : MonoBehaviour {
 			string jsonMyDic = reader.ReadToEnd ();
             if (!jsonMyDic.Equals(string.Empty))
             {
-                jsonDatadic = JsonMapper.ToObject(jsonMyDic);
+                // A cache that does not parse (a cut-off write) counts as none, and the file is
+                // still closed below.
+                try
+                {
+                    jsonDatadic = JsonMapper.ToObject(jsonMyDic);
+                }
+                catch (JsonException)
+                {
+                    jsonDatadic = null;
+                }
             }
             else
             {
@@ -281,11 +290,13 @@ public class FeatureItemInit : MonoBehaviour {
 
 		FileStream writeFileStream = new FileStream (fullPath, FileMode.Create);
 		byte[] info = System.Text.Encoding.UTF8.GetBytes (jsonMyDic);
-		writeFileStream.Write (info, 0, info.Length);
-
-		if (writeFileStream != null) {
-			writeFileStream.Close ();
-			Debug.LogError ("requestFeatureItemData 5 : == ");
+		try {
+			writeFileStream.Write (info, 0, info.Length);
+		} finally {
+			if (writeFileStream != null) {
+				writeFileStream.Close ();
+				Debug.LogError ("requestFeatureItemData 5 : == ");
+			}
 		}
 		Debug.LogError ("requestFeatureItemData 6 : == ");
 	}

@@ -43,8 +43,9 @@ public class ProfileRotater : MonoBehaviour {
 
 	public void OnBeginDrag(BaseEventData eventData)
 	{
+		// A drag begun during the spring back starts from the angle not yet undone.
+		rotateAngle = isRotatingBack ? rotateAngle - rotateBackSpeed * rotateBackCounter : 0f;
 		isRotatingBack = false;
-		rotateAngle = 0f;
 		rotateBackSpeed = 0f;
 		rotateBackCounter = 0f;
 	}

@@ -300,6 +300,35 @@ namespace Tests
             Assert.Single(Directory.GetFiles(Bundles, "g_hair_a001_*"));
         }
 
+        [Fact]
+        public void FailedPartDownloadIsOfferedAgainAndAFinishedOneIgnoresANetworkLoss()
+        {
+            OpenEditor();
+            DownLoadIconImage hair = Part("Haircut Items", "g_hair_a001");
+            ContentServer.Server.Stop();
+            Press(hair.DownLoadBtObj);
+            Assert.True(hair.DownLoadBtObj.activeSelf);
+
+            ContentServer.Server.Start(new Uri(root).Port);
+            Press(hair.DownLoadBtObj);
+            Assert.Single(Directory.GetFiles(Bundles, "g_hair_a001_*"));
+            Engine.SetSetting("UNITY_INTERNET_REACHABILITY", "NotReachable");
+            Engine.RunFrames(2);
+            Assert.False(hair.DownLoadBtObj.activeSelf);
+        }
+
+        [Fact]
+        public void TwoPartDownloadsAtOnceBothFinish()
+        {
+            OpenEditor();
+            DownLoadIconImage a = Part("Haircut Items", "g_hair_a001"), b = Part("Haircut Items", "b_hair_a025");
+            Assert.True(HostInput.Press(a.DownLoadBtObj));
+            Assert.True(HostInput.Press(b.DownLoadBtObj));
+            Engine.RunUntilIdle();
+            Assert.Equal("100%", a.transform.Find("Progress/Progress Text").GetComponent<Text>().text);
+            Assert.False(a.transform.Find("Progress").gameObject.activeSelf);
+        }
+
         // Versions compare by their numbers: 1.10 is newer than 1.9.
         [Theory]
         [InlineData("0.9", "1.0")]
@@ -369,6 +398,37 @@ namespace Tests
             Engine.SetSetting("_getBooIsInstall", "1");
             Run("Top bar UpdateCurrentSuitData");
             Assert.All(Items<DownLoadSuit>("Suit Items"), s => Assert.False(s.BooLockBtObj.activeSelf));
+        }
+
+        [Fact]
+        public void FailedOutfitDownloadUnpacksNothingAndIsOfferedAgain()
+        {
+            OpenEditor();
+            Run("press Clothes Tab");
+            DownLoadSuit suit = Items<DownLoadSuit>("Suit Items")[1];
+            ContentServer.Server.Stop();
+            Press(suit.DownLoadBtObj);
+            Assert.Empty(Directory.GetDirectories(Bundles, "g_a001_*"));
+            Assert.True(suit.DownLoadBtObj.activeSelf);
+
+            ContentServer.Server.Start(new Uri(root).Port);
+            Press(suit.DownLoadBtObj);
+            Assert.Equal(4, Directory.GetFiles(Directory.GetDirectories(Bundles, "g_a001_*").Single()).Length);
+            Engine.SetSetting("UNITY_INTERNET_REACHABILITY", "NotReachable");
+            Engine.RunFrames(2);
+            Assert.False(suit.DownLoadBtObj.activeSelf);
+        }
+
+        [Fact]
+        public void BackRestoresTheProfileAsTheEditorOpenedIt()
+        {
+            OpenEditor();
+            Assert.False(CharacterProfile.instance.IsModified());
+            string hair = CharacterProfile.instance.GetSelectedFeature(AssetType.haircut).assetID;
+            CharacterProfile.instance.UpdateSelectedFeature(AssetType.haircut, "g_hair_a001");
+            Assert.True(CharacterProfile.instance.IsModified());
+            Run("press Back");
+            Assert.Equal(hair, CharacterProfile.instance.GetSelectedFeature(AssetType.haircut).assetID);
         }
 
         // ---- rotating the avatar and the debug walk ----

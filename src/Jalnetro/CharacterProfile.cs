@@ -136,6 +136,8 @@ namespace Jalnetro
             public static void StartModification()
             {
                 sIsModifying = true;
+                // The snapshot that CancelModification restores and IsModified compares with.
+                sSavedInstance = instance.Clone();
             }
 
             //从变装场景退出来，恢复到原样

@@ -31,7 +31,7 @@ namespace Jalnetro.UI.Setup
         // Update is called once per frame
         void Update()
         {
-            if(isRotatingBack)
+            if(isRotatingBack && rootCharacter != null)
             {
                 rotateBackCounter += Time.deltaTime;
                 if(rotateBackCounter < ROTATE_BACK_TIME)
@@ -51,8 +51,9 @@ namespace Jalnetro.UI.Setup
 
         public void OnBeginDrag(BaseEventData eventData)
         {
+            // A drag begun during the spring back starts from the angle not yet undone.
+            rotateAngle = isRotatingBack ? rotateAngle - rotateBackSpeed * rotateBackCounter : 0.0f;
             isRotatingBack = false;
-            rotateAngle = 0.0f;
             rotateBackSpeed = 0.0f;
             rotateBackCounter = 0.0f;
         }

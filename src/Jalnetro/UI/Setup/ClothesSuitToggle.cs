@@ -137,8 +137,8 @@ namespace Jalnetro.UI.Setup
             string[] assetIDs = { top, bottom, shoe };
             foreach(var id in assetIDs)
             {
-                // Only missing parts are fetched; a part whose task can't start is logged and not
-                // tracked.
+                // Only missing parts are fetched; a part whose task can't start is logged and fails
+                // the suit.
                 if(!ResourceManager.instance.HasLocalAsset(id))
                 {
                     // 3 is passed through to the downloader unchanged.
@@ -151,8 +151,14 @@ namespace Jalnetro.UI.Setup
                     else
                     {
                         Help.DebugLog("Download clothes asset failed, asset ID : " + id);
+                        allDownloadSuccess = false;
                     }
                 }
+            }
+            // With no task running no completion will come, so the UI resets here.
+            if(tasks.Count == 0)
+            {
+                ResetDownloadUI(allDownloadSuccess);
             }
         }
 

@@ -50,9 +50,10 @@ namespace Jalnetro.UI.Setup
             var parentRt = this.rectTransform();
             // Fails when no toggles exist, even after the error above.
             var childRt = featureToggles[featureToggles.Length - 1].rectTransform();
-            // Width counts every toggle including hidden ones, each with a 50-unit gap; e.g. 4
-            // toggles of 100 give 550.
-            var width = featureToggles.Length * featureToggles[0].rectTransform().rect.width + 50 * (featureToggles.Length - 1);
+            // Width counts the shown toggles, each with a 50-unit gap; e.g. 4 toggles of 100 give
+            // 550.
+            var shown = Array.FindAll(featureToggles, t => t.gameObject.activeSelf).Length;
+            var width = shown * featureToggles[0].rectTransform().rect.width + 50 * (shown - 1);
             var height = parentRt.sizeDelta.y;
             parentRt.sizeDelta = new Vector2(width, height);
         }

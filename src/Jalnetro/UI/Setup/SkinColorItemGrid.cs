@@ -185,7 +185,16 @@ namespace Jalnetro.UI.Setup
                 FileStream fs = new FileStream(url, FileMode.Open);
                 StreamReader sr = new StreamReader(fs);
 
-                myData = JsonMapper.ToObject(sr.ReadToEnd());
+                // A cache that does not parse (a cut-off write) counts as none, and the file is
+                // still closed below.
+                try
+                {
+                    myData = JsonMapper.ToObject(sr.ReadToEnd());
+                }
+                catch (JsonException)
+                {
+                    myData = null;
+                }
                 if (fs != null) fs.Close();
                 if (sr != null) sr.Close();
                 return myData;
@@ -205,9 +214,14 @@ namespace Jalnetro.UI.Setup
             FileStream fs = new FileStream(url, FileMode.Create);
 
             byte[] data = System.Text.Encoding.UTF8.GetBytes(a);
-            fs.Write(data, 0, data.Length);
-
-            if (fs != null) fs.Close();
+            try
+            {
+                fs.Write(data, 0, data.Length);
+            }
+            finally
+            {
+                if (fs != null) fs.Close();
+            }
         }
 
         private void CreatColorWithJsonData(JsonData jsonData)
