@@ -125,14 +125,11 @@ namespace Tests
         public void EditorStartDressesTheUserFromCharacterJson(string culture)
         {
             var file = Outfit(Sex.female, "me", 0.6f, Path.Combine(User, "Character.json"));
-            CultureInfo was = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
-            try
+            InCulture(culture, () =>
             {
                 Boot();
                 Run("Home LoadScene Character Setup");
-            }
-            finally { System.Threading.Thread.CurrentThread.CurrentCulture = was; }
+            });
 
             Assert.Equal(Sex.female, Character.user.CharacterSex);
             Assert.Equal(new Color(0.6f, 0.9f, 0.8f, 1f), Help.GetMaterialWithShaderName(Character.user.gameObject, "Jalnetro/Body").color);

@@ -64,6 +64,15 @@ namespace Tests
             return File.Exists(LogFile) ? File.ReadAllLines(LogFile).ToList() : new List<string>();
         }
 
+        /// <summary>Runs the steps under the culture named, as on a device with that locale, then puts the old one back.</summary>
+        protected static void InCulture(string name, Action steps)
+        {
+            var was = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+            try { steps(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = was; }
+        }
+
         protected static void ClearNative() { if (File.Exists(LogFile)) File.Delete(LogFile); }
 
         public virtual void Dispose() { Engine.Reset(); ContentServer.Server.Stop(); }

@@ -163,20 +163,14 @@ namespace Tests
         [Fact]
         public void LayoutReadsAndWritesDotsUnderACommaCulture()
         {
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
+            InCulture("de-DE", () =>
             {
                 LoadHome(Layout(Sticker("star.png", 4, "200.00000,-100.00000", "2.00000", false)));
                 Assert.Equal(new Vector2(150f, -133.4f), Stickers.Single().ItemImage.rectTransform.anchoredPosition);
                 Run("MyHome NativeSaveMyhomeData 1");
                 var saved = JsonConvert.DeserializeObject<MyHome.MyHomeData>(File.ReadAllText(Path.Combine(Persistent, "myHomeConfig.json")));
                 Assert.Equal(new[] { "200.00000,-100.00000", "2.00000" }, new[] { saved.sticker_config.Single().pos, saved.sticker_config.Single().scale });
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]

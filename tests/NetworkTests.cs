@@ -197,10 +197,7 @@ namespace Tests
             Boot();
             WriteOldProfile(1, "assets/male/top/b_tops_a021", "assets/male/bottom/b_bottoms_a021", "assets/male/shoe/b_shoes_a021",
                 "assets/male/haircut/b_hair_a025", "assets/male/eyebrow/b_eyebrow_a011");
-            CultureInfo was = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
-            try { Run("OldJsonToNewJson MyOldJsonToNewJson"); }
-            finally { Thread.CurrentThread.CurrentCulture = was; }
+            InCulture(culture, () => Run("OldJsonToNewJson MyOldJsonToNewJson"));
 
             Assert.False(File.Exists(Path.Combine(Persistent, "Character Profile.json")));
             var migrated = JObject.Parse(File.ReadAllText(Path.Combine(User, "Character.json")));
