@@ -99,9 +99,9 @@ public class FaceARMoveRotateScale : MonoBehaviour
             float touchDistance = Vector2.Distance(touches[0].position, touches[1].position);
 
             // 计算两根手指的角度
-            float deltaX = touches[0].position.y - touches[1].position.y;
-            float deltaY = touches[0].position.x - touches[1].position.x;
-            float touchAngle = Mathf.Atan2(deltaX, deltaY) * 180.0f / Mathf.PI;
+            float deltaY = touches[0].position.y - touches[1].position.y;
+            float deltaX = touches[0].position.x - touches[1].position.x;
+            float touchAngle = Mathf.Atan2(deltaY, deltaX) * 180.0f / Mathf.PI;
 
             // The first two-finger frame stores the baseline, so the pose changes only relative to
             // where the fingers started.
