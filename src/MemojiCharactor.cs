@@ -62,9 +62,8 @@ public class MemojiCharactor : MonoBehaviour {
 
             // Assembly is asynchronous, and this callback runs when the character is ready. It
             // must run before ShowCurrentSceneSuccess tells the host the scene is up.
-            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_json, CharacterType.Memoji, (Character _char) =>
+            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_json, CharacterType.Memoji, (Character _charClone) =>
             {
-                Character _charClone = _char;
                 _charClone.transform.parent = gameObject.transform;
                 // An x of 10000 puts the head far off to one side in local space. This assumes
                 // face tracking moves it into place once a face is found.
@@ -87,9 +86,8 @@ public class MemojiCharactor : MonoBehaviour {
 
             if (mFaceunityWorker) mFaceunityWorker.MAXFACE = 2;
             string _jsonMe = Help.GetCharacterJsonWithType("0");
-            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_jsonMe, CharacterType.Memoji, (Character _char) =>
+            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_jsonMe, CharacterType.Memoji, (Character _charClone) =>
             {
-                Character _charClone = _char;
                 _charClone.transform.parent = gameObject.transform;
                 _charClone.transform.localPosition = new Vector3(10000, 0, 500);
                 _charClone.transform.localScale = Vector3.one * 120;
@@ -106,10 +104,8 @@ public class MemojiCharactor : MonoBehaviour {
 
 
             string _jsonOther = Help.GetCharacterJsonWithType("1");
-            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_jsonOther, CharacterType.Memoji, (Character _char) =>
+            MonoSingleton<CharacterManager>.instance.AssembleCharacter(_jsonOther, CharacterType.Memoji, (Character _charClone) =>
             {
-                Character _charClone = _char;
-
                 // The second head reads face index 1 from the tracker. This needs MAXFACE set to 2
                 // above, or it never gets data. It throws if the prefab has no HeadController.
                 mHeadControllerOther = _charClone.GetComponentInChildren<HeadController>();
