@@ -382,8 +382,8 @@ namespace BraroTra
                 }
 
                 int pos = int.Parse(kv.Key);
-                FilmConfig.FilmCharacterConfig filmCharacterConfig1 = kv.Value;
-                int sexTemp = int.Parse(filmCharacterConfig1.default_sex);
+                FilmConfig.FilmCharacterConfig roleConfig = kv.Value;
+                int sexTemp = int.Parse(roleConfig.default_sex);
                 //组合角色信息
                 Sex sex = Sex.male;
                 if (sexTemp == 1)
@@ -395,7 +395,7 @@ namespace BraroTra
                     sex = Sex.female;
                 }
 
-                string defaultAim = filmCharacterConfig1.default_aim;
+                string defaultAim = roleConfig.default_aim;
 
                 // The role's animation asset is named position_sex_animation, for example
                 // "2_female_wave".
@@ -412,22 +412,22 @@ namespace BraroTra
                 // merged over it.
                 defaultCharacterData = QFrame.Json.ToObject<CharacterData>(defaultJsonStr);
 
-                if (string.IsNullOrEmpty(filmCharacterConfig1.configure_json))
+                if (string.IsNullOrEmpty(roleConfig.configure_json))
                 {
                     combineCharacterData = defaultCharacterData;
                 }
                 else
                 {
-                    string infoJsonConfig = Path.GetCombinePath(_filmFoldPath, filmCharacterConfig1.configure_json);
-                    FilmConfig.CharacterInfoConfig configList =
+                    string infoJsonConfig = Path.GetCombinePath(_filmFoldPath, roleConfig.configure_json);
+                    FilmConfig.CharacterInfoConfig infoConfig =
                         _filmConfig.AddCharacterInfoConfig(pos, infoJsonConfig);
                     if (sex == Sex.female)
                     {
-                        infoCharacterData = configList.female;
+                        infoCharacterData = infoConfig.female;
                     }
                     else
                     {
-                        infoCharacterData = configList.male;
+                        infoCharacterData = infoConfig.male;
                     }
 
                     combineCharacterData =
@@ -483,10 +483,10 @@ namespace BraroTra
                 if (null != animObj)
                 {
                     GameObject copyAnimObj = GameObject.Instantiate(animObj, this.gameObject.transform);
-                    Scenario sceneario = copyAnimObj.GetComponent<Scenario>();
-                    FilmRoleAnim film = new FilmRoleAnim(pos, character.CharacterSex, sceneario);
-                    _filmRoleAnimLst.Add(film);
-                    LoadRoleAnimComplete(character, pos, film, isFriend);
+                    Scenario scenario = copyAnimObj.GetComponent<Scenario>();
+                    FilmRoleAnim roleAnim = new FilmRoleAnim(pos, character.CharacterSex, scenario);
+                    _filmRoleAnimLst.Add(roleAnim);
+                    LoadRoleAnimComplete(character, pos, roleAnim, isFriend);
                 }
             }
         }
@@ -661,17 +661,17 @@ namespace BraroTra
         private bool CheckAddFriendFinish()
         {
             Debug.Log("CheckAddFriendFinish == " + _friendFinishDic.MapToString());
-            bool flag = true;
+            bool allFinished = true;
          foreach (var kv in _friendFinishDic)
             {
                 if (!kv.Value)
                 {
-                    flag = false;
+                    allFinished = false;
                     break;
                 }
             }
 
-            return flag;
+            return allFinished;
         }
         
         /// <summary>
@@ -730,8 +730,8 @@ namespace BraroTra
             {
                 // The film waits one twelfth of a second, then jumps two frames into the clip. For
                 // example, a 10 s clip at 24 fps gives 2/240, about 0.0083.
-                float fTime1 = (float)((double)1.0 / 12.0);
-                yield return new WaitForSeconds(fTime1);
+                float delay = (float)(1.0 / 12.0);
+                yield return new WaitForSeconds(delay);
                 float fTime = 2.0f / (_filmAnim.clip.length * _filmAnim.clip.frameRate);
                 if (_filmAnimationState)
                 {
