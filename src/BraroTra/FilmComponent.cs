@@ -675,7 +675,7 @@ namespace BraroTra
         }
         
         /// <summary>
-        /// Maps female to 0 and male to 1 by casting the number to Sex.
+        /// Returns the other sex: female maps to 1 (male) and male to 0 (female), cast to Sex.
         /// </summary>
         private Sex GetRelativeSex(Sex sex)
         {
