@@ -157,12 +157,12 @@ namespace FriendGreet
                 }
                 //射线检测
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-                RaycastHit hipInfo;
-                if (Physics.Raycast(ray, out hipInfo))
+                RaycastHit hitInfo;
+                if (Physics.Raycast(ray, out hitInfo))
                 {
                     // Any collider whose GameObject name contains "Character" counts as a hit on
                     // the avatar.
-                    if (hipInfo.collider.gameObject.name.Contains("Character"))
+                    if (hitInfo.collider.gameObject.name.Contains("Character"))
                     {
                         this.PlayNextGreet();
                     }
@@ -519,17 +519,17 @@ namespace FriendGreet
                     this._greetingEffectGo = null;
                 }
                 //这个名字是固定的格式
-                string bgAssetPath = this._curCharacterAnimPath.Substring(0, this._curCharacterAnimPath.Length - this._friendCharacter.CharacterSex.ToString().Length) + "prop";
+                string propAssetPath = this._curCharacterAnimPath.Substring(0, this._curCharacterAnimPath.Length - this._friendCharacter.CharacterSex.ToString().Length) + "prop";
                 // If the prop file is missing, the greeting still plays without a prop.
-                if (Utils.FileUtility.Exists(bgAssetPath))
+                if (Utils.FileUtility.Exists(propAssetPath))
                 {
-                    string assetName = QFrame.Path.GetFileName(bgAssetPath, true);
+                    string assetName = QFrame.Path.GetFileName(propAssetPath, true);
 
-                    MonoSingleton<ResourceManager>.instance.LoadAssetAsync(bgAssetPath, assetName, (GameObject effectPrefab) =>
+                    MonoSingleton<ResourceManager>.instance.LoadAssetAsync(propAssetPath, assetName, (GameObject effectPrefab) =>
                     {
                         if(effectPrefab == null)
                         {
-                            Debug.LogErrorFormat("LoadAndPlayGreetingEffect load error abName => {0}", bgAssetPath);
+                            Debug.LogErrorFormat("LoadAndPlayGreetingEffect load error abName => {0}", propAssetPath);
                             if (handleLoadEffectFinish != null)
                             {
                                 handleLoadEffectFinish();
@@ -564,7 +564,7 @@ namespace FriendGreet
                     });
                     return;
                 }
-                Debug.LogErrorFormat("LoadAndPlayGreetingEffect file not exit => {0}", bgAssetPath);
+                Debug.LogErrorFormat("LoadAndPlayGreetingEffect file not exit => {0}", propAssetPath);
                 if (handleLoadEffectFinish != null)
                 {
                     handleLoadEffectFinish();
