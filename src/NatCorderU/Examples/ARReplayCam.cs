@@ -54,13 +54,13 @@ namespace NatCorderU.Examples {
             int fps = container == Container.GIF ? 10 : 24;
             // Records at two thirds of screen size, then caps the width at 480 and keeps the
             // aspect ratio. A 1080×1920 screen gives 720×1280, which becomes 480×853.
-            int recordW = (int)(Screen.width * 0.6666666666666666666666666666667f);
-            int recordH = (int)(Screen.height * 0.6666666666666666666666666666667f);
+            int recordW = (int)(Screen.width * 0.6666667f);
+            int recordH = (int)(Screen.height * 0.6666667f);
 
             if (recordW > 480)
             {
-                float fBi = 480.0f / recordW;
-                recordH = (int)(fBi * recordH);
+                float scale = 480.0f / recordW;
+                recordH = (int)(scale * recordH);
                 recordW = 480;
             }
 
