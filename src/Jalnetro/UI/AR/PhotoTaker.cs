@@ -6,7 +6,7 @@ namespace Jalnetro.UI.AR
     public class PhotoTaker : MonoBehaviour
     {
         // const
-        private const float TAKE_PHOTO_DELAY = 00.1f;
+        private const float TAKE_PHOTO_DELAY = 0.1f;
         private const string FILE_NAME = "screenshot.png";
 
         // private
