@@ -238,7 +238,7 @@ namespace BraroTra
         }
         
         
-        #region InitFilmConfigAndData InitFilmConfig and Data
+        #region InitFilmConfigAndData
         /// <summary>
         /// Reads the role configuration file from the film folder; role count, default sex and
         /// default animation all come from it.
