@@ -50,7 +50,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
 
     //背景图距离物体中心距离
     private float moveBt_itemCenter_dis = 50f;
-    float l;
+    float dragScale;
 
     /// <summary>
     /// Called with this sticker's GameObject when its close button deletes it.
@@ -264,11 +264,11 @@ public class MyHomeStickerOpreation : MonoBehaviour
         float tempDis = Vector2.Distance(ScaleOrRotionImage.rectTransform.anchoredPosition, itemV2);
 
         // Scale comes from the centre-to-handle distance: a handle 100 units away on the diagonal
-        // gives sqrt(100^2/2) ≈ 70.7 and l ≈ 1.41.
+        // gives sqrt(100^2/2) ≈ 70.7 and dragScale ≈ 1.41.
         float tempScale = Mathf.Sqrt((Mathf.Pow(tempDis,2f))/2);
-        l = tempScale * 2f / 100;
+        dragScale = tempScale * 2f / 100;
 
-        ItemImage.transform.localScale = new Vector3(l, l, l);
+        ItemImage.transform.localScale = new Vector3(dragScale, dragScale, dragScale);
         SetImagesScale();
     }
 
@@ -278,20 +278,20 @@ public class MyHomeStickerOpreation : MonoBehaviour
         wheelCenter = ItemImage.rectTransform.anchoredPosition;
         touchPos = ScaleOrRotionImage.rectTransform.anchoredPosition;
         ItemImage.transform.LookAt(ScaleOrRotionImage.transform);
-        Vector3 t = ItemImage.transform.eulerAngles;
-        float temp = 0;
+        Vector3 lookAngles = ItemImage.transform.eulerAngles;
+        float angle = 0;
         if (touchPos.x < wheelCenter.x)
         {
-            temp = t.x;
-            ItemImage.transform.localScale = new Vector3(l, l, l);
+            angle = lookAngles.x;
+            ItemImage.transform.localScale = new Vector3(dragScale, dragScale, dragScale);
         }
         else
         {
-            temp = -t.x;
-            ItemImage.transform.localScale = new Vector3(-l, -l, l);
+            angle = -lookAngles.x;
+            ItemImage.transform.localScale = new Vector3(-dragScale, -dragScale, dragScale);
         }
         // The 135-degree offset accounts for the handle starting at the bottom-right corner.
-        wheelRect.eulerAngles = new Vector3(0, 0, temp - 135);
+        wheelRect.eulerAngles = new Vector3(0, 0, angle - 135);
     }
 
     public void DelSticker()
@@ -395,8 +395,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
             return;
         }
         
-        Sprite tempSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        ContenetImage.sprite = tempSprite;
+        ContenetImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 
     int ScreenAnimationHCount = 3;
@@ -477,7 +476,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
         {
             startScale = Screen.width * 1f / 100f * 0.3f;
         }
-        Vector3 finalScaleVector = new Vector3(startScale * 1f / l, startScale * 1f / l, 1f / l);
+        Vector3 finalScaleVector = new Vector3(startScale * 1f / dragScale, startScale * 1f / dragScale, 1f / dragScale);
         CloseImage.transform.localScale = finalScaleVector;
         FlipImage.transform.localScale = finalScaleVector;
     }
@@ -496,9 +495,7 @@ public class MyHomeStickerOpreation : MonoBehaviour
          float newX = Input.mousePosition.x - Screen.width / 2;
          float newY = Input.mousePosition.y - Screen.height / 2;
 
-        Vector2 CurrentMousePos = new Vector2(newX, newY);
-
-        return CurrentMousePos;
+        return new Vector2(newX, newY);
     }
 
     bool isZoom = false;
@@ -538,17 +535,16 @@ public class MyHomeStickerOpreation : MonoBehaviour
     void Update()
     {
 
-        float limtBoundary = limtValue;
         // Takes the sticker's lower edge as its centre Y minus dis_X, using half the horizontal
         // gap to the handle as the distance.
         float objy = ItemImage.rectTransform.anchoredPosition.y - dis_X;
        
          // At or below the limit, the sticker is held at the boundary and dragging stops until the
          // pointer next rises above the touch-down Y.
-         if (objy < -limtBoundary||objy == -limtBoundary)
+         if (objy < -limtValue||objy == -limtValue)
          {
             stickerIsMove = false;
-            ItemImage.rectTransform.anchoredPosition = new Vector2(ItemImage.rectTransform.anchoredPosition.x, -limtBoundary + dis_X);
+            ItemImage.rectTransform.anchoredPosition = new Vector2(ItemImage.rectTransform.anchoredPosition.x, -limtValue + dis_X);
          }
 
     }
