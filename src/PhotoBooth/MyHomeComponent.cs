@@ -283,10 +283,10 @@ namespace PhotoBooth
             string jsonPath=string.Empty;
             
             bool isMyHome = false;
-            String gender = HomeNative._unityCheckBOtherHomeNow();
+            String otherHomeNow = HomeNative._unityCheckBOtherHomeNow();
             // Native code reports "0" for the user's own home. Any other value loads the
             // other-home character and queues the home-edit animation.
-            isMyHome = "0".Equals(gender);
+            isMyHome = "0".Equals(otherHomeNow);
             if (isMyHome)
             {
                 jsonPath = Help.GetCharacterJsonWithType("0");
@@ -755,15 +755,15 @@ namespace PhotoBooth
 			Texture2D tex = Help.CreateTexture(100,100, bytes);
             if (tex != null)
             {
-                MyHomeStickerOpreation treasureOpration = CreateStickerOpreation(resName);
-                if (null != treasureOpration)
+                MyHomeStickerOpreation stickerOpreation = CreateStickerOpreation(resName);
+                if (null != stickerOpreation)
                 {
-                    treasureOpration.SetContentImage(tex);
-                    treasureOpration.DelSelfAction = DeleteStickerGo;
-                    treasureOpration.CallBackSelectSticker = SelectSticker;
+                    stickerOpreation.SetContentImage(tex);
+                    stickerOpreation.DelSelfAction = DeleteStickerGo;
+                    stickerOpreation.CallBackSelectSticker = SelectSticker;
                     // Selecting the new sticker hides the frame of the previous one and moves the
                     // new entity to the front of the manager's list.
-                    SelectSticker(treasureOpration);
+                    SelectSticker(stickerOpreation);
                 }
                 else
                 {
@@ -776,7 +776,7 @@ namespace PhotoBooth
                     // Only named stickers are counted and registered. Unnamed ones are on screen
                     // but are left out of the saved layout and the limit.
                     _stickerCount += 1;
-                    Singleton<MyHome.MyHomeEntityManager>.Instance.AddStickerEntity(resName, treasureOpration.gameObject);
+                    Singleton<MyHome.MyHomeEntityManager>.Instance.AddStickerEntity(resName, stickerOpreation.gameObject);
                 }
             }
             HomeNative._unityAddStickerSuccess(resName);
@@ -841,8 +841,8 @@ namespace PhotoBooth
                 sType = "0";
                 prefabGo = stickerEditPrefab;
             }
-            GameObject tempGo = GameObject.Instantiate(prefabGo,stickerParent.transform);
-            MyHomeStickerOpreation stickerOpreation = tempGo.GetComponent<MyHomeStickerOpreation>();
+            GameObject stickerGo = GameObject.Instantiate(prefabGo,stickerParent.transform);
+            MyHomeStickerOpreation stickerOpreation = stickerGo.GetComponent<MyHomeStickerOpreation>();
             stickerOpreation.SetAnimation_H_V_C(h,v,c);
             // "1" marks an animated sticker. DeleteStickerGo uses this mark to lower the animated
             // count.
@@ -860,12 +860,12 @@ namespace PhotoBooth
                 _sp_StickerCount--;
             }
             _stickerCount -= 1;
-            MyHome.StickerEntity stickerTemp = Singleton<MyHome.MyHomeEntityManager>.Instance.RemoveStickerEntity(sticketGo);
+            MyHome.StickerEntity removedEntity = Singleton<MyHome.MyHomeEntityManager>.Instance.RemoveStickerEntity(sticketGo);
             _curSelectSticker = null;
             Destroy(sticketGo);
-            if (stickerTemp != null)
+            if (removedEntity != null)
             {
-                HomeNative._unityDelStickerName(stickerTemp.resName);
+                HomeNative._unityDelStickerName(removedEntity.resName);
             }
             Resources.UnloadUnusedAssets();
             
@@ -969,9 +969,7 @@ namespace PhotoBooth
                 Debug.Log("myOldHomeJson2222=="+myHomeOldJson);
             }
             JsonData myHomeOldTable = GethomeDicWithString(myHomeOldJson);
-            bool isDataChange = CompareJsonData(myHomeNowTable ,myHomeOldTable);//判断两个jsonData是否不一样
-            
-            return isDataChange;
+            return CompareJsonData(myHomeNowTable ,myHomeOldTable);//判断两个jsonData是否不一样
         }
 
         bool CompareJsonData(JsonData newJsonData,JsonData oldJsonoData)
@@ -1052,8 +1050,7 @@ namespace PhotoBooth
 
         JsonData GethomeDicWithString(string jsonStr)
         {
-            string homeStr = jsonStr;
-            JsonData homeTable = JsonMapper.ToObject(homeStr);
+            JsonData homeTable = JsonMapper.ToObject(jsonStr);
             IDictionary idict = homeTable;
             
             // The date and URLs vary between otherwise identical layouts, so they are removed
@@ -1112,7 +1109,6 @@ namespace PhotoBooth
             // Native code receives an empty path when the write failed and the file path when it
             // succeeded.
             string savePath = string.Empty;
-            savePath = string.Empty;
             if (isWrite)
             {
                 savePath = MyHomeDefine.savePath;
@@ -1185,8 +1181,8 @@ namespace PhotoBooth
                 myCamera.clearFlags = CameraClearFlags.Depth;
             }
             
-            byte[] bb=tex.EncodeToPNG();
-            Utils.FileUtility.WriteBytes(savePhotoPath, bb);
+            byte[] pngBytes=tex.EncodeToPNG();
+            Utils.FileUtility.WriteBytes(savePhotoPath, pngBytes);
             if (uiCamera.targetTexture != null)
             {
                 uiCamera.targetTexture = null;
