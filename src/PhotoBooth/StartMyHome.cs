@@ -68,7 +68,7 @@ namespace PhotoBooth
             // entries.
             Singleton<MyHomeEntityManager>.Instance.Clear();
             MonoSingleton<CharacterManager>.instance.ClearCharacters();
-            var MyhomePhotoGO = (GameObject)GameObject.Instantiate(photoBoothPrefab);
+            var MyhomePhotoGO = GameObject.Instantiate(photoBoothPrefab);
             MyhomePhotoGO.transform.localPosition = Vector3.zero;
             MyhomePhotoGO.name = photoBoothPrefab.name;
             UnityEngine.Debug.LogError("MyhomePhotoGO localPosition==" + MyhomePhotoGO.transform.localPosition);
