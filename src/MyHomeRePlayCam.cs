@@ -60,7 +60,7 @@ public class MyHomeRePlayCam : MonoBehaviour {
             // screen gives ratio 1.5 and 720x1280.
             float screenRatio = Screen.width / 720f;
             width = 720;
-            height = (int)((float)Screen.height/ screenRatio);
+            height = (int)(Screen.height/ screenRatio);
             // GIF output records at 10 fps, everything else at 24.
             int framerate = container == Container.GIF ? 10 : 24; // GIF is slow so we probably want a lower frame rate
             VideoFormat videoFormat = new VideoFormat(width, height,framerate,5909759,3);
