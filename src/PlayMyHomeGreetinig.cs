@@ -122,7 +122,7 @@ public class PlayMyHomeGreetinig : MonoBehaviour
     /// <summary>
     /// 加载播放表情
     /// </summary>
-    /// <param name="greetingItem">表情数据</param>
+    /// <param name="friendGreetItem">表情数据</param>
     void LoadAndPlayGreet(FriendGreetItem friendGreetItem)
     {
         Debug.Log("PlayNextGreet55555===");
@@ -140,7 +140,7 @@ public class PlayMyHomeGreetinig : MonoBehaviour
 
         // The effect is shown when the animation callback fires, whether or not the animation
         // loaded. Audio is fetched only when it did load.
-        LoadGreetAnim(friendGreetItem.animPath, (ret) =>
+        LoadGreetAnim(friendGreetItem.animPath, (animLoaded) =>
         {
             if (_greetingEffectGo != null)
             {
@@ -151,7 +151,7 @@ public class PlayMyHomeGreetinig : MonoBehaviour
                 _greetingEffectAnim.Stop();
                 _greetingEffectAnim.Play();
             }
-            if (ret)
+            if (animLoaded)
             {
                 string remoteAudioUrl = friendGreetItem.audioPath;
                 // audioPath holds a path that must be turned into a remote URL before loading.
