@@ -94,21 +94,21 @@ namespace MyHome
             {
                 return;
             }
-            StickerEntity deEntity = null;
+            StickerEntity movedEntity = null;
             foreach (StickerEntity entity in _stickEntityLst)
             {
                 if (entity.stickGo == go)
                 {
-                    deEntity = entity;
+                    movedEntity = entity;
                     break;
                 }
             }
             // Remove-then-Add moves the matched sticker to the end of the list. An unmatched
             // GameObject leaves the order unchanged.
-            if (deEntity != null)
+            if (movedEntity != null)
             {
-                _stickEntityLst.Remove(deEntity);
-                _stickEntityLst.Add(deEntity);
+                _stickEntityLst.Remove(movedEntity);
+                _stickEntityLst.Add(movedEntity);
             }
         }
 
