@@ -42,7 +42,7 @@ public class RenderPhotoBoothTexture : MonoBehaviour
 		renderHeight = 200;
 		isRendering = false;
 	}
-    private void SetInit(bool bol)
+    private void SetInit(bool showRawImages)
     {
         if (Screen.width < renderWidth)
         {
@@ -52,18 +52,18 @@ public class RenderPhotoBoothTexture : MonoBehaviour
         if (view3d_rawImage)
         {
             view3d_rawImage.rectTransform.sizeDelta = new Vector2(renderWidth, renderHeight);
-            view3d_rawImage.gameObject.SetActive(bol);
+            view3d_rawImage.gameObject.SetActive(showRawImages);
         }
         if (viewBg_rawImage)
         {
             viewBg_rawImage.rectTransform.sizeDelta = new Vector2(renderWidth, renderHeight);
-            viewBg_rawImage.gameObject.SetActive(bol);
+            viewBg_rawImage.gameObject.SetActive(showRawImages);
         }
     }
-	public void SetCameraHide (bool bol)
+	public void SetCameraHide (bool showRawImages)
 	{
         // All cameras start off, and each render path switches on only the camera it needs.
-        SetInit(bol);
+        SetInit(showRawImages);
 		RenderCamera.gameObject.SetActive (false);
 		View3DCamera.gameObject.SetActive (false);
 		BgCamera.gameObject.SetActive (false);
@@ -174,7 +174,7 @@ public class RenderPhotoBoothTexture : MonoBehaviour
         // camera samples it.
         yield return new WaitForEndOfFrame();
         // 重新渲染的时候有可能丢失
-        view3d_rawImage.texture = (Texture)view3DRenderTexture;
+        view3d_rawImage.texture = view3DRenderTexture;
         view3d_rawImage.gameObject.SetActive(true);
         View3DCamera.gameObject.SetActive(false);
         // The final photo is always 1024x1024 RGB565 with no alpha, no matter the screen size.
@@ -253,15 +253,13 @@ public class RenderPhotoBoothTexture : MonoBehaviour
     }
     string getSaveImagePath()
 	{
-        string imageSavePath=string.Empty;
-        imageSavePath = TextureSavePath;
-        return imageSavePath ;
+        return TextureSavePath;
 	}
 	 
     IEnumerator StartRenderTexture() {
 
         yield return null;
-        string TextureSavePath = Application.dataPath + "/Backup/PhotoBooth/0001.png";
+        string savePath = Application.dataPath + "/Backup/PhotoBooth/0001.png";
         _renderTexture = new RenderTexture(512, 512, 24);
         RenderCamera.targetTexture = _renderTexture;
         RenderTexture.active = _renderTexture;
@@ -270,7 +268,7 @@ public class RenderPhotoBoothTexture : MonoBehaviour
         tex.ReadPixels(new Rect(0, 0, _renderTexture.width, _renderTexture.height), 0, 0);
         tex.Apply();
         byte[] bytes = tex.EncodeToPNG();
-        Utils.FileUtility.WriteBytes(TextureSavePath, bytes);
+        Utils.FileUtility.WriteBytes(savePath, bytes);
     }
 
     private void OnDestroy()
