@@ -38,14 +38,14 @@ namespace PhotoBooth
         }
 
         /// <summary>
-        /// bol shows or hides the edit buttons, ishideImage the background frame.
+        /// showButtons shows or hides the edit buttons, showFrame the background frame.
         /// </summary>
-        public void HideEditImages(bool bol, bool ishideImage)
+        public void HideEditImages(bool showButtons, bool showFrame)
         {
-            ScaleOrRotionImage.enabled = bol;
-            CloseImage.enabled = bol;
-            FlipImage.enabled = bol;
-            ItemImage.enabled = ishideImage;
+            ScaleOrRotionImage.enabled = showButtons;
+            CloseImage.enabled = showButtons;
+            FlipImage.enabled = showButtons;
+            ItemImage.enabled = showFrame;
         }
 
         /// <summary>
