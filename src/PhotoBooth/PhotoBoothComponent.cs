@@ -664,9 +664,7 @@ namespace PhotoBooth
 
         private StickerOpreation CreateStickerOpreation()
         {
-            GameObject parent = stickerParent;
-
-            GameObject stickerGo = GameObject.Instantiate<GameObject>(stickerEditPrefab, parent.transform);
+            GameObject stickerGo = GameObject.Instantiate<GameObject>(stickerEditPrefab, stickerParent.transform);
 
 
             return stickerGo.GetComponent<StickerOpreation>();
@@ -713,7 +711,6 @@ namespace PhotoBooth
             bool isSave = Utils.FileUtility.WriteText(PhotoBoothDefine.savePath, json);
 
             string savePath = string.Empty;
-            savePath = string.Empty;
             if (isSave)
             {
                 savePath = PhotoBoothDefine.savePath;
