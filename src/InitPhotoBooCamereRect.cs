@@ -14,28 +14,28 @@ public class InitPhotoBooCamereRect : MonoBehaviour
         float currentScreen_H = Screen.height;
         // Band height as a fraction of the screen equals width/height. For 1080×1920 this is
         // 0.5625, starting at y 0.4375, so the band sits at the top of the screen.
-        float canvasScreen_W = currentScreen_W * 1f / currentScreen_H;
-        float canvasScreen_H = 1 - canvasScreen_W;
+        float bandHeight = currentScreen_W / currentScreen_H;
+        float bandY = 1 - bandHeight;
 
         // Each camera is optional; any that are unassigned keep their own rect.
         if (_3DCamera)
         {
-            _3DCamera.rect = new Rect(0, canvasScreen_H, 1, canvasScreen_W);
+            _3DCamera.rect = new Rect(0, bandY, 1, bandHeight);
         }
 
         if (_UICamera)
         {
-            _UICamera.rect = new Rect(0, canvasScreen_H, 1, canvasScreen_W);
+            _UICamera.rect = new Rect(0, bandY, 1, bandHeight);
         }
 
         if (backgroundCamera)
         {
-            backgroundCamera.rect = new Rect(0, canvasScreen_H, 1, canvasScreen_W);
+            backgroundCamera.rect = new Rect(0, bandY, 1, bandHeight);
         }
 
         if (PoseCamera)
         {
-            PoseCamera.rect = new Rect(0, canvasScreen_H, 1, canvasScreen_W);
+            PoseCamera.rect = new Rect(0, bandY, 1, bandHeight);
         }
     }
 
