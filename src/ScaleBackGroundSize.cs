@@ -11,7 +11,7 @@ public class ScaleBackGroundSize : MonoBehaviour
     private bool bol;
     void Start ()
     {
-        int wirdh = Screen.width;
-        bg_image.rectTransform.sizeDelta = new Vector2(wirdh, wirdh);
+        int width = Screen.width;
+        bg_image.rectTransform.sizeDelta = new Vector2(width, width);
     }
 }
