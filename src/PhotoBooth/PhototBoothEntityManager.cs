@@ -162,7 +162,7 @@ namespace PhotoBooth
             if (_characterRootEntity != null && _characterRootEntity.characterRootGo != null)
             {
                 Transform rootTransform = _characterRootEntity.characterRootGo.transform;
-                Vector3 pos = rootTransform.transform.localPosition;
+                Vector3 pos = rootTransform.localPosition;
                 data.character_rot = rootTransform.localEulerAngles.y.ToString("0.00000");
                 // Position is multiplied by 1000 and written as "x,y". For example, a local
                 // position of (0.0012, -0.0005) becomes "1.20000,-0.50000".
