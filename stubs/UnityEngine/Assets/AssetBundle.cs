@@ -19,7 +19,7 @@
 // "file" paths are relative to the bundle's folder. Type names resolve over all loaded assemblies, by full
 // name ("Jalnetro.Resources.ClothesSuitAsset") or by simple name when it is unique ("AudioSource").
 // "fields" sets, by name, a field that is public or [SerializeField], else a settable property. Values:
-// numbers, strings, bools; enums by name or number; Vector2/3/4, Quaternion, Color, Rect as arrays
+// numbers, strings, bools; enums by name or number; Vector2/3, Quaternion, Color, Rect as arrays
 // [x, y, ...] or objects {"x": ...}; [Serializable] classes as objects; arrays and Lists as arrays;
 // references to Objects: { "asset": "name" } (an asset of this bundle; for a Component field, that
 // component on a prefab asset's root), { "path": "Body/Head" } (an object of the same prefab, relative to
