@@ -1,4 +1,4 @@
-// Stand-in for Unity's Microphone: one device (setting MICROPHONE_DEVICE, "" for none) that records
+// Stand-in for Unity's Microphone: one device (setting MICROPHONE_DEVICE names it) that records
 // silence into a clip; like a real device it fills the clip in real time, so GetPosition advances even
 // while the main thread waits on it.
 using System;
