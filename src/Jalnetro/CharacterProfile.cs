@@ -88,11 +88,11 @@ namespace Jalnetro
 
                 sInstance = null;
                 sSavedInstance = null;
-                string FullScreenShotPath = AssetLoader.assetPath + FILE_NAME;
+                string profilePath = AssetLoader.assetPath + FILE_NAME;
 
-                if (System.IO.File.Exists(FullScreenShotPath))
+                if (System.IO.File.Exists(profilePath))
                 {
-                    System.IO.File.Delete(FullScreenShotPath);
+                    System.IO.File.Delete(profilePath);
                 }
 
 
@@ -210,18 +210,18 @@ namespace Jalnetro
                 {
                     return true;
                 }
-                bool flag = false;
+                bool modified = false;
                 // Compares entries by index, so both arrays must list parts in the same order and
                 // the snapshot must be at least as long as this one.
                 for (int i = 0; i < this.selectedFeatures.Length; i++)
                 {
                     if (selectedFeatures[i].assetID != sSavedInstance.selectedFeatures[i].assetID || (Color)selectedFeatures[i].color != (Color)sSavedInstance.selectedFeatures[i].color)
                     {
-                        flag = true;
+                        modified = true;
                         break;
                     }
                 }
-                return flag;
+                return modified;
             }
 
             //当调用Save的时候，肯定是有了对数据的修改，所以会修改时间戳和保存状态
@@ -243,13 +243,13 @@ namespace Jalnetro
                 Validate();
 
                 //AssetLoader路径加角色JSON名字
-                string FullScreenShotPath = AssetLoader.assetPath + FILE_NAME;
+                string profilePath = AssetLoader.assetPath + FILE_NAME;
                 // A failed write is only logged; hasSavedProfile is already true and onProfileSave
                 // still fires.
                 try
                 {
                     //把JSON序化后就写到AssetLoader.assetPath 角色JSON名字这个文件里
-                    FileUtility.WriteText(FullScreenShotPath, JsonUtility.ToJson(this));
+                    FileUtility.WriteText(profilePath, JsonUtility.ToJson(this));
                     Help.DebugLog("Character profile saved.");
                 }
                 catch (Exception e)
@@ -285,13 +285,13 @@ namespace Jalnetro
             private static void Load()
             {
 
-                string FullScreenShotPath = AssetLoader.assetPath + FILE_NAME;
+                string profilePath = AssetLoader.assetPath + FILE_NAME;
 
-                Help.DebugLog("CharacterProfile path : " + FullScreenShotPath);
+                Help.DebugLog("CharacterProfile path : " + profilePath);
 
-                if (System.IO.File.Exists(FullScreenShotPath))
+                if (System.IO.File.Exists(profilePath))
                 {
-                    LoadFromFile(FullScreenShotPath);
+                    LoadFromFile(profilePath);
                 }
                 else
                 {
