@@ -59,11 +59,11 @@ public class DownLoadIconImage : MonoBehaviour {
         // Default items use the sex-specific built-in icon from the parent FeatureItemInit. They
         // never download, so both download overlays are hidden.
         if (Help.DEFULT_IMAGE_ICON_NAME.Contains (assetBundleName)) {
-            FeatureItemInit fitools = transform.parent.GetComponent<FeatureItemInit> ();
+            FeatureItemInit featureItemInit = transform.parent.GetComponent<FeatureItemInit> ();
             if(CharacterProfile.instance.sex==Sex.female){
-                IconRawImage.texture=fitools.female_defaultIcon;
+                IconRawImage.texture=featureItemInit.female_defaultIcon;
             }else{
-                IconRawImage.texture=fitools.male_defaultIcon;
+                IconRawImage.texture=featureItemInit.male_defaultIcon;
             }
             DownLoadBgObj.SetActive(false);
             DownLoadBtObj.SetActive(false);
@@ -87,9 +87,9 @@ public class DownLoadIconImage : MonoBehaviour {
 
     void DownLoadImageResult (Dictionary<string, object> DownImgResultDic) {
         if (DownImgResultDic.ContainsKey (JalneTroInterface.REQUESTRS)) {
-            string a = DownImgResultDic[JalneTroInterface.REQUESTRS].ToString ();
+            string requestResult = DownImgResultDic[JalneTroInterface.REQUESTRS].ToString ();
             // A REQUESTRS value of "1" means the icon arrived.
-            if (a.Equals ("1")) {
+            if (requestResult.Equals ("1")) {
                 Help.DebugLog ("图片加载成功！");
                 if (DownLoadBtObj) {
                     DownLoadBtObj.SetActive (true);
@@ -171,8 +171,8 @@ public class DownLoadIconImage : MonoBehaviour {
             // load does not take it for a finished bundle, and offers the download again.
             _thumbnailToggle.SetReTry ();
             if (resultDic.ContainsKey (Help.SAVE_BUNDLE_NAME)) {
-                string assetBundleName = resultDic[Help.SAVE_BUNDLE_NAME].ToString ();
-                string fullPath = Help.GetBodyABSaveFolder (assetBundleName) + assetBundleName;
+                string saveBundleName = resultDic[Help.SAVE_BUNDLE_NAME].ToString ();
+                string fullPath = Help.GetBodyABSaveFolder (saveBundleName) + saveBundleName;
                 if (File.Exists (fullPath)) {
                     File.Delete (fullPath);
                     Debug.LogError ("删除坏的资源文件");
