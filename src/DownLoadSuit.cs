@@ -32,10 +32,6 @@ public class DownLoadSuit : MonoBehaviour
 
     [SerializeField]
     public Text titleLb;
-    /// <summary>
-    /// assetBundleSaveName is set only in DownLoadImageResult, so the icon result must arrive
-    /// before a download or assembly uses it.
-    /// </summary>
     ThumbnailToggle _thumbnailToggle;
 
     Dictionary<string, string> asDictionary;
@@ -43,6 +39,10 @@ public class DownLoadSuit : MonoBehaviour
 
     private int zipRes;
 
+    /// <summary>
+    /// assetBundleSaveName is set only in DownLoadImageResult, so the icon result must arrive
+    /// before a download or assembly uses it.
+    /// </summary>
     private string assetBundleSaveName;
     public string isBooLock;
     public string lock_status;
@@ -69,14 +69,14 @@ public class DownLoadSuit : MonoBehaviour
         // Default suits use the sex-specific built-in icon from the parent SuitItemInit and never
         // download.
         if (Help.DEFULT_IMAGE_ICON_NAME.Contains(assetBundleName)){
-            SuitItemInit fitools = transform.parent.GetComponent<SuitItemInit>();
+            SuitItemInit suitItemInit = transform.parent.GetComponent<SuitItemInit>();
             if (CharacterProfile.instance.sex == Sex.female)
             {
-                IconRawImage.texture = fitools.female_defaultIcon;
+                IconRawImage.texture = suitItemInit.female_defaultIcon;
             }
             else
             {
-                IconRawImage.texture = fitools.male_defaultIcon;
+                IconRawImage.texture = suitItemInit.male_defaultIcon;
             }
             DownLoadBgObj.SetActive(false);
             DownLoadBtObj.SetActive(false);
@@ -101,9 +101,9 @@ public class DownLoadSuit : MonoBehaviour
 
         if (DownImgResultDic.ContainsKey(JalneTroInterface.REQUESTRS))
         {
-            string a = DownImgResultDic[JalneTroInterface.REQUESTRS].ToString();
+            string requestResult = DownImgResultDic[JalneTroInterface.REQUESTRS].ToString();
             // A REQUESTRS value of "1" means the icon arrived.
-            if (a.Equals("1"))
+            if (requestResult.Equals("1"))
             {
                 Help.DebugLog("图片加载成功！");
                 if (DownLoadBtObj)
