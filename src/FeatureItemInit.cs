@@ -344,10 +344,10 @@ public class FeatureItemInit : MonoBehaviour {
 			CreatIconWith(jd_item[i]);
 		}
 	
-		 MixedLayoutGroup testMixedLayoutGroup = GetComponent<MixedLayoutGroup>();
-		if(testMixedLayoutGroup != null)
+		 MixedLayoutGroup mixedLayoutGroup = GetComponent<MixedLayoutGroup>();
+		if(mixedLayoutGroup != null)
 		{
-			testMixedLayoutGroup.UpdateLayout();
+			mixedLayoutGroup.UpdateLayout();
 		}
 	}
 
@@ -439,7 +439,7 @@ private string lastIsLock;
 		if(!assetBundleUrl.Equals(string.Empty))
 		{
 		
-        GameObject toggleItemObj = (GameObject)Instantiate(ToggleItemObj);
+        GameObject toggleItemObj = Instantiate(ToggleItemObj);
 
 		toggleItemObj.transform.SetParent (transform);
 		
@@ -474,12 +474,12 @@ private string lastIsLock;
 		currentIconImage.StartDownImage ();
 			// The saved choice is stored under sex + type, e.g. "femaleglass"; the matching toggle
 			// is switched on.
-			string currentSuitName = PlayerPrefs.GetString(CharacterProfile.instance.sex+
+			string currentItemName = PlayerPrefs.GetString(CharacterProfile.instance.sex+
                 assetType.ToString());
 
-			currentSuitName = Help.GetCurrentAssetBunldeName(currentSuitName);
+			currentItemName = Help.GetCurrentAssetBunldeName(currentItemName);
 
-		if (currentIconImage.assetBundleName.Equals(currentSuitName)) {
+		if (currentIconImage.assetBundleName.Equals(currentItemName)) {
 			FeatureItemToggle itemToggle = toggleItemObj.GetComponent<FeatureItemToggle>();
 			Toggle selectTog = toggleItemObj.GetComponent<Toggle>();
 			selectTog.isOn = true;
@@ -496,10 +496,10 @@ private string lastIsLock;
 
           }
 		}else {
-			GameObject toggleItemObj = (GameObject)Instantiate(LabelItemObj);
-			toggleItemObj.transform.SetParent (transform);
-			toggleItemObj.transform.localScale = new Vector3 (1, 1, 1);
-            DownLoadIconImage labelIconImage = toggleItemObj.GetComponent<DownLoadIconImage>();
+			GameObject labelItemObj = Instantiate(LabelItemObj);
+			labelItemObj.transform.SetParent (transform);
+			labelItemObj.transform.localScale = new Vector3 (1, 1, 1);
+            DownLoadIconImage labelIconImage = labelItemObj.GetComponent<DownLoadIconImage>();
             labelIconImage.imageUrl = currentData["icon_url"].ToString();
             labelIconImage.titleLb.text = currentData["res_name"].ToString();
             labelIconImage.assetBundleUrl = currentData["download_url_all"].ToString();
