@@ -13,8 +13,8 @@ public class ClothSelectBg : MonoBehaviour {
     }
     void Start ()
     {
-		// Sex value 0 picks the girl background; every other value picks the boy one.
-		if ((int)CharacterProfile.instance.sex == 0) {
+		// Female picks the girl background; every other value picks the boy one.
+		if (CharacterProfile.instance.sex == Sex.female) {
 			this.GetComponent<Image> ().sprite = GirlBg;
 		} else {
 			this.GetComponent<Image> ().sprite = BoyBg;

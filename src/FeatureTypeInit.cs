@@ -37,8 +37,8 @@ public class FeatureTypeInit : MonoBehaviour {
   {
 		Help.DebugLog ("sex:" + CharacterProfile.instance.sex);
 		string sexstring;
-		// The default Sex value is sent as "0" and any other as "1".
-		if (CharacterProfile.instance.sex == default(Sex)) {
+		// Female is sent as "0" and any other value as "1".
+		if (CharacterProfile.instance.sex == Sex.female) {
 			sexstring = "0";
 		}else{
 			sexstring = "1";
@@ -72,7 +72,7 @@ public class FeatureTypeInit : MonoBehaviour {
         {
             Help.DebugLog(jd[i]["normal_icon"] + "-" +  jd[i]["pressed_icon"] + "-" + jd[i]["type"]);
 
-            go = Instantiate(featurePrefab, transform.position, Quaternion.identity) as GameObject;
+            go = Instantiate(featurePrefab, transform.position, Quaternion.identity);
             go.transform.SetParent(transform);
             go.transform.GetComponent<Toggle>().isOn = false;
 

@@ -29,7 +29,7 @@ namespace Jalnetro.UI.Setup
 
             // Hide unwanted toggle
             List<AssetType> available = null;
-            if ((int)CharacterProfile.instance.sex == 0)
+            if (CharacterProfile.instance.sex == Sex.female)
             {
                 available = femaleTypes;
             }
