@@ -184,8 +184,8 @@ namespace Jalnetro.UI.Setup
 
             if (isOn)
             {
-                SuitItemInit itema = this.transform.parent.GetComponent<SuitItemInit>();
-                itema.MaskUiGameObject.SetActive(true);
+                SuitItemInit suitItemInit = this.transform.parent.GetComponent<SuitItemInit>();
+                suitItemInit.MaskUiGameObject.SetActive(true);
                 downLoadSuit.UpdateBodyMeshWithType(AssetType.suit, character);
             }
         }

@@ -83,8 +83,8 @@ namespace Jalnetro.UI.Setup
                         continue;
                     }
 
-                    Color mItemColor = (Color)colors [i];
-                    string currentColor = mItemColor.ToString ();
+                    Color itemColor = colors [i];
+                    string currentColor = itemColor.ToString ();
 
                     Help.DebugLog ("存储colorStr==" + storageColor);
                     Help.DebugLog ("currentColor==" + currentColor);

@@ -109,8 +109,8 @@ namespace Jalnetro.UI.Setup
         protected override void UpdateContentSize(RectTransform lastItem)
         {
             // Assumes equal-width items; each adds its width plus layout spacing.
-            var item = lastItem.sizeDelta.x + GetComponent<HorizontalLayoutGroup>().spacing;
-             var width = item * mCreatedToggles.Count;
+            var itemWidth = lastItem.sizeDelta.x + GetComponent<HorizontalLayoutGroup>().spacing;
+             var width = itemWidth * mCreatedToggles.Count;
             var rt = transform as RectTransform;
             rt.sizeDelta = new Vector2(width, rt.sizeDelta.y);
             // Resets horizontal scroll so the row starts at the left.

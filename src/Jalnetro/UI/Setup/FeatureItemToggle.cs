@@ -34,9 +34,9 @@ namespace Jalnetro.UI.Setup
             if (isOn)
 			{
 				// The parent must carry FeatureItemInit; without it the next line throws.
-				var mTransform = this.transform.parent;
+				var parentTransform = this.transform.parent;
 
-				var featureItemInit = mTransform.GetComponent<FeatureItemInit>();
+				var featureItemInit = parentTransform.GetComponent<FeatureItemInit>();
 				featureItemInit.MaskUiGameObject.SetActive(true);
 
                 var currDownLoader = transform.GetComponent<DownLoadIconImage>();

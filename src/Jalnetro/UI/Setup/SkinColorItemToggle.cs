@@ -18,9 +18,9 @@ namespace Jalnetro.UI.Setup
 			if (isOn) {
 				// The pick is stored under the sex name plus "skincolor", e.g. "maleskincolor", as
 				// the string form of Color.
-				var a = CharacterProfile.instance.sex.ToString() + AssetType.skincolor.ToString();
-				var b = mImage.color.ToString();
-				PlayerPrefs.SetString(a, b);
+				var key = CharacterProfile.instance.sex.ToString() + AssetType.skincolor.ToString();
+				var colorStr = mImage.color.ToString();
+				PlayerPrefs.SetString(key, colorStr);
 			}
 
 		}
