@@ -178,11 +178,11 @@ namespace Jalnetro.UI.Setup
             // The cache name depends on sex, e.g. "femaleskincolorjsonData.json", so each sex
             // keeps its own list.
             var jsonName = CharacterProfile.instance.sex.ToString() + "skincolorjsonData" + ".json";
-            string url = string.Empty;
-            url = Application.persistentDataPath + "/" + jsonName;
-            if (File.Exists(url))
+            string fullPath = string.Empty;
+            fullPath = Application.persistentDataPath + "/" + jsonName;
+            if (File.Exists(fullPath))
             {
-                FileStream fs = new FileStream(url, FileMode.Open);
+                FileStream fs = new FileStream(fullPath, FileMode.Open);
                 StreamReader sr = new StreamReader(fs);
 
                 // A cache that does not parse (a cut-off write) counts as none, and the file is
@@ -205,15 +205,15 @@ namespace Jalnetro.UI.Setup
 
         private void SaveReqeustDataWithJsonData(JsonData myDataDic)
         {
-            string a = JsonMapper.ToJson(myDataDic);
+            string jsonText = JsonMapper.ToJson(myDataDic);
             var jsonName = CharacterProfile.instance.sex.ToString() + "skincolorjsonData" + ".json";
-            string url = string.Empty;
-            url = Application.persistentDataPath + "/" + jsonName;
+            string fullPath = string.Empty;
+            fullPath = Application.persistentDataPath + "/" + jsonName;
 
             // FileMode.Create truncates, so each reply fully replaces the old cache.
-            FileStream fs = new FileStream(url, FileMode.Create);
+            FileStream fs = new FileStream(fullPath, FileMode.Create);
 
-            byte[] data = System.Text.Encoding.UTF8.GetBytes(a);
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(jsonText);
             try
             {
                 fs.Write(data, 0, data.Length);
@@ -230,10 +230,10 @@ namespace Jalnetro.UI.Setup
 
             JsonData data = JsonMapper.ToObject(jsonData["info"].ToJson());
 
-            var data1 = new System.Collections.ArrayList(data);
+            var colorList = new System.Collections.ArrayList(data);
 
 
-            object[] array = data1.ToArray();
+            object[] array = colorList.ToArray();
 
             Color32[] color32 = new Color32[array.Length];
 
