@@ -171,38 +171,38 @@ namespace Jalnetro.UI.Setup
                 waitTime = 0f;
                 int charaterIsChange = 0;
 
-                Dictionary<string, string> checkOutTime = Help.JsonSelfCheck();
+                Dictionary<string, string> savedCharacter = Help.JsonSelfCheck();
 
-                Transform a_transform;
+                Transform avatarTransform;
 
                 // The avatar lives under whichever anchor is active; if neither anchor has a
                 // child, GetChild throws.
                 if (featureSelectionAnchor.childCount > 0)
                 {
-                    a_transform = featureSelectionAnchor.GetChild(0);
+                    avatarTransform = featureSelectionAnchor.GetChild(0);
                 }
                 else
                 {
-                    a_transform = clothesSelectionAnchor.GetChild(0);
+                    avatarTransform = clothesSelectionAnchor.GetChild(0);
                 }
 
-                InitAssembleCharacter a_initAssembleCharacter = a_transform.GetComponent<InitAssembleCharacter>();
+                InitAssembleCharacter initAssembleCharacter = avatarTransform.GetComponent<InitAssembleCharacter>();
 
-                Help.DebugLog("initAssembleCharacter！！==" + a_initAssembleCharacter);
-                if (a_initAssembleCharacter != null && checkOutTime != null)
+                Help.DebugLog("initAssembleCharacter！！==" + initAssembleCharacter);
+                if (initAssembleCharacter != null && savedCharacter != null)
                 {
-                    string a_oldCharater = LitJson.JsonMapper.ToJson(checkOutTime);
+                    string oldCharater = LitJson.JsonMapper.ToJson(savedCharacter);
 
-                    string a_newCharater = LitJson.JsonMapper.ToJson(a_initAssembleCharacter.SaveCharacterJson());
-                    Help.DebugLog("oldCharater==" + a_oldCharater);
-                    Help.DebugLog("newCharater==" + a_newCharater);
+                    string newCharater = LitJson.JsonMapper.ToJson(initAssembleCharacter.SaveCharacterJson());
+                    Help.DebugLog("oldCharater==" + oldCharater);
+                    Help.DebugLog("newCharater==" + newCharater);
                     // A change is detected by comparing the saved JSON and the new JSON as text,
                     // so a different key order also counts as a change.
-                    if (!a_oldCharater.Equals(a_newCharater))
+                    if (!oldCharater.Equals(newCharater))
                     {
                         Help.DebugLog("有变化！！");
                         charaterIsChange = 1;
-                        a_initAssembleCharacter.SaveCharacterJson();
+                        initAssembleCharacter.SaveCharacterJson();
                         HomeNative._unityCallNativeAddPage();
                     }
                 }
@@ -252,17 +252,17 @@ namespace Jalnetro.UI.Setup
                 stepTag = "1";
             }
 
-            string charaterJsonStr = characterIsChange.ToString();
+            string isChangeStr = characterIsChange.ToString();
 
             string result = string.Empty;
             // The full character JSON is sent only when something changed; otherwise an empty
             // string goes with "0".
-            if (charaterJsonStr.Equals("1"))
+            if (isChangeStr.Equals("1"))
             {
                 result = Help.GetCurrentCharacterJsonStr();
             }
 
-            HomeNative._unityCallbacFeatureIsChanged(charaterJsonStr, result);
+            HomeNative._unityCallbacFeatureIsChanged(isChangeStr, result);
             HomeNative._setUpComplete(stepTag);
 
             OnSetupComplete(string.Empty);
