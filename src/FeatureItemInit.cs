@@ -242,14 +242,14 @@ public class FeatureItemInit : MonoBehaviour {
 		if (File.Exists (fullPath)) {
 			FileStream readFileStream = new FileStream (fullPath, FileMode.Open);
 			StreamReader reader = new StreamReader (readFileStream);
-			string jsonMyDic = reader.ReadToEnd ();
-            if (!jsonMyDic.Equals(string.Empty))
+			string jsonText = reader.ReadToEnd ();
+            if (!jsonText.Equals(string.Empty))
             {
                 // A cache that does not parse (a cut-off write) counts as none, and the file is
                 // still closed below.
                 try
                 {
-                    jsonDatadic = JsonMapper.ToObject(jsonMyDic);
+                    jsonDatadic = JsonMapper.ToObject(jsonText);
                 }
                 catch (JsonException)
                 {
@@ -278,8 +278,8 @@ public class FeatureItemInit : MonoBehaviour {
 	/// </summary>
 	void SaveReqeustDataWithJsonData(JsonData myDataDic)
 	{
-		string jsonMyDic = JsonMapper.ToJson (myDataDic);
-		Debug.LogError ("requestFeatureItemData 4 : == " + jsonMyDic);
+		string jsonText = JsonMapper.ToJson (myDataDic);
+		Debug.LogError ("requestFeatureItemData 4 : == " + jsonText);
 
         string jsonfileName = CharacterProfile.instance.sex.ToString () + assetType + "jsonData.json";
         string fullPath = string.Empty;
@@ -289,7 +289,7 @@ public class FeatureItemInit : MonoBehaviour {
 		}
 
 		FileStream writeFileStream = new FileStream (fullPath, FileMode.Create);
-		byte[] info = System.Text.Encoding.UTF8.GetBytes (jsonMyDic);
+		byte[] info = System.Text.Encoding.UTF8.GetBytes (jsonText);
 		try {
 			writeFileStream.Write (info, 0, info.Length);
 		} finally {
