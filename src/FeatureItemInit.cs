@@ -242,14 +242,14 @@ public class FeatureItemInit : MonoBehaviour {
 		if (File.Exists (fullPath)) {
 			FileStream readFileStream = new FileStream (fullPath, FileMode.Open);
 			StreamReader reader = new StreamReader (readFileStream);
-			string jsonMyDic = reader.ReadToEnd ();
-            if (!jsonMyDic.Equals(string.Empty))
+			string jsonText = reader.ReadToEnd ();
+            if (!jsonText.Equals(string.Empty))
             {
                 // A cache that does not parse (a cut-off write) counts as none, and the file is
                 // still closed below.
                 try
                 {
-                    jsonDatadic = JsonMapper.ToObject(jsonMyDic);
+                    jsonDatadic = JsonMapper.ToObject(jsonText);
                 }
                 catch (JsonException)
                 {
@@ -278,8 +278,8 @@ public class FeatureItemInit : MonoBehaviour {
 	/// </summary>
 	void SaveReqeustDataWithJsonData(JsonData myDataDic)
 	{
-		string jsonMyDic = JsonMapper.ToJson (myDataDic);
-		Debug.LogError ("requestFeatureItemData 4 : == " + jsonMyDic);
+		string jsonText = JsonMapper.ToJson (myDataDic);
+		Debug.LogError ("requestFeatureItemData 4 : == " + jsonText);
 
         string jsonfileName = CharacterProfile.instance.sex.ToString () + assetType + "jsonData.json";
         string fullPath = string.Empty;
@@ -289,7 +289,7 @@ public class FeatureItemInit : MonoBehaviour {
 		}
 
 		FileStream writeFileStream = new FileStream (fullPath, FileMode.Create);
-		byte[] info = System.Text.Encoding.UTF8.GetBytes (jsonMyDic);
+		byte[] info = System.Text.Encoding.UTF8.GetBytes (jsonText);
 		try {
 			writeFileStream.Write (info, 0, info.Length);
 		} finally {
@@ -344,10 +344,10 @@ public class FeatureItemInit : MonoBehaviour {
 			CreatIconWith(jd_item[i]);
 		}
 	
-		 MixedLayoutGroup testMixedLayoutGroup = GetComponent<MixedLayoutGroup>();
-		if(testMixedLayoutGroup != null)
+		 MixedLayoutGroup mixedLayoutGroup = GetComponent<MixedLayoutGroup>();
+		if(mixedLayoutGroup != null)
 		{
-			testMixedLayoutGroup.UpdateLayout();
+			mixedLayoutGroup.UpdateLayout();
 		}
 	}
 
@@ -439,7 +439,7 @@ private string lastIsLock;
 		if(!assetBundleUrl.Equals(string.Empty))
 		{
 		
-        GameObject toggleItemObj = (GameObject)Instantiate(ToggleItemObj);
+        GameObject toggleItemObj = Instantiate(ToggleItemObj);
 
 		toggleItemObj.transform.SetParent (transform);
 		
@@ -474,12 +474,12 @@ private string lastIsLock;
 		currentIconImage.StartDownImage ();
 			// The saved choice is stored under sex + type, e.g. "femaleglass"; the matching toggle
 			// is switched on.
-			string currentSuitName = PlayerPrefs.GetString(CharacterProfile.instance.sex+
+			string currentItemName = PlayerPrefs.GetString(CharacterProfile.instance.sex+
                 assetType.ToString());
 
-			currentSuitName = Help.GetCurrentAssetBunldeName(currentSuitName);
+			currentItemName = Help.GetCurrentAssetBunldeName(currentItemName);
 
-		if (currentIconImage.assetBundleName.Equals(currentSuitName)) {
+		if (currentIconImage.assetBundleName.Equals(currentItemName)) {
 			FeatureItemToggle itemToggle = toggleItemObj.GetComponent<FeatureItemToggle>();
 			Toggle selectTog = toggleItemObj.GetComponent<Toggle>();
 			selectTog.isOn = true;
@@ -496,10 +496,10 @@ private string lastIsLock;
 
           }
 		}else {
-			GameObject toggleItemObj = (GameObject)Instantiate(LabelItemObj);
-			toggleItemObj.transform.SetParent (transform);
-			toggleItemObj.transform.localScale = new Vector3 (1, 1, 1);
-            DownLoadIconImage labelIconImage = toggleItemObj.GetComponent<DownLoadIconImage>();
+			GameObject labelItemObj = Instantiate(LabelItemObj);
+			labelItemObj.transform.SetParent (transform);
+			labelItemObj.transform.localScale = new Vector3 (1, 1, 1);
+            DownLoadIconImage labelIconImage = labelItemObj.GetComponent<DownLoadIconImage>();
             labelIconImage.imageUrl = currentData["icon_url"].ToString();
             labelIconImage.titleLb.text = currentData["res_name"].ToString();
             labelIconImage.assetBundleUrl = currentData["download_url_all"].ToString();
