@@ -123,13 +123,13 @@ public class OldJsonToNewJson : MonoBehaviour
 
                 // Old colour channels are 0–255 and the new format uses 0–1, e.g. 128 becomes
                 // 0.5019608.
-                string rGB = RGBChangeToNewRGB(item["color"]["r"].ToJson());
-                string rGBAno = RGBChangeToNewRGB(item["color"]["g"].ToJson());
-                string rGBAnosa = RGBChangeToNewRGB(item["color"]["b"].ToJson());
-                string rGBAnosaa = RGBChangeToNewRGB(item["color"]["a"].ToJson());
+                string red = RGBChangeToNewRGB(item["color"]["r"].ToJson());
+                string green = RGBChangeToNewRGB(item["color"]["g"].ToJson());
+                string blue = RGBChangeToNewRGB(item["color"]["b"].ToJson());
+                string alpha = RGBChangeToNewRGB(item["color"]["a"].ToJson());
 
                 string keyColor = sexStr + oldKey + "color";
-                string newColor = "RGBA(" + rGB + "," + rGBAno + "," + rGBAnosa + "," + rGBAnosaa + ")";
+                string newColor = "RGBA(" + red + "," + green + "," + blue + "," + alpha + ")";
                 // Add throws if two features share the same key, for example a repeated oldKey.
                 newDictionary.Add(keyColor, newColor);
 
@@ -210,8 +210,8 @@ public class OldJsonToNewJson : MonoBehaviour
     /// </summary>
     private string RGBChangeToNewRGB(string str)
     {
-        float rgbInt = Convert.ToSingle(str, CultureInfo.InvariantCulture);
-        return ((rgbInt / 255f)).ToString(CultureInfo.InvariantCulture);
+        float channel = Convert.ToSingle(str, CultureInfo.InvariantCulture);
+        return (channel / 255f).ToString(CultureInfo.InvariantCulture);
     }
 
     private void RequestSucces(Dictionary<string, object> RequestResultDic)
