@@ -93,11 +93,11 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
             foreach (var item in otherDictionary)
             {
                 Help.DebugLog("otherDictionary==" + otherDictionary.Count);
-                var tValueStr = ((object)item.Key).ToString();
-                var tValue = ((object)item.Value).ToString();
+                var keyStr = item.Key;
+                var tValue = item.Value;
                 Help.DebugLog("valueStr==="+tValue);
                 // Keys containing "color" hold values, not resources, so they are skipped.
-                if (((object) item.Key).ToString().Contains("color")) {
+                if (keyStr.Contains("color")) {
                     continue;
                 }
                 // Values starting with "http" are downloaded. Any other value is copied from local
@@ -113,7 +113,7 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
                     Help.DebugLog("saveName=="+assetBundleSaveName);
                     // Suits are stored as unzipped folders, so a folder is checked and a ".zip" is
                     // downloaded. Other items are single files.
-                    if (tValueStr.Equals("femalesuit") || tValueStr.Equals("malesuit"))
+                    if (keyStr.Equals("femalesuit") || keyStr.Equals("malesuit"))
                     {
                         if (!Directory.Exists(Help.GetBodyABSaveFolder(assetBundleSaveName) + assetBundleSaveName))
                         {
@@ -138,7 +138,7 @@ public class DownLoadOtherCharaterBundles : MonoBehaviour
                 }
                 else
                 {
-                    if (tValueStr.Equals("femalesuit") || tValueStr.Equals("malesuit")){
+                    if (keyStr.Equals("femalesuit") || keyStr.Equals("malesuit")){
                         Help.CopyZipFileToDocment(item.Value);
                     }else{
                         Help.DebugLog("拷贝FemaleInitDictionary222");
