@@ -1328,7 +1328,7 @@ public class Help : MonoBehaviour
         Dictionary<String, String> newDictionary = JsonSelfCheck();
         foreach (var item in newDictionary)
         {
-            string keyStr = ((string)item.Key).ToString();
+            string keyStr = item.Key;
 
             if (isFirstUpdateSex)
             {
@@ -1378,10 +1378,10 @@ public class Help : MonoBehaviour
             {
 
                 Debug.Log("jsonDic==" + jsonDic.Count);
-                string keyStr = ((string)item.Key).ToString();
-                string valueStr = ((string)item.Value).ToString();
+                string keyStr = item.Key;
+                string valueStr = item.Value;
 
-                if (((string)item.Key).ToString().Contains("color"))
+                if (keyStr.Contains("color"))
                 {
                     newJsonDictionary.Add(keyStr, item.Value);
                     continue;
