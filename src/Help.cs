@@ -128,21 +128,18 @@ public class Help : MonoBehaviour
     public static string GetDeviceID()
     {
         //得到手机唯一的设备ID    
-        string deviceId = SystemInfo.deviceUniqueIdentifier;
-        return deviceId;
+        return SystemInfo.deviceUniqueIdentifier;
     }
 
     //获取当前客户端版本
     public static string GetclientVersion()
     {
-        string version = JalneTroInterface.APP_VESION;
-        return version;
+        return JalneTroInterface.APP_VESION;
     }
 
     public static string GetCurrTime()
     {
-        string currtime = DateTime.Now.ToString("yyyyMMddHHmmss");
-        return currtime;
+        return DateTime.Now.ToString("yyyyMMddHHmmss");
     }
 
     //MD5加密
@@ -314,43 +311,32 @@ public class Help : MonoBehaviour
     {
         string saveKey = sex + assetType;
 
-        string returnPath = PlayerPrefs.GetString(saveKey);
-
-        return returnPath;
+        return PlayerPrefs.GetString(saveKey);
 
     }
 
     //Application.dataPath
     public static string GetSaveFilePath()
     {
-        string saveFilePath = string.Empty;
-        saveFilePath = Application.dataPath;
-        return saveFilePath;
+        return Application.dataPath;
     }
 
 
     public static string GetDefaultARAssetBundle()
     {
-        string assetUrl = string.Empty;
-        assetUrl = "jar:file://"+Application.dataPath + "!/assets/" + "unityassets/android/";
-
-        return assetUrl;
+        return "jar:file://"+Application.dataPath + "!/assets/" + "unityassets/android/";
     }
 
 
     //获取身体的ab存储目录
     public static string GetBodyABSaveFolder(string currentAbName = "")
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._getCurrentFeatureSaveBundleFolder() + "/";
-        return saveFolder;
+        return HomeNative._getCurrentFeatureSaveBundleFolder() + "/";
     }
 
     public static string GetCurrentUserInfoFolder()
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._getCurrentUserInfoFolder() + "/";
-        return saveFolder;
+        return HomeNative._getCurrentUserInfoFolder() + "/";
     }
 
 
@@ -358,9 +344,7 @@ public class Help : MonoBehaviour
     //根据类型获取角色json配置
     public static string GetCharacterJsonWithType(string type)
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._unityGetCharacterJson(type);
-        return saveFolder;
+        return HomeNative._unityGetCharacterJson(type);
     }
 
     public static byte[] Object2Bytes(object obj)
@@ -524,8 +508,7 @@ public class Help : MonoBehaviour
         {
             //如果包含http说明是运营ab包关联的psd
             string[] httpArry = name.Split(new char[] { ',' });
-            string last_str = httpArry[httpArry.Length - 1];
-            name = last_str;
+            name = httpArry[httpArry.Length - 1];
         }
         return name;
 
@@ -994,8 +977,7 @@ public class Help : MonoBehaviour
         if (PlayerPrefs.HasKey(saveKey))
         {
             string saveColor = PlayerPrefs.GetString(saveKey);
-            Color tempColor = Help.StringTOColol(saveColor);
-            return tempColor;
+            return Help.StringTOColol(saveColor);
         }
         return GetDefaultColorWithType(saveKey, mSex);
     }
@@ -1008,8 +990,7 @@ public class Help : MonoBehaviour
         if (PlayerPrefs.HasKey(saveKey))
         {
             string saveColor = PlayerPrefs.GetString(saveKey);
-            Color tempColor = Help.StringTOColol(saveColor);
-            return tempColor;
+            return Help.StringTOColol(saveColor);
         }
         string key = mSex.ToString() + currentAssetType + "color";
         return GetDefaultColorWithType(key, mSex);
@@ -1608,8 +1589,7 @@ public class Help : MonoBehaviour
 
     public static int ShowResVersionNotMatch(string last_sup_version)
     {
-        string versionName = "0";
-        versionName = HomeNative._getAppCurrentVersion();
+        string versionName = HomeNative._getAppCurrentVersion();
         Debug.LogError("app_version===" + versionName);
         // Versions such as "1.10" and "1.9" are compared by their numbers; text that is not a
         // version is compared as text. Only a result of 1 triggers the native call.
