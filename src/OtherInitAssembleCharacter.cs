@@ -23,10 +23,10 @@ public class OtherInitAssembleCharacter : MonoBehaviour
     private void Start()
     {
         // Assumes the grandparent carries AssembleDoubleCharacter; a missing parent throws here.
-        GameObject mTopClothes = transform.parent.parent.gameObject;
-        if (mTopClothes)
+        GameObject doubleCharacterGo = transform.parent.parent.gameObject;
+        if (doubleCharacterGo)
         {
-            assembleDoubleCharacter = mTopClothes.GetComponent<AssembleDoubleCharacter>();
+            assembleDoubleCharacter = doubleCharacterGo.GetComponent<AssembleDoubleCharacter>();
         }
     }
 
@@ -38,11 +38,11 @@ public class OtherInitAssembleCharacter : MonoBehaviour
         }
 
         Help.DebugLog("组装1==");
-        GameObject mTopClothes = transform.parent.parent.gameObject;
+        GameObject doubleCharacterGo = transform.parent.parent.gameObject;
         Help.DebugLog("组装2==");
-        if (mTopClothes)
+        if (doubleCharacterGo)
         {
-            assembleDoubleCharacter = mTopClothes.GetComponent<AssembleDoubleCharacter>();
+            assembleDoubleCharacter = doubleCharacterGo.GetComponent<AssembleDoubleCharacter>();
         }
 
         Help.DebugLog("组装3==");
