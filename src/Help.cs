@@ -277,7 +277,7 @@ public class Help : MonoBehaviour
 
     public static string GetJsonStrByName(string FileName, string values)
     {
-        string dataByte = string.Empty;
+        string jsonStr = string.Empty;
         if (File.Exists(FileName))//继续读取文件
         {
             FileStream aFile = new FileStream(FileName, FileMode.Open, FileAccess.Read);
@@ -286,10 +286,10 @@ public class Help : MonoBehaviour
             aFile.Read(tempByte, 0, (int)aFile.Length);
             aFile.Close();
             aFile.Dispose();
-            dataByte = Encoding.UTF8.GetString(tempByte);
-            return dataByte;
+            jsonStr = Encoding.UTF8.GetString(tempByte);
+            return jsonStr;
         }
-        return dataByte;
+        return jsonStr;
     }
 
     /// <summary>
@@ -1143,12 +1143,12 @@ public class Help : MonoBehaviour
     /// <returns></returns>
     public static string StringToHashCode(string str)
     {
-        string _Temp = string.Empty;
+        string hashStr = string.Empty;
         if (!string.IsNullOrEmpty(str))
         {
-            _Temp = str.GetHashCode().ToString();
+            hashStr = str.GetHashCode().ToString();
         }
-        return _Temp;
+        return hashStr;
     }
 
     /// <summary>
@@ -1629,7 +1629,7 @@ public class Help : MonoBehaviour
     /// <returns></returns>
     public static bool IsIPhoneXR()
     {
-        bool isIphoneX = false;
+        bool isIphoneXR = false;
 
 
         Debug.Log("Screen.width = " + Screen.width + "Screen.height == " + Screen.height);
@@ -1639,10 +1639,10 @@ public class Help : MonoBehaviour
             if ((Screen.width == XR_SCREEN_WIDTH || Screen.width == XR_SCREEN_WIDTH1) && Screen.height == XR_SCREEN_HEIGHT ||
                Screen.width == XR_SCREEN_WIDTH2 && Screen.height == XR_SCREEN_HEIGHT2)
             {
-                isIphoneX = true;
+                isIphoneXR = true;
             }
         }
-        return isIphoneX;
+        return isIphoneXR;
     }
 
     public static string GetDefalutHomeJsonStr()
