@@ -248,17 +248,13 @@ namespace Jalnetro
             /// <returns></returns>
             private string CombineSubAssetID(string eyeShapeID, string eyeMakeupID)
             {
-                string subAssetID = null;
-
                 string eyeShapeName = System.IO.Path.GetFileName(eyeShapeID);
                 string eyeMakeupName = System.IO.Path.GetFileName(eyeMakeupID);
                 // Keeps the makeup ID's directory with its trailing separator and adds the shape's
                 // file name, e.g. "a/b/mk1" and "x/shape2" give "a/b/shape2".
                 string eyeDir = eyeMakeupID.Substring(0, eyeMakeupID.Length - eyeMakeupName.Length);
 
-                subAssetID = eyeDir + eyeShapeName;
-
-                return subAssetID;
+                return eyeDir + eyeShapeName;
             }
 
             /// <summary>

@@ -26,8 +26,7 @@ namespace Jalnetro.Resources
 
             // JsonUtility fills only matching public fields. Missing keys leave hasCustomColors
             // false and colors at its default.
-            AssetExtraData extraData = JsonUtility.FromJson<AssetExtraData>(metadata.extraInfo);
-            return extraData;
+            return JsonUtility.FromJson<AssetExtraData>(metadata.extraInfo);
         }
     }
 
