@@ -51,8 +51,8 @@ public class InitCharacer : MonoBehaviour {
 			return;
 		}else {
 			Help.DebugLog("json文件存在=="+otherJsonStr);
-			string[] sexStr = otherJsonStr.Split(new char[] { ':' });
-			string sex = sexStr[0];
+			string[] jsonParts = otherJsonStr.Split(new char[] { ':' });
+			string sex = jsonParts[0];
 			if (sex.Contains ("female")) {
 				PlayerPrefs.SetInt("RESET_CHAR", 0);
 				CharacterProfile.instance.sex = Sex.female ;
