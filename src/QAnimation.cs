@@ -38,16 +38,16 @@ public class QAnimation : MonoBehaviour
         AnimationEvent[] animationEvents = animClip.events;
         if (null != animationEvents)
         {
-            bool isContainStartEvent = false;
+            bool hasAnimEvent = false;
             foreach (var item in animationEvents)
             {
                 if (item.functionName == "OnAnimStart" || item.functionName == "OnAnimEnd")
                 {
-                    isContainStartEvent = true;
+                    hasAnimEvent = true;
                     break;
                 }
             }
-            if (isContainStartEvent)
+            if (hasAnimEvent)
             {
                 return;
             }
