@@ -329,8 +329,8 @@ public class CharacterRotationContr : MonoBehaviour
                 // The horizontal axis delta is scaled by 360 and negated, then multiplied by speed
                 // 0.008, so a delta of 1 turns the root about -2.88 degrees around the world up
                 // axis.
-                float X1 = Input.GetAxis("Mouse X") * 360 * (-1);
-                characterRoot.transform.Rotate(Vector3.up, X1 * speed);
+                float turn = Input.GetAxis("Mouse X") * 360 * (-1);
+                characterRoot.transform.Rotate(Vector3.up, turn * speed);
             }
         }
 
