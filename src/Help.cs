@@ -875,17 +875,14 @@ public class Help : MonoBehaviour
         {
             return Color.white;
         }
-        Color color = Color.white;
-        string replaceStr = string.Empty;
-        replaceStr = str.Replace("RGBA(", string.Empty);
+        string replaceStr = str.Replace("RGBA(", string.Empty);
         replaceStr = replaceStr.Replace(")", string.Empty);
         string[] tempColorArr = replaceStr.Split(new char[] { ',' }); ;
         float r = Convert.ToSingle(tempColorArr[0], CultureInfo.InvariantCulture);
         float g = Convert.ToSingle(tempColorArr[1], CultureInfo.InvariantCulture);
         float b = Convert.ToSingle(tempColorArr[2], CultureInfo.InvariantCulture);
         float a = Convert.ToSingle(tempColorArr[3], CultureInfo.InvariantCulture);
-        color = new Color(r, g, b, a);
-        return color;
+        return new Color(r, g, b, a);
     }
 
     /// <summary>
