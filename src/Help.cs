@@ -128,21 +128,18 @@ public class Help : MonoBehaviour
     public static string GetDeviceID()
     {
         //得到手机唯一的设备ID    
-        string deviceId = SystemInfo.deviceUniqueIdentifier;
-        return deviceId;
+        return SystemInfo.deviceUniqueIdentifier;
     }
 
     //获取当前客户端版本
     public static string GetclientVersion()
     {
-        string version = JalneTroInterface.APP_VESION;
-        return version;
+        return JalneTroInterface.APP_VESION;
     }
 
     public static string GetCurrTime()
     {
-        string currtime = DateTime.Now.ToString("yyyyMMddHHmmss");
-        return currtime;
+        return DateTime.Now.ToString("yyyyMMddHHmmss");
     }
 
     //MD5加密
@@ -280,7 +277,7 @@ public class Help : MonoBehaviour
 
     public static string GetJsonStrByName(string FileName, string values)
     {
-        string dataByte = string.Empty;
+        string jsonStr = string.Empty;
         if (File.Exists(FileName))//继续读取文件
         {
             FileStream aFile = new FileStream(FileName, FileMode.Open, FileAccess.Read);
@@ -289,10 +286,10 @@ public class Help : MonoBehaviour
             aFile.Read(tempByte, 0, (int)aFile.Length);
             aFile.Close();
             aFile.Dispose();
-            dataByte = Encoding.UTF8.GetString(tempByte);
-            return dataByte;
+            jsonStr = Encoding.UTF8.GetString(tempByte);
+            return jsonStr;
         }
-        return dataByte;
+        return jsonStr;
     }
 
     /// <summary>
@@ -314,43 +311,32 @@ public class Help : MonoBehaviour
     {
         string saveKey = sex + assetType;
 
-        string returnPath = PlayerPrefs.GetString(saveKey);
-
-        return returnPath;
+        return PlayerPrefs.GetString(saveKey);
 
     }
 
     //Application.dataPath
     public static string GetSaveFilePath()
     {
-        string saveFilePath = string.Empty;
-        saveFilePath = Application.dataPath;
-        return saveFilePath;
+        return Application.dataPath;
     }
 
 
     public static string GetDefaultARAssetBundle()
     {
-        string assetUrl = string.Empty;
-        assetUrl = "jar:file://"+Application.dataPath + "!/assets/" + "unityassets/android/";
-
-        return assetUrl;
+        return "jar:file://"+Application.dataPath + "!/assets/" + "unityassets/android/";
     }
 
 
     //获取身体的ab存储目录
     public static string GetBodyABSaveFolder(string currentAbName = "")
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._getCurrentFeatureSaveBundleFolder() + "/";
-        return saveFolder;
+        return HomeNative._getCurrentFeatureSaveBundleFolder() + "/";
     }
 
     public static string GetCurrentUserInfoFolder()
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._getCurrentUserInfoFolder() + "/";
-        return saveFolder;
+        return HomeNative._getCurrentUserInfoFolder() + "/";
     }
 
 
@@ -358,9 +344,7 @@ public class Help : MonoBehaviour
     //根据类型获取角色json配置
     public static string GetCharacterJsonWithType(string type)
     {
-        string saveFolder = string.Empty;
-        saveFolder = HomeNative._unityGetCharacterJson(type);
-        return saveFolder;
+        return HomeNative._unityGetCharacterJson(type);
     }
 
     public static byte[] Object2Bytes(object obj)
@@ -524,8 +508,7 @@ public class Help : MonoBehaviour
         {
             //如果包含http说明是运营ab包关联的psd
             string[] httpArry = name.Split(new char[] { ',' });
-            string last_str = httpArry[httpArry.Length - 1];
-            name = last_str;
+            name = httpArry[httpArry.Length - 1];
         }
         return name;
 
@@ -892,17 +875,14 @@ public class Help : MonoBehaviour
         {
             return Color.white;
         }
-        Color color = Color.white;
-        string replaceStr = string.Empty;
-        replaceStr = str.Replace("RGBA(", string.Empty);
+        string replaceStr = str.Replace("RGBA(", string.Empty);
         replaceStr = replaceStr.Replace(")", string.Empty);
         string[] tempColorArr = replaceStr.Split(new char[] { ',' }); ;
         float r = Convert.ToSingle(tempColorArr[0], CultureInfo.InvariantCulture);
         float g = Convert.ToSingle(tempColorArr[1], CultureInfo.InvariantCulture);
         float b = Convert.ToSingle(tempColorArr[2], CultureInfo.InvariantCulture);
         float a = Convert.ToSingle(tempColorArr[3], CultureInfo.InvariantCulture);
-        color = new Color(r, g, b, a);
-        return color;
+        return new Color(r, g, b, a);
     }
 
     /// <summary>
@@ -994,8 +974,7 @@ public class Help : MonoBehaviour
         if (PlayerPrefs.HasKey(saveKey))
         {
             string saveColor = PlayerPrefs.GetString(saveKey);
-            Color tempColor = Help.StringTOColol(saveColor);
-            return tempColor;
+            return Help.StringTOColol(saveColor);
         }
         return GetDefaultColorWithType(saveKey, mSex);
     }
@@ -1008,8 +987,7 @@ public class Help : MonoBehaviour
         if (PlayerPrefs.HasKey(saveKey))
         {
             string saveColor = PlayerPrefs.GetString(saveKey);
-            Color tempColor = Help.StringTOColol(saveColor);
-            return tempColor;
+            return Help.StringTOColol(saveColor);
         }
         string key = mSex.ToString() + currentAssetType + "color";
         return GetDefaultColorWithType(key, mSex);
@@ -1162,12 +1140,12 @@ public class Help : MonoBehaviour
     /// <returns></returns>
     public static string StringToHashCode(string str)
     {
-        string _Temp = string.Empty;
+        string hashStr = string.Empty;
         if (!string.IsNullOrEmpty(str))
         {
-            _Temp = str.GetHashCode().ToString();
+            hashStr = str.GetHashCode().ToString();
         }
-        return _Temp;
+        return hashStr;
     }
 
     /// <summary>
@@ -1328,7 +1306,7 @@ public class Help : MonoBehaviour
         Dictionary<String, String> newDictionary = JsonSelfCheck();
         foreach (var item in newDictionary)
         {
-            string keyStr = ((string)item.Key).ToString();
+            string keyStr = item.Key;
 
             if (isFirstUpdateSex)
             {
@@ -1378,10 +1356,10 @@ public class Help : MonoBehaviour
             {
 
                 Debug.Log("jsonDic==" + jsonDic.Count);
-                string keyStr = ((string)item.Key).ToString();
-                string valueStr = ((string)item.Value).ToString();
+                string keyStr = item.Key;
+                string valueStr = item.Value;
 
-                if (((string)item.Key).ToString().Contains("color"))
+                if (keyStr.Contains("color"))
                 {
                     newJsonDictionary.Add(keyStr, item.Value);
                     continue;
@@ -1608,8 +1586,7 @@ public class Help : MonoBehaviour
 
     public static int ShowResVersionNotMatch(string last_sup_version)
     {
-        string versionName = "0";
-        versionName = HomeNative._getAppCurrentVersion();
+        string versionName = HomeNative._getAppCurrentVersion();
         Debug.LogError("app_version===" + versionName);
         // Versions such as "1.10" and "1.9" are compared by their numbers; text that is not a
         // version is compared as text. Only a result of 1 triggers the native call.
@@ -1649,7 +1626,7 @@ public class Help : MonoBehaviour
     /// <returns></returns>
     public static bool IsIPhoneXR()
     {
-        bool isIphoneX = false;
+        bool isIphoneXR = false;
 
 
         Debug.Log("Screen.width = " + Screen.width + "Screen.height == " + Screen.height);
@@ -1659,10 +1636,10 @@ public class Help : MonoBehaviour
             if ((Screen.width == XR_SCREEN_WIDTH || Screen.width == XR_SCREEN_WIDTH1) && Screen.height == XR_SCREEN_HEIGHT ||
                Screen.width == XR_SCREEN_WIDTH2 && Screen.height == XR_SCREEN_HEIGHT2)
             {
-                isIphoneX = true;
+                isIphoneXR = true;
             }
         }
-        return isIphoneX;
+        return isIphoneXR;
     }
 
     public static string GetDefalutHomeJsonStr()
